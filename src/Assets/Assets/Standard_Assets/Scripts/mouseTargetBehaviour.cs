@@ -1,0 +1,21 @@
+using UnityEngine;
+
+[System.Serializable]
+public class mouseTargetBehaviour : MonoBehaviour {
+	private float timeOut = 3f;
+	public Transform avatar;
+	
+	public void Update () {
+		Plane groundPlane = new Plane(new Vector3(0, 1, 0), new Vector3(0, 0, 0));
+		Ray groundRay = Camera.main.ScreenPointToRay(Input.mousePosition);
+		float _out;
+		_out = default(float);
+		if (groundPlane.Raycast(groundRay, out _out))
+			transform.position = groundRay.GetPoint(_out) + new Vector3(0, 0.025f, 0);
+		float targetAngle = Mathf.Atan2(avatar.position.x - transform.position.x, avatar.position.z - transform.position.z) * 57.29578f;
+		Vector3 eulerAngles = transform.eulerAngles;
+		eulerAngles.y = targetAngle;
+		transform.eulerAngles = eulerAngles;
+		if (Input.GetAxis("Mouse X") != 0 || Input.GetAxis("Mouse Y") != 0) timeOut = 3f;
+	}
+}

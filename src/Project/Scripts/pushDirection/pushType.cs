@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;

@@ -1,0 +1,6 @@
+using UnityEngine;
+public class facingScript : MonoBehaviour
+{
+    public void Update () {}
+    public void Main () {}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class InfoReportScript : MonoBehaviour {
+
+  public void Awake() {
+    (GetComponent(typeof(UnityEngine.GUIText)) as UnityEngine.GUIText).text = "fillrate : " + SystemInfo.graphicsPixelFillrate + " | thing : " + SystemInfo.supportedRenderTargetCount + " | current resolution : " + Screen.currentResolution.width + "x" + Screen.currentResolution.height + " at " + Screen.currentResolution.refreshRate + "hz";
+  }
+}

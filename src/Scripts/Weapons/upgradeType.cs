@@ -1,0 +1,9 @@
+[System.Serializable]
+public class upgradeType {
+    public upgradeTypes upgrade;
+    public float[] upgradeValue;
+    
+    public upgradeType () {
+        upgrade = upgradeTypes.none;
+    }
+}
