@@ -71,7 +71,7 @@ public class DebugGUI : MonoBehaviour {
 		
 		if(GUI.Button(new Rect(20,Screen.height/2f+70,100,20), "unlock")){	
 			PlayerPrefs.SetInt("unlockCharacterPending",1);
-			selectorManagerScript ss=(selectorManagerScript)FindObjectOfType(typeof(selectorManagerScript));
+			characterSelectManagerScript ss=(characterSelectManagerScript)FindObjectOfType(typeof(characterSelectManagerScript));
 			if(ss)StartCoroutine(ss.EvaluateUnlock());
 			PlayerPrefs.SetInt("tutorialPlayed",1);
 		}

@@ -18,7 +18,6 @@ public class tutorialInputReplaceScript : MonoBehaviour
 		
 		if (tmpInput == inputType.keyboard) {
 		//this input is pretty easy
-			tmpBool = false;
 			tmpText = tmpText.Replace("[shoot]", "Left Mouse Button");
 			tmpText = tmpText.Replace("[swap]", "Spacebar");
 			tmpText = tmpText.Replace("[move]", "WASD Keys");

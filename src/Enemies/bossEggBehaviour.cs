@@ -715,6 +715,7 @@ public class bossEggBehaviour : MonoBehaviour {
 	public virtual void ParticleCollision(GameObject other){
 		int playerID = 4; //Mystery player ID
 		if (other.GetComponent(typeof(bullet_id_behaviour))) playerID = ((bullet_id_behaviour)other.GetComponent(typeof(bullet_id_behaviour))).getPlayerID();
+		if (playerID == -1) playerID = 4;
 		int totalDamage = StunDamage(1);
 		m_damageBuffer += totalDamage;
 		m_damageRatios[playerID] =  m_damageRatios[playerID] + totalDamage;

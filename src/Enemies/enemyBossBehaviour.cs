@@ -220,7 +220,7 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	//	Description: Builds a coroutine for creating the burst when spawning.		//
 	//	Outputs: Coroutine enumerator. //
 	/////////////////////////////////////////
-	public override IEnumerator SpawnImpact() {
+	public virtual IEnumerator SpawnImpact() {
 		//Shake the camera and create the burst object, add in all the rings for dramatic sake.
 		s_damageParticles.SendMessage("CameraShake", 0.5f);
 		Instantiate(m_spawnBurst, transform.position, Quaternion.identity);
@@ -237,7 +237,7 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	//	Inputs: _alive - True if to only check living players.		//
 	//	Outputs: Transform of the target player. //
 	/////////////////////////////////////////
-	public override Transform ClosestAvatar(bool _alive) {
+	public virtual Transform ClosestAvatar(bool _alive) {
 		int __charIndex = -1;
 		float __maxDist = Mathf.Infinity;
 		float __dist;
@@ -257,7 +257,7 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	//	Description: Returns the current boss phase for score calculations..		//
 	//	Outputs: Int value of current phase. //
 	/////////////////////////////////////////
-	public override int CurrentPhase() {
+	public virtual int CurrentPhase() {
 		return 0;
 	}
 	
@@ -266,7 +266,7 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	//	Description: Fades all bullets on the screen using the enemy bullet particle emitter.		//
 	//	Outputs: n/a. //
 	/////////////////////////////////////////
-	public override void FadeBullets() {
+	public virtual void FadeBullets() {
 		//Get the initial particles.
 		Particle[] __pointParticle = enemyBaseBehaviour.s_weaponParticles.particleEmitter.particles;
 		enemyBaseBehaviour.s_weaponParticles.particleEmitter.ClearParticles();

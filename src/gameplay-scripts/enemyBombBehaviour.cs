@@ -82,7 +82,7 @@ public class enemyBombBehaviour : enemyBaseBehaviour
 		bulletCatcherEnable(true);
 	}
 	
-	protected override void UpdateDefault()
+	public override void UpdateDefault()
 	{
 		
 		//pin to ground
@@ -197,7 +197,7 @@ public class enemyBombBehaviour : enemyBaseBehaviour
 		StartCoroutine(DiePause(_player));
 	}
 	
-	protected override IEnumerator DiePause(int _player)
+	protected virtual IEnumerator DiePause(int _player)
 	{
 			// time based on velocity
 			float bombVelocity = rigidbody.velocity.magnitude;
@@ -261,7 +261,7 @@ public class enemyBombBehaviour : enemyBaseBehaviour
 		gameObject.SetActive(false);
 	}
 	
-	public override void create()
+	public virtual void create()
 	{
 		m_lockdownOffset = new Vector3(0, GetComponent<SphereCollider>().radius * transform.localScale.y * -1, 0); 
 		
@@ -283,7 +283,7 @@ public class enemyBombBehaviour : enemyBaseBehaviour
 		m_indicatorScript.SetValue(m_enemyPoints);
 	}
 	
-	public override void launch()
+	public virtual void launch()
 	{
 		m_state = EnemyState.DEFAULT;
 		
@@ -322,7 +322,7 @@ public class enemyBombBehaviour : enemyBaseBehaviour
 		rigidbody.AddForce(transform.TransformDirection(Vector3.right) * -120);
 	}
 	
-	public override void Flash(bool _flash)
+	public virtual void Flash(bool _flash)
 	{
 		if (m_state == EnemyState.SPAWNING)
 		{

@@ -168,7 +168,7 @@ public class enemyDogBehaviour : enemyMoveBehaviour
     }
 
     //- launch a missile
-    public override IEnumerator LaunchMissile() {
+    public virtual IEnumerator LaunchMissile() {
         yield return new WaitForSeconds(1.0f);
 
         if (m_state == EnemyState.DEFAULT)

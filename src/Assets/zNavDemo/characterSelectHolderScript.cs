@@ -111,7 +111,7 @@ public class characterSelectHolderScript : MonoBehaviour
 		    m_avatarPreview = (Transform)Instantiate(iTransform, m_characterAttach.position, m_characterAttach.rotation);
 		    m_avatarPreview.parent = m_characterAttach;
 	    }
-	    string nName = iWeaponList.getPlayerName(m_avatarPreviewIndex).ToUpper();
+	    string nName = iWeaponList.getAvatarName(m_avatarPreviewIndex).ToUpper();
 	    m_nameLabel.text = nName;
 	    float nFloat = 120;
 	    int nInt = nName.Length;

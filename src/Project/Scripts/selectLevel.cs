@@ -16,7 +16,7 @@ public class selectLevel : MonoBehaviour
 
     private Color originalTextColor;
 
-    private levelSelectText levelSelectScript;
+    private levelSelectTextTemp levelSelectScript;
 
     public GameObject levelNameText;
 
@@ -27,17 +27,21 @@ public class selectLevel : MonoBehaviour
 
     public virtual void Start()
     {
-        this.levelSelectScript = (levelSelectText)GameObject.Find(
-            "levelSelect").GetComponent(typeof(levelSelectText));
+        this.levelSelectScript = (levelSelectTextTemp)GameObject.Find(
+            "levelSelect").GetComponent(typeof(levelSelectTextTemp));
         this.originalColor = this.renderer.material.GetColor("_TintColor");
         this.originalTextColor = 
             this.levelNameText.renderer.material.color;
         this.OnMouseExit();
     }
 
-    public virtual void setLevelString(string levelName)
+    public virtual void setLevelScene(string levelScene)
     {
-        this.levelToLoad = levelName;
+        this.levelToLoad = levelScene;
+    }
+
+    public virtual void setLevelName(string levelName)
+    {
         if (levelName.StartsWith("whitebox_"))
         {
             ((TextMesh)this.levelNameText.GetComponent(
@@ -101,9 +105,7 @@ public class selectLevel : MonoBehaviour
         if (this.levelToLoad != string.Empty && 
             ((Component)this.transform).renderer.isVisible)
         {
-            ((LevelSelectManager)
-                this.levelSelectManager.GetComponent(
-                typeof(LevelSelectManager))).setSelectedLevel(this.levelToLoad);
+            this.levelSelectScript.loadLevel(this.levelToLoad);
         }
         else
         {

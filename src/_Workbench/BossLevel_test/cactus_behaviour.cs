@@ -2148,6 +2148,38 @@ public class cactus_behaviour : MonoBehaviour
         }
     }
 
+    public virtual void Dialogue(string _text)
+    {
+        this.DialogueEx(_text, -1f, null, null);
+    }
+
+    public virtual void DialogueEx(string _text, float _facing, GameObject _callback, string _callbackFunction)
+    {
+        ((LevelManager) GameObject.Find("LevelManager").GetComponent(typeof(LevelManager))).dialogueAddID(_text, this.playerID, _facing, 1, _callback, "DialogueResult", _callbackFunction);
+    }
+
+    public virtual void debugWeaponSwitch(Transform _weapon)
+    {
+        Transform weapon1 = this.weaponPrimary.parent;
+        ((gun_behaviour) this.weaponPrimary.GetComponent(typeof(gun_behaviour))).activate(false);
+        UnityEngine.Object.Destroy(this.weaponPrimary.gameObject);
+        this.weaponPrimary = (Transform) UnityEngine.Object.Instantiate(_weapon);
+        gun_behaviour script = (gun_behaviour) this.weaponPrimary.GetComponent(typeof(gun_behaviour));
+        script.Register(base.transform, this.m_input, this.aiControl, this.silhouetteColor);
+        this.weaponPrimary.parent = weapon1;
+        this.weaponPrimary.localRotation = Quaternion.identity;
+        this.weaponPrimary.localPosition = Vector3.zero;
+        script.setRankUpgrade(this.rankLevel);
+        this.weaponAnimationType = script.getAnimationType();
+        this.weaponUsesFuel = script.getUsesFuel();
+        this.weaponOptionFireDelay = script.getOptionFireDelay();
+        this.weaponOptionFireTime = this.weaponOptionFireDelay;
+        if (this.m_characterState == avatarState.normal)
+        {
+            script.activate(true);
+        }
+    }
+
     public virtual void DepleteFuel(float fuelUsed, float delayTime)
     {
         this.StartCoroutine_Auto(this.DepleteFuel(fuelUsed, (float) 0, delayTime));

@@ -70,7 +70,7 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 		base.Awake();
 	}
 	
-	protected override void UpdateSpawn() {
+	public override void UpdateSpawn() {
 		if (animation["spawn"].time >= 1.2f && m_lastAnimTime < 1.2f) {
 			StartCoroutine(SpawnImpact());
 			collider.enabled = true;
@@ -83,7 +83,7 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 		m_lastAnimTime = animation["spawn"].time;
 	}
 	
-	protected override void UpdateDefault() {
+	public override void UpdateDefault() {
 		m_timePassed += UnityEngine.Time.deltaTime;
 		UnityEngine.Transform player = null;
 		float distance = 0;
@@ -311,7 +311,7 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 		}
 	}
 	
-	public override void FixedUpdate() {
+	public virtual void FixedUpdate() {
 		if ((m_phaseState == 0) && m_ballForm) {
 			UnityEngine.Vector3 point = m_shadowBone.position;
 			point.y = 1.5f;
@@ -319,7 +319,7 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 		}
 	}
 	
-	public override void ManageVines() {
+	public virtual void ManageVines() {
 		if (m_12_vineActive) {
 			m_12_vineIntervalTimer -= UnityEngine.Time.deltaTime;
 			if (m_12_vineIntervalTimer < 0) {
@@ -395,12 +395,12 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 		}
 	}
 	
-	public override IEnumerator DelayBallFormComplete() {
+	public virtual IEnumerator DelayBallFormComplete() {
 		yield return new UnityEngine.WaitForSeconds(1);
 		m_ballFormComplete = false;
 	}
 	
-	public override void WaspSpinBasic() {
+	public virtual void WaspSpinBasic() {
 		float ballRadius = 3.5f;
 		if (m_waspLimit < m_waspLimitTarget) m_waspLimit = UnityEngine.Mathf.Lerp(m_waspLimit, (float)m_waspLimitTarget, UnityEngine.Time.deltaTime * 0.25f);
 		float balloutbounds = (ballRadius + 0.5f) * (ballRadius + 0.5f);
@@ -454,7 +454,7 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 		}
 	}
 	
-	public override void UnitDestroyed(int _playerID) {
+	public virtual void UnitDestroyed(int _playerID) {
 		if (m_phaseState == 0) {
 			m_damageRatios[_playerID] = m_damageRatios[_playerID] + StunDamage(1);
 			if (sumDamageRatios() >= m_hitPointsBall) Die(_playerID);
@@ -519,7 +519,7 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 		}
 	}
 	
-	public override void BallDamage() {
+	public virtual void BallDamage() {
 		float score = sumDamageRatios();
 		score /= m_hitPointsBall;
 		m_originalMat.SetColor("_Indicator", UnityEngine.Color.Lerp(new UnityEngine.Color(0.1f, 0.5f, 1f, 1f), new UnityEngine.Color(1f, 0.1f, 0.1f, 1f), score));

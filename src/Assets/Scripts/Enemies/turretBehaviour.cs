@@ -562,11 +562,11 @@ public class turretBehaviour : MonoBehaviour
 		RaycastHit hit = default(RaycastHit);
 		if (Physics.Raycast(transform.position + new Vector3(0f, 0.1f, 0f), -Vector3.up, out hit, 5f, layerMask))
 		{
-			itemManager.GetType().GetMethod("spawnItem").Invoke(itemManager, new object[3] { transform.position, dropCount, true });
+			itemManager.GetType().GetMethod("spawnItem", new System.Type[3] { typeof(Vector3), typeof(int), typeof(bool) }).Invoke(itemManager, new object[3] { transform.position, dropCount, true });
 		}
 		else
 		{
-			itemManager.GetType().GetMethod("spawnItem").Invoke(itemManager, new object[3] { transform.position, dropCount, false });
+			itemManager.GetType().GetMethod("spawnItem", new System.Type[3] { typeof(Vector3), typeof(int), typeof(bool) }).Invoke(itemManager, new object[3] { transform.position, dropCount, false });
 		}
 		yield return new WaitForSeconds(1f);
 		if (characterState == 2)

@@ -200,6 +200,28 @@ public class weaponSelectSetup : MonoBehaviour
         avatarSelect();
     }
 
+    public virtual void swap(int iconIndex, int weaponType, int weaponID)
+    {
+        PlayerPrefs.SetInt(idString(playerID) + (weaponType == 0 ? "PrimaryWeapon" : "SecondaryWeapon"), weaponID);
+        string weaponName = ((gun_behaviour)((weaponList)weaponListScript).getWeapon(weaponType, weaponID).GetComponent(typeof(gun_behaviour))).weaponName;
+        if (weaponType == 0)
+        {
+            primaryText.text = weaponName;
+            if ((bool)characterScript)
+            {
+                StartCoroutine(characterScript.swapPrimary());
+            }
+        }
+        else
+        {
+            secondaryText.text = weaponName;
+            if ((bool)characterScript)
+            {
+                StartCoroutine(characterScript.swapSecondary());
+            }
+        }
+    }
+
     public virtual void avatarSelect()
     {
         int previousAvatar = PlayerPrefs.GetInt(RuntimeServices.op_Addition(idString(playerID), "Avatar"), -1);

@@ -329,3 +329,10 @@ public enum weaponSoundTypes
     loop = 0,
     oneShot = 1
 }
+
+//Older name for avatarState's states, compared with cactus_behaviour.getCharacterState()
+public static class eCharacterState
+{
+    public const int Dead = (int)avatarState.knockdown;
+    public const int Chase = (int)avatarState.resurrecting;
+}

@@ -184,7 +184,7 @@ public class enemyBomberRedBehaviour : enemyMoveBehaviour
             rigidbody.velocity = moveVec;
     }
     //create a shockwork which inflicts damage and bounces off walls like bomb
-    public override IEnumerator Shockwave()
+    public virtual IEnumerator Shockwave()
     {
         m_shockwaveMode = true;
         m_shockwaveCount = 0;
@@ -265,7 +265,7 @@ public class enemyBomberRedBehaviour : enemyMoveBehaviour
                 animation.CrossFade("idle", 0.2f);
         }
     }
-    public override IEnumerator ShockwaveDamage()
+    public virtual IEnumerator ShockwaveDamage()
     {
         //wait a little moment for particles and all that
         yield return new WaitForSeconds(0.0333f);

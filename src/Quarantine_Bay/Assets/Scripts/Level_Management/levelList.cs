@@ -93,6 +93,11 @@ public class levelList : MonoBehaviour
         return levelEntries;
     }
 
-    public virtual void setStageReached (string currentLevel) {}
+    public virtual void setStageReached (string currentLevel)
+    {
+        int i = this.getLevelIndex(currentLevel);
+        if(i > PlayerPrefs.GetInt("stageReached", 0))
+        PlayerPrefs.SetInt("stageReached", i);
+    }
     public void Main () {}
 }

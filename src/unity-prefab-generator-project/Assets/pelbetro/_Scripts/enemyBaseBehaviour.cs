@@ -120,14 +120,14 @@ public class enemyBaseBehaviour : MonoBehaviour {
 		//Specific enemies should override this.
 	}
 	
-	protected virtual	void UpdateSpawn () {
+	public virtual	void UpdateSpawn () {
 	}
 	
-	protected virtual	void UpdateDefault () {
+	public virtual	void UpdateDefault () {
 		//Specific enemies should override this.
 	}
 	
-	protected virtual	void UpdateStun () {
+	public virtual	void UpdateStun () {
 		UpdateStunAnimation();
 		m_stunTime -= Time.deltaTime;
 		
@@ -151,7 +151,7 @@ public class enemyBaseBehaviour : MonoBehaviour {
 		}
 	}
 	
-	protected virtual	void UpdateStunAnimation() {
+	public virtual	void UpdateStunAnimation() {
 		if(animation)
 			animation.CrossFade("lockdown", 0.15f);
 	}
