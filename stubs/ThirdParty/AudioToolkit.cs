@@ -9,6 +9,7 @@ public static class AudioController
     static readonly Dictionary<string, Category> categories = new Dictionary<string, Category>();
     static readonly Dictionary<string, string> itemCategories = new Dictionary<string, string>();
     static readonly List<AudioObject> playing = new List<AudioObject>();
+    static AudioController() { Host.Resetting += Reset; }
     static AudioObject currentMusic;
 
     // ---- host side: the toolkit's item/category set-up lives in the AudioController asset, which is not here ----

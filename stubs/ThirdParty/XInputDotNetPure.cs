@@ -53,6 +53,7 @@ namespace XInputDotNetPure
 
         static readonly GamePadState[] states = new GamePadState[4];
         static readonly float[] leftMotor = new float[4], rightMotor = new float[4];
+        static GamePad() { UnityEngine.Host.Resetting += Reset; }
 
         /// <summary>Host: sets the raw reading of a pad (before dead zones). PacketNumber advances when the state changes.</summary>
         public static void SetState(PlayerIndex playerIndex, GamePadState state)

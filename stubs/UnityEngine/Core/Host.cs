@@ -61,6 +61,8 @@ namespace UnityEngine
         public static List<string> OpenedURLs { get { return Application.s_URLs; } }
 
         static partial void ResetPhysics();
+        /// <summary>Called at the end of every Reset(): the other stand-ins (stubs/ThirdParty) clear their state here.</summary>
+        public static event Action Resetting;
 
         // ---------------------------------------------------------------- world
         public static void Reset()
@@ -80,6 +82,7 @@ namespace UnityEngine
             Screen.ResetStatics(); QualitySettings.ResetStatics(); Cursor.ResetStatics(); Random.ResetStatics();
             ResetMedia();
             ResetPhysics();
+            if (Resetting != null) Resetting();
         }
 
         /// <summary>Registers the builder of a scene; its index (Application.loadedLevel) is the registration order.</summary>
