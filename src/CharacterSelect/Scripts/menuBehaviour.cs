@@ -418,7 +418,7 @@ public class menuBehaviour : MonoBehaviour {
 				gameObject.SetActive (false);
 				_target.gameObject.SetActive (true);
 				if (!_back) {
-					_target.SendMessage("setMenuItem", 0);
+					_target.SendMessage("setMenuItem", (object)0);
 				}
 				sound = true;
 			}

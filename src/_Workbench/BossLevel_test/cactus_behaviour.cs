@@ -1720,7 +1720,7 @@ public class cactus_behaviour : MonoBehaviour
         this.fuel = this.fuelMax * 0.5f;
         UnityEngine.Object.Instantiate(this.resurrectShockwave, base.transform.position, Quaternion.identity);
         AudioController.Play("AvatarResurrect", base.transform.position);
-        GameObject.Find("LevelManager").SendMessage("MusicLowpass", 0);
+        GameObject.Find("LevelManager").SendMessage("MusicLowpass", (object) 0);
         this.invincibleTime = this.animation["resurrect"].clip.length - this.animation["resurrect"].time + 2f;
         if (iTween.Count(this.cameraShake) == 0)
         {

@@ -176,6 +176,7 @@ namespace UnityEngine
             Guard(() => Animation.StepAll(dt));
             Guard(() => AudioSource.StepAll(dt));
             CallAll("LateUpdate");
+            Guard(() => Camera.PreRenderAll());
             Guard(() => GUI.BeginFrame());
             CallAll("OnGUI");
             Guard(() => GUI.EndFrame());

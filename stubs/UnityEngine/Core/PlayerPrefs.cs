@@ -12,7 +12,7 @@ namespace UnityEngine
         static Dictionary<string, object> s_Values = new Dictionary<string, object>();
         internal static string s_File;
 
-        internal static void ResetStatics() { s_Values = new Dictionary<string, object>(); s_File = null; }
+        internal static void ResetStatics() { s_Values = new Dictionary<string, object>(); s_File = null; Host.PrefsWritten = null; }
 
         // Names the file (or null): existing prefs in it are loaded over the ones in memory.
         internal static void SetFile(string path)
@@ -41,7 +41,8 @@ namespace UnityEngine
             File.WriteAllText(s_File, JsonSerializer.Serialize(d));
         }
 
-        static void Set(string key, object value) { s_Values[key] = value; Write(); }
+        static void Set(string key, object value) { s_Values[key] = value; Write(); Written(key, value); }
+        static void Written(string key, object value) { if (Host.PrefsWritten != null) Host.PrefsWritten(key, value); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
@@ -52,8 +53,14 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (s_Values.Remove(key)) Write(); }
-        public static void DeleteAll() { s_Values.Clear(); Write(); }
+        public static void DeleteKey(string key) { if (s_Values.Remove(key)) { Write(); Written(key, null); } }
+        public static void DeleteAll() { s_Values.Clear(); Write(); Written(null, null); }
         public static void Save() { Write(); }
+    }
+
+    public static partial class Host
+    {
+        /// <summary>Told of every PlayerPrefs write: (key, value); (key, null) for DeleteKey, (null, null) for DeleteAll.</summary>
+        public static Action<string, object> PrefsWritten;
     }
 }

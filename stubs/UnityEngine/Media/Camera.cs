@@ -1,6 +1,7 @@
 // Stand-in for Unity 4's UnityEngine.Camera (engine not available here): a real perspective/orthographic projection from the camera's transform (position and rotation); nothing is drawn.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -100,6 +101,14 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+
+        /// <summary>Called by the frame loop before OnGUI: OnPreRender to the enabled scripts on each enabled camera's object, by depth.</summary>
+        internal static void PreRenderAll()
+        {
+            foreach (Camera cam in Host.SceneComponents<Camera>().FindAll(c => c.enabled).OrderBy(c => c.depth).ToArray())
+                foreach (Component c in cam.gameObject.m_Components.ToArray())
+                    if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Started && mb.m_EnableSent) Host.CallMessage(mb, "OnPreRender", Host.NoArg);
+        }
 
         internal bool InView(Vector3 world)
         {

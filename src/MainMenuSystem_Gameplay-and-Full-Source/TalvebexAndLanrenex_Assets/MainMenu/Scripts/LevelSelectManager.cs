@@ -145,7 +145,7 @@ public class LevelSelectManager : MonoBehaviour
 				}
 				else if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
 				{
-					characterSetupList[i].gameObject.SendMessage("open", 0);
+					characterSetupList[i].gameObject.SendMessage("open", (object)0);
 				}
 			}
 			else

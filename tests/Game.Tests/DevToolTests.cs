@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// J19: the developer tools.
+[Collection("Host")]
+public class DevToolTests
+{
+	[Fact]
+	public void DebugPanelSlowsTimeAndUnlocksTheNextCharacter()
+	{
+		Host.Reset();
+		MenuScenes.Register();
+		Host.LoadScene("LevelSelect");
+		Host.Frames(5);
+		Host.SetKey(KeyCode.BackQuote, true); Host.Frame(); Host.SetKey(KeyCode.BackQuote, false);
+		Host.ClickGUI("Slow Mo Off"); Host.Frames(2);
+		Assert.Equal(0.25f, Time.timeScale);
+		Assert.Contains("Button \"Slow Mo On\"", Host.GUIRecord);
+		Host.ClickGUI("unlock"); Host.Frames(120);
+		Assert.Equal(1, PlayerPrefs.GetInt("unlockCharacter"));
+		Assert.Equal(1, PlayerPrefs.GetInt("tutorialPlayed"));
+		Host.ClickGUI("Slow Mo On"); Host.Frame();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void UnlockEditorSavesAndLoadsItsSettings()
+	{
+		Host.Reset();
+		unlockBehaviour editor = null;
+		Host.Build(() => editor = GimmickScenes.Obj("unlock").AddComponent<unlockBehaviour>());
+		Host.Frame();
+		Host.SetGUIValue("enemy factor", 1.5f);
+		Host.SetGUIValue("stage reached", 7f);
+		Host.Frame();
+		Host.ClickGUI("save settings"); Host.Frame();
+		Assert.Equal(1.5f, PlayerPrefs.GetFloat("enemyFactor"), 3);
+		Assert.Equal(7, PlayerPrefs.GetInt("stageReached"));
+		Host.ClickGUI("default settings"); Host.Frame();
+		Assert.Equal(0, editor.stageReached);
+		Host.ClickGUI("load settings"); Host.Frame();
+		Assert.Equal(7, editor.stageReached);
+		Assert.Equal(1.5f, editor.enemyFactor, 3);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static string DataFile(string name, [CallerFilePath] string here = "") { return Path.Combine(Path.GetDirectoryName(here), "Data", name); }
+
+	[Fact]
+	public void StatsViewerReadsAPlayLogAndDrawsItsGraph()
+	{
+		Host.Reset();
+		string dir = Directory.CreateTempSubdirectory("playlogs").FullName, old = Environment.CurrentDirectory;
+		File.Copy(DataFile("level1.txt"), Path.Combine(dir, "level1.txt"));
+		statsBehaviour stats = null;
+		try
+		{
+			Environment.CurrentDirectory = dir;
+			Host.Build(() => stats = GimmickScenes.StatsBoard());
+			Host.Frame();
+		}
+		finally { Environment.CurrentDirectory = old; Directory.Delete(dir, true); }
+		Assert.Equal("level1", stats.titleText.text);
+		Assert.Equal("2013-05-01 10:00", stats.dateText.text);
+		LineRenderer counter = stats.statLine[0], score = stats.statLine[3];
+		Assert.Equal(3, counter.positionCount);
+		Assert.Equal(new Vector3(30f, 40f * 100f / 60f, 0f), counter.GetPosition(2));
+		Assert.Equal(100f, score.GetPosition(2).y, 3);
+		Assert.Equal("0:30", stats.clearTimeText.text);
+		Assert.Equal(3, stats.verticalLine.particleCount);	// waves 1 and 2 begin, the clear time
+		Assert.Equal("weapon_blaster_icon", stats.iconPrimary[0].material.GetTexture("_MainTex").name);
+		Assert.Contains("Button \"2013-05-01 10:00\"", Host.GUIRecord);
+		Assert.Empty(Host.Exceptions);
+	}
+}

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using UnityEngine;
+using XInputDotNetPure;
+using Xunit;
+
+[Collection("Host")]
+public class MenuTests
+{
+	[Fact]
+	public void MenuHighlightMovesDownOnTheKeyboardAndOnAPadAndAdvanceRunsTheItem()
+	{
+		Drive.Boot("MainMenu");
+		Drive.Press(KeyCode.Return);	// title, on the keyboard
+		Assert.Equal("campaign", Drive.Highlighted("menuManager/main"));
+		Drive.Press(KeyCode.DownArrow);
+		Assert.Equal("options", Drive.Highlighted("menuManager/main"));
+		Drive.Press(KeyCode.Return);
+		Assert.True(Drive.Active("menuManager/options"));
+		Assert.False(Drive.Active("menuManager/main"));
+
+		Drive.Boot("MainMenu");
+		Drive.Pad(0, Drive.A);			// title, on a pad: the menus follow that pad only
+		Assert.Equal(inputType.joypadX0, GameManager.Script().getPlayerInput(0));
+		Drive.Pad(0, Drive.Down);
+		Drive.Press(KeyCode.DownArrow);
+		Assert.Equal("options", Drive.Highlighted("menuManager/main"));
+		Drive.Pad(0, Drive.A);
+		Assert.True(Drive.Active("menuManager/options"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	class Poller : MonoBehaviour
+	{
+		public bool keyboard = true;
+		public List<inputType> seen = new List<inputType>();
+		void Update() { seen.Add(InputManager.PollForInput(keyboard)); }
+	}
+
+	[Fact]
+	public void PollForInputReturnsTheDeviceThatPressedAButtonAndNoneWhenNothingDid()
+	{
+		Host.Reset();
+		Poller poller = new GameObject("poller").AddComponent<Poller>();
+		Host.Frame();
+		Drive.Press(KeyCode.Return, 1);
+		Drive.Pad(1, Drive.A, 1);
+		Drive.Press(KeyCode.Joystick3Button2, 1);
+		poller.keyboard = false;
+		Drive.Press(KeyCode.Return, 1);
+
+		Assert.Equal(new[] { inputType.none, inputType.keyboard, inputType.none, inputType.joypadX1, inputType.none,
+			inputType.joypad2, inputType.none, inputType.none, inputType.none }, poller.seen);
+	}
+
+	[Fact]
+	public void OptionsApplyKeepsAChangeBackDiscardsOneAndDefaultsResetSettingsAndVolumes()
+	{
+		Drive.Boot("MainMenu");
+		Drive.Press(KeyCode.Return);
+		Drive.Click("menuManager/main/options");
+		Drive.Click("menuManager/options/fullscreen/value/arrowRight");
+		Drive.Click("menuManager/options/apply");
+		Drive.Click("menuManager/options/quality/value/arrowLeft");
+		Drive.Press(KeyCode.Escape);	// back: the quality change is dropped
+		Assert.True(Drive.Active("menuManager/main"));
+		Assert.Equal(1, PlayerPrefs.GetInt("settingFullscreen"));
+		Assert.False(Screen.fullScreen);
+		Assert.False(PlayerPrefs.HasKey("settingQuality"));
+
+		Drive.Press(KeyCode.Return);
+		Assert.Equal("windowed", Drive.Find<TextMesh>("menuManager/options/fullscreen/value").text);
+		Assert.Equal("Fantastic", Drive.Find<TextMesh>("menuManager/options/quality/value").text);
+		Drive.Click("menuManager/options/music/volume");
+		Drive.Click("menuManager/options/defaults");
+
+		Assert.Equal(0, PlayerPrefs.GetInt("settingFullscreen"));
+		Assert.True(Screen.fullScreen);
+		Assert.Equal("fullscreen", Drive.Find<TextMesh>("menuManager/options/fullscreen/value").text);
+		Assert.Equal(0.75f, PlayerPrefs.GetFloat("volumeMusic"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void CampaignAsksAboutTheTutorialFirstThenGoesStraightToLevelSelect()
+	{
+		Drive.Boot("MainMenu");
+		Drive.Press(KeyCode.Return);
+		Drive.Press(KeyCode.Return);
+		Assert.True(Drive.Active("menuManager/tutorialPrompt"));
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+
+		PlayerPrefs.SetInt("tutorialPlayed", 1);
+		Drive.Press(KeyCode.Escape);
+		Drive.Press(KeyCode.Return);
+		Assert.Equal("LevelSelect", Application.loadedLevelName);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void QuitGoesThroughTheDemoQuitScreen()
+	{
+		Drive.Boot("MainMenu");
+		Drive.Press(KeyCode.Return);
+		Drive.Click("menuManager/main/quit");
+		Assert.Equal("demoQuit", Application.loadedLevelName);
+		Drive.Press(KeyCode.Return);
+		Assert.True(Host.QuitRequested);
+	}
+}
