@@ -49,6 +49,7 @@ public static class GameReport
 			Print("scene " + Application.loadedLevelName + " (" + Application.loadedLevel + ")");
 			s_texts.Clear();
 			s_highlights.Clear();
+			if (Time.timeSinceLevelLoad == 0f) return;	// built at the end of this frame: its scripts start next frame
 		}
 		bool stage = GameObject.Find("LevelManager") != null;
 		if (!stage) Texts();

@@ -12,6 +12,8 @@ public static class Prefabs
 	// 11 floor, 13 items, 14 disabled bullet catchers, 16 enemy bullet catchers, 18 player bullet catchers.
 	public const int LayerPlayer = 8, LayerWall = 9, LayerBlock = 10, LayerFloor = 11, LayerItem = 13;
 	public const int LayerCatcherOff = 14, LayerCatcherEnemy = 16, LayerCatcherPlayer = 18;
+	// 12: enemy bodies (the micro-missiles' and the bomb explosion's OverlapSphere masks: 12 and 20)
+	public const int LayerEnemy = 12;
 
 	/* === Building blocks ============================================== */
 
@@ -116,6 +118,7 @@ public static class Prefabs
 	}
 
 	public static Transform Assault() { return Weapon("weapon_assault"); }
+
 	public static Transform Stream() { return Weapon("weapon_stream", fireType.emitter, true, g => { g.fuelRate = 1.5f; }); }
 
 	/* === The avatar (cactus_behaviour) ================================ */
@@ -246,6 +249,7 @@ public static class Prefabs
 	public static T EnemyBase<T>(GameObject go, indicatorTypes indicator, float radius = 0.3f, float height = 0.6f) where T : enemyBaseBehaviour
 	{
 		go.tag = "enemy";
+		go.layer = LayerEnemy;
 		go.AddComponent<Animation>();
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		body.useGravity = false;
@@ -443,6 +447,7 @@ public static class Prefabs
 			go.tag = "option";
 			Rigidbody body = go.AddComponent<Rigidbody>();
 			body.useGravity = false;
+			go.AddComponent<SphereCollider>().radius = 0.25f;
 			optionBehaviour opt = go.AddComponent<optionBehaviour>();
 			opt.bodyMesh = MeshChild("option_mesh", go.transform).transform;
 			GameObject model = Obj("option_model", go.transform);
@@ -458,6 +463,10 @@ public static class Prefabs
 			collide.m_reactions = new HitReact[0];
 			fire.AddComponent<bullet_id_behaviour>();
 			opt.fireParticles = fire.transform;
+			GameObject light = Obj("fireLight", go.transform);
+			opt.m_fireLight = light.AddComponent<Animation>();
+			opt.weaponSound = go.AddComponent<AudioSource>();
+			opt.weaponSound.clip = Clip("optionFire");
 			return go;
 		});
 	}

@@ -229,10 +229,25 @@ public static class StageScene
 		return Prefabs.Obj(name, parent).AddComponent<UILabel>();
 	}
 
-	static menuBehaviour Menu(GameObject go)
+	// A HUD menu item (NGUI label with a collider for the mouse)
+	static selectMenu MenuItem(Transform parent, string text, float y, menuFunctionType function, Transform target)
+	{
+		UILabel label = Label(text, parent);
+		label.text = text;
+		label.transform.localPosition = new Vector3(0f, y, 0f);
+		label.gameObject.AddComponent<BoxCollider>().size = new Vector3(2.5f, 0.6f, 0.2f);
+		selectMenu item = label.gameObject.AddComponent<selectMenu>();
+		item.m_function = function;
+		item.m_target = target;
+		return item;
+	}
+
+	static menuBehaviour Menu(GameObject go, params selectMenu[] items)
 	{
 		menuBehaviour menu = go.AddComponent<menuBehaviour>();
-		menu.menuItems = new selectMenu[0];
+		menu.menuItems = items;
+		menu.m_colorSelected = new Color[] { Color.white, Color.white, Color.white };
+		menu.m_colorUnselected = new Color[] { Color.grey, Color.grey, Color.grey };
 		menu.m_audioSource = go.AddComponent<AudioSource>();
 		menu.m_audioSelect = Prefabs.Clip("menu_select");
 		menu.m_audioAdvance = Prefabs.Clip("menu_advance");
@@ -306,14 +321,14 @@ public static class StageScene
 		// stage clear
 		GameObject clear = Prefabs.Obj("stageClear", ui);
 		clear.AddComponent<Animation>();
-		Menu(clear);
 		h.m_stageClearNode = clear.transform;
 		h.scoreNumber = Label("scoreNumber", clear.transform);
 		h.scoreTimeNumber = Label("scoreTimeNumber", clear.transform);
 		h.scoreSeperate = new UILabel[] { Label("names", clear.transform), Label("scores", clear.transform), Label("chains", clear.transform), Label("kills", clear.transform), Label("deaths", clear.transform) };
 		h.m_stageClearIcons = new Transform[] { Prefabs.Obj("iconScore", clear.transform).transform, Prefabs.Obj("iconChain", clear.transform).transform };
 		h.m_stageClearNext = Label("next", clear.transform);
-		h.m_stageClearLevelSelect = new GameObject[] { Prefabs.Obj("levelSelectButton", clear.transform) };
+		selectMenu clearLevelSelect = MenuItem(clear.transform, "level select", -1f, menuFunctionType.levelSelect, null);
+		h.m_stageClearLevelSelect = new GameObject[] { clearLevelSelect.gameObject };
 		h.m_stageClearStats = Prefabs.Obj("stats", clear.transform).transform;
 		GameObject rankHolder = Prefabs.Obj("rankHolder", clear.transform);
 		h.m_stageClearRankHolder = rankHolder;
@@ -324,21 +339,24 @@ public static class StageScene
 		best.AddComponent<Animation>();
 		h.m_stageClearHighscoreHolder = best;
 		h.m_stageClearHighscoreNumber = Label("highscoreNumber", best.transform);
+		Menu(clear, h.m_stageClearNext.gameObject.AddComponent<selectMenu>(), clearLevelSelect).menuItems[0].m_function = menuFunctionType.nextLevel;
+		h.m_stageClearNext.gameObject.AddComponent<BoxCollider>().size = new Vector3(2.5f, 0.6f, 0.2f);
 		clear.SetActive(false);
 
 		// time out
 		GameObject timeOut = Prefabs.Obj("timeOut", ui);
 		timeOut.AddComponent<Animation>();
-		Menu(timeOut);
+		Menu(timeOut, MenuItem(timeOut.transform, "retry", 0f, menuFunctionType.restartLevel, null), MenuItem(timeOut.transform, "level select", -1f, menuFunctionType.levelSelect, null));
 		h.timeOutNode = timeOut.transform;
 		timeOut.SetActive(false);
 
 		// pause
 		GameObject pause = Prefabs.Obj("pause", ui);
-		Menu(pause);
+		selectMenu quit = MenuItem(pause.transform, "quit", -1f, menuFunctionType.mainMenu, null);
+		Menu(pause, MenuItem(pause.transform, "resume", 0f, menuFunctionType.pauseResume, hud.transform), quit);
 		h.pauseNode = pause.transform;
 		h.pauseBackground = Prefabs.Obj("pauseBackground", pause.transform).AddComponent<GUITexture>();
-		h.m_pausePlayerOneOptions = new GameObject[] { Prefabs.Obj("quitOption", pause.transform) };
+		h.m_pausePlayerOneOptions = new GameObject[] { quit.gameObject };
 		pause.SetActive(false);
 
 		// dialogue box

@@ -25,7 +25,7 @@ public class StartTests
 			Host.Frame();
 			if (scenes[scenes.Count - 1] != Application.loadedLevelName) scenes.Add(Application.loadedLevelName);
 			HUDBehaviour hud = StageScene.HudScript();
-			if (hud == null) return true;
+			if (hud == null || hud.scoreCounter.text == "") return true;
 			if (scoreOnEntry == null) scoreOnEntry = hud.scoreCounter.text;
 			return hud.scoreCounter.text == "0";
 		});

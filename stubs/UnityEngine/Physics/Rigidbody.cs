@@ -111,7 +111,7 @@ namespace UnityEngine
             Vector3 move = v * dt;
             if (move.y < 0f)
             {
-                // Rest on the first non-trigger collider beneath the body's lowest point.
+                // Rest on the first non-trigger collider beneath the body's lowest point (a body without colliders meets nothing).
                 List<Collider> own = OwnColliders(colliders);
                 Vector3 centre = transform.position;
                 float foot = centre.y;
@@ -125,7 +125,7 @@ namespace UnityEngine
                 }
                 Vector3 origin = new Vector3(centre.x + move.x, centre.y, centre.z + move.z);
                 float reach = centre.y - foot - move.y + 1e-4f;
-                if (Physics.Cast(origin, Vector3.down, reach, 0f, -1, out RaycastHit hit,
+                if (any && Physics.Cast(origin, Vector3.down, reach, 0f, -1, out RaycastHit hit,
                         c => c.isTrigger || own.Contains(c) || c.attachedRigidbody == this || own.Exists(o => Physics.Ignored(o, c))))
                 {
                     float newFoot = foot + move.y;
