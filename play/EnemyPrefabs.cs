@@ -254,7 +254,7 @@ public static class EnemyPrefabs
 	// The Embryo (bossEggBehaviour): chases and fires barrages, spins with ring patterns, launches missiles, thumps
 	// a player next to it; three phases twice over, then dies and opens the push-away zone. Its art's clips hold
 	// their last frame (ClampForever): the script reads their time reaching their length.
-	public static Transform Egg(string name = "bossEgg")
+	public static Transform Egg(int hitPoints = 60, string name = "bossEgg")
 	{
 		Transform lockdown = Prefabs.Effect("lockdown"), missile = Missile("bossMissile"), burst = Prefabs.Effect("spawnBurst"), bossName = Prefabs.Effect("bossName");
 		return Asset(() => {
@@ -291,7 +291,7 @@ public static class EnemyPrefabs
 			egg.bulletPatterns = new bulletPatternType[] { Pattern(0.3f, 2, 10f, 12, 3f), Pattern(0.2f, 3, -15f, 8, 4f) };
 			egg.bulletPatterns2 = new bulletPatternType[] { Pattern(0.2f, 3, 12f, 16, 4f) };
 			egg.missileBulletPatterns = new bulletPatternType[] { Pattern(0.4f, 2, 20f, 6, 3f) };
-			egg.hitPoints = 60;
+			egg.hitPoints = hitPoints;
 			egg.enemyPoints = 5000;
 			egg.dropCount = 2;
 			egg.DamageThreshold = 20;

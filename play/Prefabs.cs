@@ -433,6 +433,13 @@ public static class Prefabs
 			GameObject glow = Obj("glow", go.transform);
 			volt.glow = glow.AddComponent<Light>();
 			volt.m_timeExpireTexture = Texture("battery_expire");
+			if (timePickup)
+			{
+				// the battery's ring projected on the floor (timeProjectorScript), shrinking onto it
+				GameObject ring = Obj("timeProjector", go.transform);
+				ring.AddComponent<Projector>().material = new Material { name = "timeProjector" };
+				ring.AddComponent<timeProjectorScript>();
+			}
 			return go;
 		});
 	}

@@ -34,7 +34,7 @@ public static class WeaponPrefabs
 	public static Transform Spreadshot(Action<gun_behaviour> configure = null)
 	{
 		return Prefabs.Weapon("weapon_spreadshot", fireType.spreadshot, false, g => {
-			g.fireCount = 3;
+			g.fireCount = 5;
 			g.fireRate = 0.25f;
 			g.muzzleType = 3;
 			if (configure != null) configure(g);
@@ -56,13 +56,15 @@ public static class WeaponPrefabs
 	public static Transform Homing()
 	{
 		return Prefabs.Weapon("weapon_homing", fireType.emitter, false, g => {
-			g.fireParticles.particleEmitter.minEnergy = g.fireParticles.particleEmitter.maxEnergy = 1.2f;
+			ParticleEmitter e = g.fireParticles.particleEmitter;
+			e.localVelocity = new Vector3(0f, 0f, 8f);
+			e.minEnergy = e.maxEnergy = 0.7f;
 			g.fireParticles.gameObject.AddComponent<bullet_seek>().bulletSpeed = 15f;
 		});
 	}
 
-	// A grenade launcher (usePhysics: thrown grenade; else a mine laid on the floor). usesFuel: a secondary weapon,
-	// the payload from the fuel left; else setFireForce/setTrailWidth.
+	// A grenade launcher (usePhysics: a thrown grenade; else a mine laid on the floor that bursts, a little above it, when
+	// an enemy walks up). usesFuel: a secondary weapon, the payload from the fuel left; else setFireForce/setTrailWidth.
 	public static Transform Grenade(bool usePhysics = true, bool usesFuel = false)
 	{
 		Transform grenade = GrenadeProjectile(usePhysics);
@@ -77,7 +79,7 @@ public static class WeaponPrefabs
 		});
 	}
 
-	public static Transform GrenadeProjectile(bool usePhysics)
+	static Transform GrenadeProjectile(bool usePhysics)
 	{
 		return Host.Prefab(() => {
 			GameObject go = Prefabs.Obj(usePhysics ? "grenade" : "mine");
@@ -96,6 +98,7 @@ public static class WeaponPrefabs
 			gb.armDelay = usePhysics ? 0.2f : 0.5f;
 			gb.armedFuse = 0.3f;
 			gb.flatExplosion = !usePhysics;
+			gb.explosionHeight = usePhysics ? 0f : 0.25f;
 			return go;
 		}).transform;
 	}
@@ -202,7 +205,8 @@ public static class WeaponPrefabs
 			go.AddComponent<AudioSource>().clip = Prefabs.Clip("missile_fly");
 			microMissileScript m = go.AddComponent<microMissileScript>();
 			m.m_hitLayers = HitLayers | (1 << Prefabs.LayerEnemy);
-			m.m_speed = 6f;
+			m.m_speed = 5f;
+			m.m_turnSpeed = 10f;
 			return go;
 		}).transform;
 		Transform flash = Prefabs.Effect("missileFlash");

@@ -46,4 +46,28 @@ public class StageTests
 		Assert.Equal("NEXT - TWO", hud.m_stageClearNext.text);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	[Fact]
+	public void ReplayingAnEarlierStageKeepsTheFurthestStageReached()
+	{
+		Host.Reset();
+		Transform keg = Prefabs.Keg();
+		StageScene.Register(new StageSetup {
+			waves = new[] { StageScene.Wave(1, 1f, 1, 1, StageScene.Enemies(keg, 1, 1, 1)) },
+			emitterPositions = new[] { new Vector3(0f, 0f, 6f) },
+			spawnMethod = spawnMethodType.instant,
+		});
+		StageScene.Players(new[] { inputType.key_and_joypad }, 0);
+		levelList levels = GameManager.Script().GetComponent<levelList>();
+		levels.m_mainLevels = new[] { levels.m_mainLevels[0], levels.m_mainLevels[1], new levelEntry { m_name = "Two", m_scene = "level2", m_type = levelType.normal },
+			new levelEntry { m_name = "Three", m_scene = "level3", m_type = levelType.normal }, new levelEntry { m_name = "Four", m_scene = "level4", m_type = levelType.normal } };
+		PlayerPrefs.SetInt("stageReached", 4);	// level 3 cleared before
+		Host.LoadScene(StageScene.NormalName);
+		Host.Frames(30);
+		GameObject.FindWithTag("enemy").SendMessage("Die");
+		Host.Frames(30);
+		Assert.True(PlayerPrefs.HasKey("level1Score0"));	// cleared
+		Assert.Equal(4, PlayerPrefs.GetInt("stageReached"));
+		Assert.Empty(Host.Exceptions);
+	}
 }

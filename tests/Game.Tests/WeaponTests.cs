@@ -2,17 +2,16 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-// J8 (weapons) and J7's knockdown: each fire type of gun_behaviour, built as its prefab (play/WeaponPrefabs.cs), fires
-// at one enemy on a stage (play/StageScene.cs) and kills it with the kill and its points credited to the shooter.
+// J8 and J7's knockdown: each fire type of gun_behaviour, built as its prefab holds it (play/WeaponPrefabs.cs), in the
+// hand of the keyboard player on a stage made as the start builds one (play/StageScene.cs), fires at a keg and kills
+// it with the kill and its points credited to the shooter (bullet_id_behaviour); then the rules they rest on: a rank
+// up changes the weapon, and a knocked-down avatar mashes back up with a shockwave that pushes or stuns enemies.
+// The plain emitter's kill is in StageTests, the cannonball's (spawn) in CombatTests.
 [Collection("Host")]
 public class WeaponTests
 {
-	readonly ITestOutputHelper m_out;
-	public WeaponTests(ITestOutputHelper output) { m_out = output; }
-
-	// A stage without waves, the keyboard player holding this weapon, started and ready
+	// A stage without waves, the keyboard player holding the weapon made by weapon, started and ready
 	static cactus_behaviour Stage(Func<Transform> weapon)
 	{
 		Host.Reset();
@@ -30,70 +29,128 @@ public class WeaponTests
 		return ((playerStatsType[])f.GetValue(StageScene.Level()))[player];
 	}
 
-	// Holds fire at the enemy (aimed at aim + the enemy's position) until it dies or frames run out
-	static int FireAt(GameObject enemy, int frames, Vector3 aim = default(Vector3))
+	static Transform Weapon(string kind)
 	{
-		int i = 0;
-		for (; i < frames && enemy.activeInHierarchy; i++)
+		switch (kind)
 		{
-			StageScene.AimAt(enemy.transform.position + aim);
+			case "scattershot": return WeaponPrefabs.Scattershot();
+			case "spreadshot": return WeaponPrefabs.Spreadshot();
+			case "carbine": return WeaponPrefabs.Carbine();
+			case "grenade": return WeaponPrefabs.Grenade(true);
+			case "mine": return WeaponPrefabs.Grenade(false, true);
+			case "rocket": return WeaponPrefabs.Rocket();
+			case "laser": return WeaponPrefabs.Laser();
+			default: return WeaponPrefabs.MicroMissiles();
+		}
+	}
+
+	static void Press()
+	{
+		StageScene.Fire(true);
+		Host.Frame();
+		StageScene.Fire(false);
+		Host.Frames(3);
+	}
+
+	// A walking keg (4 hit points, 100 points) ahead of the player, who holds fire aimed at it (the mine: laid at
+	// the player's feet, it bursts when the keg walks up)
+	[Theory]
+	[InlineData("scattershot", 1.6f)]
+	[InlineData("spreadshot", 3.5f)]
+	[InlineData("carbine", 3.5f)]
+	[InlineData("grenade", 3.5f)]
+	[InlineData("mine", 3.5f)]
+	[InlineData("rocket", 3.5f)]
+	[InlineData("laser", 3.5f)]
+	[InlineData("microMissile", 3.5f)]
+	public void EachFireTypeKillsAnEnemyCreditedToTheShooter(string kind, float distance)
+	{
+		cactus_behaviour player = Stage(() => Weapon(kind));
+		GameObject keg = StageScene.PlaceEnemy(Prefabs.Keg(configure: k => k.m_hitPoints = 4), player.transform.position + new Vector3(0f, 0f, distance));
+		for (int i = 0; i < 400 && keg.activeInHierarchy; i++)
+		{
+			StageScene.AimAt(keg.transform.position);
 			StageScene.Fire(true);
 			Host.Frame();
 		}
 		StageScene.Fire(false);
-		return i;
+		Host.Frames(30);
+		Assert.False(keg.activeInHierarchy);
+		Assert.Equal(1, Stats(0).kills);
+		Assert.Equal(100, Stats(0).score);
+		Assert.Empty(Host.Exceptions);
 	}
 
-	[Theory]
-	[InlineData("scatter")]
-	[InlineData("spread")]
-	[InlineData("carbine")]
-	[InlineData("homing")]
-	[InlineData("grenade")]
-	[InlineData("mine")]
-	[InlineData("cannon")]
-	[InlineData("rocket")]
-	[InlineData("laser")]
-	[InlineData("missile")]
-	public void Explore(string kind)
+	// Homing bullets (bullet_seek) fired straight ahead pass a keg standing 1.2 m to the side (a plain stream misses it)
+	// and turn into it
+	[Fact]
+	public void HomingBulletsTurnIntoAnEnemyBesideTheAim()
 	{
-		Func<Transform> w = () => kind == "scatter" ? WeaponPrefabs.Scattershot() : kind == "spread" ? WeaponPrefabs.Spreadshot() : kind == "carbine" ? WeaponPrefabs.Carbine()
-			: kind == "homing" ? WeaponPrefabs.Homing() : kind == "grenade" ? WeaponPrefabs.Grenade(true) : kind == "mine" ? WeaponPrefabs.Grenade(false, true)
-			: kind == "cannon" ? WeaponPrefabs.Cannon() : kind == "rocket" ? WeaponPrefabs.Rocket() : kind == "laser" ? WeaponPrefabs.Laser() : WeaponPrefabs.MicroMissiles();
-		cactus_behaviour player = Stage(w);
-		m_out.WriteLine("player at " + player.transform.position);
-		GameObject enemy = StageScene.PlaceEnemy(Prefabs.Keg(), player.transform.position + new Vector3(0f, 0f, kind == "scatter" ? 1.6f : 3.5f));
-		Host.Frame();
-		int frames = FireAt(enemy, 600);
-		Host.Frames(30);
-		m_out.WriteLine(kind + ": frames " + frames + " alive " + enemy.activeInHierarchy + " kills " + Stats(0).kills + " score " + Stats(0).score + " hp " + player.hitPoints);
-		foreach (Exception e in Host.Exceptions) m_out.WriteLine(e.ToString());
-		Assert.False(enemy.activeInHierarchy);
+		cactus_behaviour player = Stage(WeaponPrefabs.Homing);
+		GameObject keg = StageScene.PlaceEnemy(Prefabs.Keg(configure: k => k.m_moveSpeed = 0f), player.transform.position + new Vector3(1.2f, 0f, 4f));
+		StageScene.AimAt(player.transform.position + new Vector3(0f, 0f, 6f));
+		StageScene.Fire(true);
+		for (int i = 0; i < 300 && keg.activeInHierarchy; i++) Host.Frame();
+		StageScene.Fire(false);
+		Assert.False(keg.activeInHierarchy);
 		Assert.Equal(1, Stats(0).kills);
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// Volts collected up to rank 1 (cactus_behaviour.rankEvaluate -> gun_behaviour.setRankUpgrade): the spreadshot's
+	// fireCount upgrade (3, 5, 7, 9) makes its next shot 5 bullets instead of 3
+	[Fact]
+	public void RankUpFromCollectedVoltsUpgradesTheWeapon()
+	{
+		cactus_behaviour player = Stage(() => WeaponPrefabs.Spreadshot(g => g.rankUpgrades = new[] { WeaponPrefabs.Upgrade(upgradeTypes.fireCount, 3f, 5f, 7f, 9f) }));
+		ParticleEmitter bullets = player.GetComponentInChildren<gun_behaviour>().fireParticles.particleEmitter;
+		StageScene.AimAt(player.transform.position + new Vector3(0f, 0f, 4f));
+		Host.Frames(10);
+		Press();
+		Assert.Equal(3, bullets.particleCount);
+		Host.Frames(120);
+
+		((itemSpawnBehaviour)GameObject.Find("itemManager").GetComponent(typeof(itemSpawnBehaviour))).spawnItem(player.transform.position + new Vector3(0f, 0f, 1f), 12);
+		Host.Frames(240);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("volt"));
+		Assert.Equal(1, player.getRankLevel());
+		Press();
+		Assert.Equal(5, bullets.particleCount);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Knocked down (health below 0) the avatar stays down until its player mashes fire; it stands with full health
+	// and its resurrect shockwave (shockwaveBehaviour) pushes (function 0) or stuns (function 1: the lockdown effect)
+	// a keg standing near
 	[Theory]
 	[InlineData(0)]
 	[InlineData(1)]
-	public void ExploreKnockdown(int function)
+	public void KnockedDownAvatarMashesBackUpAndItsShockwaveHitsANearbyEnemy(int function)
 	{
 		cactus_behaviour player = Stage(Prefabs.Assault);
+		player.resurrectShockwave.GetComponent<shockwaveBehaviour>().shockwaveFunction = function;
 		GameObject keg = StageScene.PlaceEnemy(Prefabs.Keg(configure: k => k.m_moveSpeed = 0f), player.transform.position + new Vector3(0f, 0f, 2.5f));
 		player.InflictDamage(6);
-		Host.Frames(2);
-		m_out.WriteLine("hp " + player.hitPoints + " deaths " + Stats(0).deaths + " targetable " + player.getCharacterTargetable());
+		Host.Frames(120);
+		Assert.Equal(1, Stats(0).deaths);
+		Assert.Equal((int)avatarState.knockdown, player.getCharacterState());
+		Assert.True(player.hitPoints < 0f);
+		Assert.Null(GameObject.Find("resurrectShockwave(Clone)"));
+
+		for (int i = 0; i < 6; i++) Press();
 		Host.Frames(90);
-		int presses = 0;
-		for (; presses < 40 && !player.getCharacterTargetable(); presses++)
+		Assert.Equal((int)avatarState.normal, player.getCharacterState());
+		Assert.Equal(5f, player.hitPoints);
+		if (function == 0)
 		{
-			StageScene.Fire(true); Host.Frame(); StageScene.Fire(false); Host.Frames(3);
-			m_out.WriteLine("press " + presses + " charge " + typeof(cactus_behaviour).GetField("resurrectCharge", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player) + " state " + player.getCharacterState() + " anim " + player.animation["resurrect"].time + " " + player.animation.IsPlaying("resurrect") + " inv " + typeof(cactus_behaviour).GetField("invincibleTime", BindingFlags.NonPublic | BindingFlags.Instance|BindingFlags.Public).GetValue(player));
-			var s = (shockwaveBehaviour)UnityEngine.Object.FindObjectOfType(typeof(shockwaveBehaviour));
-			if (s != null) { s.shockwaveFunction = function; m_out.WriteLine("shockwave at press " + presses + " keg z " + keg.transform.position.z); }
+			Assert.True(keg.transform.position.z - player.transform.position.z > 4f);
+			Assert.Null(GameObject.Find("lockdown(Clone)"));
 		}
-		for (int i = 0; i < 120; i++) { Host.Frame(); var s = (shockwaveBehaviour)UnityEngine.Object.FindObjectOfType(typeof(shockwaveBehaviour)); if (s != null) s.shockwaveFunction = function; if (i % 10 == 0) m_out.WriteLine(i + " keg z " + keg.transform.position.z + " lockdown " + (GameObject.Find("lockdown(Clone)") != null) + " targetable " + player.getCharacterTargetable() + " hp " + player.hitPoints); }
-		m_out.WriteLine("presses " + presses + " hp " + player.hitPoints);
-		foreach (Exception e in Host.Exceptions) m_out.WriteLine(e.ToString());
+		else
+		{
+			Assert.Equal(2.5f, keg.transform.position.z - player.transform.position.z, 2);
+			Assert.NotNull(GameObject.Find("lockdown(Clone)"));
+		}
+		Assert.Empty(Host.Exceptions);
 	}
 }

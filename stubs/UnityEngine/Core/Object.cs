@@ -46,7 +46,8 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 
-        // Components (or GameObjects) of that type on active scene objects (not prefabs, not destroyed).
+        // Components (or GameObjects) of that type on active scene objects (not prefabs, not destroyed). As in Unity,
+        // the array is made of the type asked for, so `FindObjectsOfType(typeof(Light)) as Light[]` works.
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> r = new List<Object>();
@@ -57,7 +58,10 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components)
                     if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
             }
-            return r.ToArray();
+            if (!typeof(Object).IsAssignableFrom(type)) return r.ToArray();
+            Object[] typed = (Object[])Array.CreateInstance(type, r.Count);
+            r.CopyTo(typed);
+            return typed;
         }
 
         internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o.m_Id = ++Host.s_NextId; return o; }

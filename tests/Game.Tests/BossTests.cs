@@ -1,0 +1,67 @@
+using UnityEngine;
+using Xunit;
+
+// J12: the bosses as their prefabs hold them (play/EnemyPrefabs.cs) on a stage made as the start builds one: the
+// Embryo spawned by its wave fights through its phases and its death ends the stage; the Queen's ball of wasps
+// reaches the player; the prototype queen keeps its wasps orbiting. (The Embryo's ownerless hit is in the waves
+// helper's tests.)
+[Collection("Host")]
+public class BossTests
+{
+	// Embryo: after its intro dialogue (advanced by fire presses) it attacks the player (barrage, thump); the player's
+	// fire takes it through its six phases (jumps between them, the boss bar falls), its death credits the shooter
+	// and, the wave's last enemy gone, the stage clears
+	[Fact]
+	public void EmbryoFightsThroughItsPhasesAndItsDeathClearsTheStage()
+	{
+		Host.Reset();
+		GameObject player = EnemyScene.Stage(EnemyPrefabs.Egg(2), new Vector3(0f, 0f, 3f), spawnMethodType.drop)[0];
+		GameObject egg = GameObject.FindWithTag("enemy");
+		bossEggBehaviour script = egg.GetComponent<bossEggBehaviour>();
+		HUDBehaviour hud = StageScene.HudScript();
+		GameObject catcher = script.bulletCatcher.gameObject;
+		bool hurt = false;
+		float bar = 0f;
+		for (int i = 0; i < 3600 && !hud.m_stageClearNode.gameObject.activeInHierarchy; i++)
+		{
+			StageScene.Fire(i % 20 < 2);	// dialogue lines advance on fire presses
+			if (i % 6 == 0 && catcher.layer == Prefabs.LayerCatcherEnemy)
+				EnemyScene.Shoot(player, egg.transform.position + new Vector3(-1.5f, 0.5f, 0f), egg.transform.position + new Vector3(0f, 0.5f, 0f));
+			Host.Frame();
+			hurt |= EnemyScene.Health(player) < 5f;
+			bar = Mathf.Max(bar, hud.enemyCounter.renderer.materials[0].GetTextureOffset("_MaskTex").x);
+		}
+		Assert.True(hurt);
+		Assert.True(bar > 0.5f);
+		Assert.True(hud.m_stageClearNode.gameObject.activeInHierarchy);
+		Assert.Equal(6, EnemyScene.Stats(0).kills);	// each phase's break is credited by damage share
+		Assert.True(EnemyScene.Stats(0).score >= 6 * 5000);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Queen: spawned by its wave, it balls up with its wasps, which reach the player
+	[Fact]
+	public void QueenBallOfWaspsReachesThePlayer()
+	{
+		Host.Reset();
+		GameObject player = EnemyScene.Stage(EnemyPrefabs.Queen(), new Vector3(0f, 0f, 4f), spawnMethodType.drop)[0];
+		Assert.True(EnemyScene.UntilHurt(player, 900));
+		Assert.NotEmpty(Object.FindObjectsOfType(typeof(waspBehaviour)));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Prototype queen: its wasps come in and keep circling it
+	[Fact]
+	public void PrototypeQueenKeepsItsWaspsOrbiting()
+	{
+		Host.Reset();
+		EnemyScene.Stage(Prefabs.Keg(), new Vector3(6f, 0f, 6f), spawnMethodType.drop);
+		GameObject queen = ((Transform)Object.Instantiate(EnemyPrefabs.QueenPrototype(3), new Vector3(0f, 0f, 3f), Quaternion.identity)).gameObject;
+		Host.Frames(600);
+		Object[] wasps = Object.FindObjectsOfType(typeof(waspBehaviour));
+		Assert.Equal(3, wasps.Length);
+		foreach (Object w in wasps)
+			Assert.True((((Component)w).transform.position - queen.transform.position).magnitude < 4.5f);
+		Assert.Empty(Host.Exceptions);
+	}
+}

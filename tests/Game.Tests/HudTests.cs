@@ -1,0 +1,67 @@
+using UnityEngine;
+using Xunit;
+
+// J14/J15: the HUD in a stage made with the stage kit: a chain of kills on the player's combo counter
+// (comboCountBehaviour), and a line queued on LevelManager's dialogue queue shown in the dialogue box, the avatar
+// talking, and the line's callback when the player moves on.
+[Collection("Host")]
+public class HudTests
+{
+	[Fact]
+	public void AChainOfKillsShowsOnTheComboCounter()
+	{
+		Host.Reset();
+		StageDrive.Stage();
+		Transform keg = StageDrive.Keg();
+		GameObject[] kegs = { StageScene.PlaceEnemy(keg, new Vector3(-2f, 0f, 6f)), StageScene.PlaceEnemy(keg, new Vector3(0f, 0f, 6.5f)), StageScene.PlaceEnemy(keg, new Vector3(2f, 0f, 6f)) };
+		comboCountBehaviour combo = StageScene.HudScript().node[0].comboCounter;
+		StageDrive.ShootDown(kegs[0]);
+		StageDrive.ShootDown(kegs[1]);
+		Assert.False(combo.m_comboHolder.activeSelf);	// two kills: no chain shown yet
+		StageDrive.ShootDown(kegs[2]);
+		Host.Frame();
+		Assert.True(combo.m_comboHolder.activeSelf);
+		Assert.Equal("3", combo.m_comboCount.text);
+		Assert.Equal("2x", combo.m_comboMulti.text);
+
+		Host.Frames(200);	// the chain time runs out: the ring empties
+		Assert.Equal(0f, combo.m_comboRing.GetComponent<UISprite>().fillAmount);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	public class Listener : MonoBehaviour
+	{
+		public object answer;
+		public void Answered(object value) { answer = value; }
+	}
+
+	[Fact]
+	public void AQueuedLineIsShownInTheDialogueBoxAndItsCallbackArrives()
+	{
+		Host.Reset();
+		StageDrive.Stage();
+		cactus_behaviour avatar = StageDrive.Avatar();
+		LevelManager level = StageScene.Level();
+		HUDBehaviour hud = StageScene.HudScript();
+		Listener listener = new GameObject("listener").AddComponent<Listener>();
+		float time = level.levelTime;
+		level.dialogueAdd("Stay sharp.", "Cactus", avatar.gameObject, -1f, 1, 2, listener.gameObject, "Answered", "ok");
+		Host.Frames(60);
+		Assert.True(hud.m_dialogueNode.activeSelf);
+		Assert.Equal("Stay sharp.", hud.m_dialogueText.text);
+		Assert.Equal("CACTUS", hud.m_dialogueTextName.text);
+		Assert.Equal(hud.m_dialogueColor[2], hud.m_dialogueTextName.color);
+		Assert.Equal((int)avatarState.dialogue, avatar.getCharacterState());
+		Assert.Equal(time, level.levelTime);	// the clock waits
+		Assert.Null(listener.answer);
+
+		StageScene.Fire(true);
+		Host.Frames(2);
+		StageScene.Fire(false);
+		Host.Frames(30);
+		Assert.Equal("ok", listener.answer);
+		Assert.False(hud.m_dialogueNode.activeSelf);
+		Assert.Equal((int)avatarState.normal, avatar.getCharacterState());
+		Assert.Empty(Host.Exceptions);
+	}
+}

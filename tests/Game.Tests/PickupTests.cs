@@ -1,0 +1,88 @@
+using UnityEngine;
+using Xunit;
+
+// J13: the items a kill drops (itemSpawnBehaviour) and what collecting them does: volts rank the avatar up
+// (VoltBehaviour), a battery adds time when time runs low, a powerup gives its effect (powerupBehaviour).
+[Collection("Host")]
+public class PickupTests
+{
+	[Fact]
+	public void VoltsDroppedByAKillRankTheAvatarUp()
+	{
+		Host.Reset();
+		StageDrive.Stage();
+		cactus_behaviour avatar = StageDrive.Avatar();
+		GameObject keg = StageScene.PlaceEnemy(StageDrive.Keg(drops: 10), new Vector3(0f, 0f, 3f));
+		StageDrive.ShootDown(keg);
+		Assert.Equal(10, GameObject.FindGameObjectsWithTag("volt").Length);
+		Assert.Equal(0, avatar.getRankLevel());
+
+		Host.Frames(60);
+		StageDrive.WalkTo(avatar.transform, keg.transform.position);
+		Host.Frames(60);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("volt"));
+		Assert.Equal(1, avatar.getRankLevel());
+		nodeType panel = StageScene.HudScript().node[0];
+		Assert.True(panel.meterRankBack.renderer.enabled);
+		Assert.Equal(2f * 0.333f, panel.meterLevel.renderer.material.GetTextureOffset("_MaskTex").x, 3);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ABatteryDropsWhenTimeRunsLowAndAddsTime()
+	{
+		Host.Reset();
+		StageDrive.Stage(levelTime: 30f);
+		cactus_behaviour avatar = StageDrive.Avatar();
+		GameObject keg = StageScene.PlaceEnemy(StageDrive.Keg(drops: 10), new Vector3(0f, 0f, 3f));
+		StageDrive.ShootDown(keg);
+		GameObject battery = GameObject.FindWithTag("time");
+		Assert.NotNull(battery);
+
+		LevelManager level = StageScene.Level();
+		Host.Frames(60);
+		float before = level.getTime();
+		StageDrive.WalkTo(avatar.transform, battery.transform.position);
+		Host.Frames(30);
+		Assert.True(battery.GetComponent<VoltBehaviour>().getActive());	// collected
+		Assert.True(level.getTime() > before + 5f, "time " + before + " -> " + level.getTime());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void APowerupDroppedByAKillGivesItsEffect()
+	{
+		Host.Reset();
+		StageDrive.Stage();
+		cactus_behaviour avatar = StageDrive.Avatar();
+		GameObject keg = StageScene.PlaceEnemy(StageDrive.Keg(drops: 30), new Vector3(0f, 0f, 3f));
+		StageDrive.ShootDown(keg);
+		GameObject powerup = GameObject.FindWithTag("powerup");
+		Assert.NotNull(powerup);
+		Assert.Null(GameObject.FindWithTag("time"));
+
+		Host.Frames(100);	// it opens
+		indicatorTypes kind = powerup.GetComponent<indicatorBehaviour>().indicatorType;
+		StageDrive.WalkTo(avatar.transform, powerup.transform.position);
+		Host.Frames(10);
+		Assert.True(powerup.GetComponent<powerupBehaviour>().getCollected());
+		Host.Frames(80);
+		switch (kind)
+		{
+			case indicatorTypes.powerupOption:	// firepower: two drones that fire with the avatar
+				Assert.Equal(2, GameObject.FindGameObjectsWithTag("option").Length);
+				break;
+			case indicatorTypes.powerupSpeed:	// speed: wings
+				Assert.True(avatar.getPowerupSpeed());
+				Assert.NotNull(avatar.GetComponentInChildren<wingBehaviour>());
+				break;
+			default:	// shutdown: the avatar is shielded
+				Assert.Equal(indicatorTypes.powerupLock, kind);
+				Assert.NotNull(GameObject.Find("powerupShutdown(Clone)"));
+				avatar.InflictDamage(1);
+				Assert.Equal((int)avatarState.normal, avatar.getCharacterState());
+				break;
+		}
+		Assert.Empty(Host.Exceptions);
+	}
+}
