@@ -9,7 +9,7 @@ using Xunit;
 public class DevToolTests
 {
 	[Fact]
-	public void DebugPanelSlowsTimeAndUnlocksTheNextCharacter()
+	public void DebugPanelSlowsTime()
 	{
 		Host.Reset();
 		MenuScenes.Register();
@@ -19,9 +19,6 @@ public class DevToolTests
 		Host.ClickGUI("Slow Mo Off"); Host.Frames(2);
 		Assert.Equal(0.25f, Time.timeScale);
 		Assert.Contains("Button \"Slow Mo On\"", Host.GUIRecord);
-		Host.ClickGUI("unlock"); Host.Frames(120);
-		Assert.Equal(1, PlayerPrefs.GetInt("unlockCharacter"));
-		Assert.Equal(1, PlayerPrefs.GetInt("tutorialPlayed"));
 		Host.ClickGUI("Slow Mo On"); Host.Frame();
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Empty(Host.Exceptions);

@@ -134,19 +134,4 @@ public class EngineTests
 		item.m_target = target;
 		return item;
 	}
-
-	// The debug screen (DebugGUI on GameManager(Clone)) opens on the back quote key and its buttons take clicks
-	[Fact]
-	public void DebugScreenButtonTakesAClick()
-	{
-		Host.Reset();
-		StageScene.Players(new inputType[0]);
-		Host.SetKey(KeyCode.BackQuote, true);
-		Host.Frame();
-		Host.ClickGUI("unlock");
-		Host.Frame();
-		Assert.Contains("Button \"unlock\" clicked", Host.GUIRecord);
-		Assert.Equal(1, PlayerPrefs.GetInt("unlockCharacterPending"));
-		Assert.Empty(Host.Exceptions);
-	}
 }

@@ -16,7 +16,7 @@ public class select3DLevels : MonoBehaviour
 
     public string levelToLoad;
 
-    public levelSelectText levelSelectScript;
+    public levelSelectTextTemp levelSelectScript;
 
     public string levelLocation;
 
