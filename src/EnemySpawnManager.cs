@@ -74,6 +74,7 @@ public class EnemySpawnManager : MonoBehaviour {
 			return;
 		m_currentWave -=1;
 		m_spawnWaves[m_currentWave].reset();
+		m_spawnEnabled = true;		// the repeated wave spawns again (the older tutorialManager relies on it)
 	}
 	
 	public virtual float GetBatteryFactor() {
