@@ -205,17 +205,16 @@ public static class StageScene
 		}
 	}
 
-	// "Main Camera Mover" (cameraMoverBehaviour) > moved camera (its stage start/clear animations) > "Main Camera Shake"
-	// > "Main Camera" (MainCamera, the audio listener with the low-pass filter)
+	// "Main Camera Mover" (cameraMoverBehaviour) > "Main Camera Shake" > "Main Camera" (MainCamera, the moved camera:
+	// its stage start/clear animations, the mover sets its camera's fov/orthographic; the audio listener with the low-pass filter)
 	static void Camera()
 	{
 		GameObject mover = Prefabs.Obj("Main Camera Mover");
 		cameraMoverBehaviour cmb = mover.AddComponent<cameraMoverBehaviour>();
-		GameObject moved = Prefabs.Obj("cameraMove", mover.transform);
-		moved.AddComponent<Animation>();
-		cmb.movedCamera = moved.transform;
-		GameObject shake = Prefabs.Obj("Main Camera Shake", moved.transform);
+		GameObject shake = Prefabs.Obj("Main Camera Shake", mover.transform);
 		GameObject cam = Prefabs.Obj("Main Camera", shake.transform, 0f, 9f, -6.5f);
+		cam.AddComponent<Animation>();
+		cmb.movedCamera = cam.transform;
 		cam.transform.localRotation = Quaternion.Euler(55f, 0f, 0f);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>().fieldOfView = 50f;

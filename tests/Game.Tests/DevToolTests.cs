@@ -73,4 +73,23 @@ public class DevToolTests
 		Assert.Contains("Button \"2013-05-01 10:00\"", Host.GUIRecord);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// DebugScript's panel in a dev scene: the stage with the prototype's cactus-tracking camera on "Main Camera"
+	[Fact]
+	public void DebugScriptClearsTheStageAndGoesToTheMenu()
+	{
+		Host.Reset();
+		MenuScenes.Register();
+		CameraCactusTrack track = null;
+		StageDrive.Stage(extra: level => {
+			track = GameObject.Find("Main Camera").AddComponent<CameraCactusTrack>();
+			GimmickScenes.Obj("debug").AddComponent<DebugScript>();
+		});
+		Host.ClickGUI("Stage Clear"); Host.Frames(90);
+		Assert.Equal((int)avatarState.stageClear, StageDrive.Avatar().getCharacterState());
+		Assert.Equal(1.5f, track.height);
+		Host.ClickGUI("Menu"); Host.Frames(2);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Empty(Host.Exceptions);
+	}
 }
