@@ -342,14 +342,17 @@ public static class EnemyPrefabs
 		});
 	}
 
-	// A vine (effectVineScript): grows out of the ground and hurts the players standing on it
+	// A vine (effectVineScript): grows out of the ground and hurts the players standing on it; its dissolve clip's
+	// event at the end calls Disable (back to the Queen's pool)
 	public static Transform Vine(string name = "effectVine")
 	{
 		return Asset(() => {
 			GameObject go = Prefabs.Obj(name);
 			go.AddComponent<Animation>();
 			Clip(go, "effect_vine_grow", 0.5f);
-			Clip(go, "effect_vine_disolve", 1f);
+			AnimationClip dissolve = new AnimationClip("effect_vine_disolve", 1f);
+			dissolve.AddEvent(new AnimationEvent { time = 1f, functionName = "Disable" });
+			go.animation.AddClip(dissolve, dissolve.name);
 			effectVineScript v = go.AddComponent<effectVineScript>();
 			v.m_meshAnimated = Prefabs.MeshChild("vineAnimated", go.transform);
 			v.m_meshStatic = Prefabs.MeshChild("vineStatic", go.transform);
@@ -378,8 +381,9 @@ public static class EnemyPrefabs
 			q.m_wasp = wasp;
 			q.m_waspCount = wasps;
 			q.m_projectileBurst = pod;
-			q.m_projectileArrayLeft = new Transform[] { Prefabs.Obj("podL0", go.transform, -0.5f, 0.5f, 0.3f).transform, Prefabs.Obj("podL1", go.transform, -0.6f, 0.5f, 0f).transform };
-			q.m_projectileArrayRight = new Transform[] { Prefabs.Obj("podR0", go.transform, 0.5f, 0.5f, 0.3f).transform, Prefabs.Obj("podR1", go.transform, 0.6f, 0.5f, 0f).transform };
+			// pod points on the ground: a pod's body and its ring fly half a unit above its transform
+			q.m_projectileArrayLeft = new Transform[] { Prefabs.Obj("podL0", go.transform, -0.5f, 0f, 0.3f).transform, Prefabs.Obj("podL1", go.transform, -0.6f, 0f, 0f).transform };
+			q.m_projectileArrayRight = new Transform[] { Prefabs.Obj("podR0", go.transform, 0.5f, 0f, 0.3f).transform, Prefabs.Obj("podR1", go.transform, 0.6f, 0f, 0f).transform };
 			q.m_12_vinePrefab = vine;
 			q.m_12_vinePoolCount = 8;
 			q.m_12_vineStartPoints = new Transform[] { Prefabs.Obj("vineStart", go.transform, 0f, 0f, 0.8f).transform };
@@ -406,8 +410,7 @@ public static class EnemyPrefabs
 	/* === Scene parts ================================================== */
 
 	// What the mortar and red-bomber levels hold besides the stage kit's emitters: the missile manager (tag
-	// missilemanager: targets and trails) and the red fire emitter (tag redfireparticles); and the red bullets
-	// (the mortar's blast) colliding with walls, floor and the players' catchers as the enemy bullets do.
+	// missilemanager: targets and trails) and the red fire emitter (tag redfireparticles).
 	public static void SceneParts(GameObject level)
 	{
 		GameObject manager = Prefabs.Obj("missileManager");
@@ -419,12 +422,5 @@ public static class EnemyPrefabs
 		GameObject red = Prefabs.Obj("redFireParticles");
 		red.tag = "redfireparticles";
 		Prefabs.Emitter(red);
-		GameObject redBullets = GameObject.Find("redBulletParticles");
-		if (redBullets.GetComponent<WorldParticleCollider>() == null)
-		{
-			WorldParticleCollider wpc = redBullets.AddComponent<WorldParticleCollider>();
-			wpc.collidesWith = (1 << Prefabs.LayerWall) | (1 << Prefabs.LayerFloor) | (1 << Prefabs.LayerCatcherPlayer);
-			wpc.sendCollisionMessage = true;
-		}
 	}
 }

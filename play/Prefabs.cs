@@ -520,14 +520,16 @@ public static class Prefabs
 		dp.muzzleFlashPrefab = Effect("enemyMuzzleFlash");
 
 		Emitter(Obj("shadowParticles"));
-		GameObject bullets = Obj("enemyBulletParticles");
-		Emitter(bullets);
-		WorldParticleCollider wpc = bullets.AddComponent<WorldParticleCollider>();
-		wpc.collidesWith = (1 << LayerWall) | (1 << LayerFloor) | (1 << LayerCatcherPlayer);
-		wpc.sendCollisionMessage = true;
-		Emitter(Obj("enemyBulletAccelParticles"));
+		// enemy bullets hit walls, the floor and the players' bullet catchers (Unity's WorldParticleCollider)
+		foreach (string name in new string[] { "enemyBulletParticles", "enemyBulletAccelParticles", "redBulletParticles" })
+		{
+			GameObject bullets = Obj(name);
+			Emitter(bullets);
+			WorldParticleCollider wpc = bullets.AddComponent<WorldParticleCollider>();
+			wpc.collidesWith = (1 << LayerWall) | (1 << LayerFloor) | (1 << LayerCatcherPlayer);
+			wpc.sendCollisionMessage = true;
+		}
 		Emitter(Obj("enemyBulletMuzzleFlash"));
-		Emitter(Obj("redBulletParticles"));
 		Emitter(Obj("laserParticles"));
 		Emitter(Obj("targetParticles"));
 		GameObject scorch = Obj("scorchParticles");

@@ -2,9 +2,9 @@ using UnityEngine;
 using Xunit;
 
 // J12: the bosses as their prefabs hold them (play/EnemyPrefabs.cs) on a stage made as the start builds one: the
-// Embryo spawned by its wave fights through its phases and its death ends the stage; the Queen's ball of wasps
-// reaches the player; the prototype queen keeps its wasps orbiting. (The Embryo's ownerless hit is in the waves
-// helper's tests.)
+// Embryo spawned by its wave fights through its phases and its death ends the stage; so does the Queen, through her
+// balls of wasps and her standing phases; the prototype queen keeps its wasps orbiting. (The Embryo's ownerless hit
+// is in the waves helper's tests.)
 [Collection("Host")]
 public class BossTests
 {
@@ -39,14 +39,40 @@ public class BossTests
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Queen: spawned by its wave, it balls up with its wasps, which reach the player
+	// Queen: spawned by her wave, she balls up with her wasps, which sting the player; each wasp the player's fire
+	// downs hurts her (the boss bar falls). Standing between balls she fires burst pods (their rings and bodies hit),
+	// then slashes a player next to her and grows vines toward him. The end of her third standing phase is her death:
+	// each standing phase's break is credited to the shooter and the stage clears.
 	[Fact]
-	public void QueenBallOfWaspsReachesThePlayer()
+	public void QueenFightsThroughHerBallsAndStandsAndHerDeathClearsTheStage()
 	{
 		Host.Reset();
-		GameObject player = EnemyScene.Stage(EnemyPrefabs.Queen(), new Vector3(0f, 0f, 4f), spawnMethodType.drop)[0];
-		Assert.True(EnemyScene.UntilHurt(player, 900));
-		Assert.NotEmpty(Object.FindObjectsOfType(typeof(waspBehaviour)));
+		GameObject player = EnemyScene.Stage(EnemyPrefabs.Queen(40), new Vector3(0f, 0f, 4f), spawnMethodType.drop)[0];
+		GameObject queen = ((Component)Object.FindObjectOfType(typeof(enemyBossQueenBehaviour))).gameObject;
+		HUDBehaviour hud = StageScene.HudScript();
+		bool[] hurtInPhase = new bool[6];
+		bool stung = false;
+		for (int i = 0; i < 4000 && !hud.m_stageClearNode.gameObject.activeInHierarchy; i++)
+		{
+			StageScene.Fire(i % 10 < 5);	// knocked down, the player mashes back up
+			if (stung && i % 4 == 0)
+			{
+				if (queen.CompareTag("enemy"))	// standing; balled up she is untagged and her wasps take the hits
+					EnemyScene.Shoot(player, queen.transform.position + new Vector3(-1.5f, 0.5f, 0f), queen.transform.position + new Vector3(0f, 0.5f, 0f));
+				else foreach (Object w in Object.FindObjectsOfType(typeof(waspBehaviour)))
+					EnemyScene.Shoot(player, ((Component)w).transform.position + new Vector3(-1f, 0f, 0f), ((Component)w).transform.position);
+			}
+			float health = EnemyScene.Health(player);
+			Host.Frame();
+			int phase = Mathf.Min(5, (int)(hud.enemyCounter.renderer.materials[0].GetTextureOffset("_MaskTex").x * 6f + 0.01f));	// the bar: 1/6 a phase
+			if (EnemyScene.Health(player) < health) hurtInPhase[phase] = stung = true;
+		}
+		Assert.True(hurtInPhase[0]);	// her ball's wasps
+		Assert.True(hurtInPhase[1]);	// burst pods
+		Assert.True(hurtInPhase[3]);	// her slash (or vines)
+		Assert.True(hud.m_stageClearNode.gameObject.activeInHierarchy);
+		Assert.Equal(3, EnemyScene.Stats(0).kills);
+		Assert.True(EnemyScene.Stats(0).score >= 3 * 8000);
 		Assert.Empty(Host.Exceptions);
 	}
 

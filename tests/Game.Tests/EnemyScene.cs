@@ -46,11 +46,12 @@ static class EnemyScene
 		return ((playerStatsType[])f.GetValue(StageScene.Level()))[player];
 	}
 
-	// One of the player's own bullets (its gun's emitter, with its bullet id) fired from `from` through `to`
+	// One of the player's own bullets (its gun's emitter, with its bullet id) fired from `from` through `to` (it lives
+	// 0.2 s: 5 units)
 	public static void Shoot(GameObject player, Vector3 from, Vector3 to)
 	{
 		ParticleEmitter fire = player.GetComponentInChildren<gun_behaviour>().fireParticles.particleEmitter;
-		fire.Emit(from, (to - from).normalized * 25f, 0.1f, 1f, Color.white);
+		fire.Emit(from, (to - from).normalized * 25f, 0.1f, 0.2f, Color.white);
 	}
 
 	// Shoots the enemy from beside it, at height y, until the player (index) is credited a kill or frames run out

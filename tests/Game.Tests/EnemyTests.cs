@@ -70,22 +70,21 @@ public class EnemyTests
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// dog: hops in range and launches a mortar shell; the missile manager aims it at the player and the shell's
-	// blast (red bullets) bursts where the player stands
+	// dog: hops in range and launches a mortar shell; the missile manager marks the player's spot (target particles)
+	// and drops the shell there. The player steps aside: the blast's red bullets spread into him and hurt him. (Right
+	// under the blast they would start inside his bullet catcher and not hit.)
 	[Fact]
-	public void DogMortarShellLandsOnThePlayer()
+	public void DogMortarBlastHurtsThePlayerBesideIt()
 	{
 		Host.Reset();
 		GameObject player = EnemyScene.Stage(EnemyPrefabs.Dog(), new Vector3(0f, 0f, 4f), spawnMethodType.drop)[0];
-		ParticleEmitter blast = GameObject.Find("redBulletParticles").particleEmitter;
-		bool landed = false;
-		for (int i = 0; i < 600 && !landed; i++)
-		{
-			Host.Frame();
-			foreach (Particle p in blast.particles)
-				landed |= (p.position - player.transform.position).magnitude < 0.3f;
-		}
-		Assert.True(landed);
+		ParticleEmitter marker = GameObject.Find("targetParticles").particleEmitter;
+		for (int i = 0; i < 600 && marker.particleCount == 0; i++) Host.Frame();
+		Assert.Equal(player.transform.position.x, marker.particles[0].position.x, 1);
+		Host.SetKey("d", true);
+		Host.Frames(10);
+		Host.SetKey("d", false);
+		Assert.True(EnemyScene.UntilHurt(player, 150));
 		Assert.Empty(Host.Exceptions);
 	}
 

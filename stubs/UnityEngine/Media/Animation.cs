@@ -1,4 +1,4 @@
-// Stand-in for Unity 4's legacy Animation, AnimationState (TrackedReference), AnimationClip and their enums (engine not available here): named states whose time, weight and fades advance each frame; no pose is applied.
+// Stand-in for Unity 4's legacy Animation, AnimationState (TrackedReference), AnimationClip (with AnimationEvents) and their enums (engine not available here): named states whose time, weight and fades advance each frame, clip events sent as their time passes; no pose is applied.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,6 +18,15 @@ namespace UnityEngine
         public AnimationClip(string name, float length, WrapMode wrapMode = WrapMode.Default) { this.name = name; m_Length = length; this.wrapMode = wrapMode; }
         public float length { get { return m_Length; } set { m_Length = value; } }
         public WrapMode wrapMode;
+        internal List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+
+    /// <summary>A call the clip makes to its object's scripts when its time passes `time` (a function taking no argument).</summary>
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
     }
 
     /// <summary>Unity's base of AnimationState: tests as true when it exists.</summary>
@@ -70,14 +79,30 @@ namespace UnityEngine
                     if (stop) { StopAndRewind(); return; }
                 }
             }
+            float from = time;
             time += speed * dt;
             WrapMode w = wrapMode == WrapMode.Default ? owner.wrapMode : wrapMode;
+            if (clip != null && clip.events.Count > 0 && speed > 0f) FireEvents(from, w);
             if (w == WrapMode.Default || w == WrapMode.Once)
             {
                 float l = length;
                 if ((speed > 0f && time >= l) || (speed < 0f && time <= 0f)) StopAndRewind();
             }
             // Loop, PingPong and ClampForever keep playing; time runs on as in Unity.
+        }
+
+        // Sends the clip's events whose time lies in (from, time], within each pass of a looping clip
+        void FireEvents(float from, WrapMode w)
+        {
+            float l = length;
+            bool loop = (w == WrapMode.Loop || w == WrapMode.PingPong) && l > 0f;
+            foreach (AnimationEvent e in clip.events.ToArray())
+            {
+                bool hit = false;
+                if (!loop) hit = (e.time > from && e.time <= time) || (e.time == 0f && from == 0f);
+                else for (float pass = Mathf.Floor(from / l) * l; pass <= time && !hit; pass += l) hit = pass + e.time > from && pass + e.time <= time;
+                if (hit && owner && owner.gameObject) Host.Send(owner.gameObject, e.functionName, null);
+            }
         }
     }
 
