@@ -14,17 +14,8 @@ public static class AudioController
 
     // ---- host side: the toolkit's item/category set-up lives in the AudioController asset, which is not here ----
 
-    /// <summary>Host: puts an audio id in a category (ids without one are in no category).</summary>
-    public static void SetItemCategory(string audioID, string category) { itemCategories[audioID] = category; }
-
-    /// <summary>Host: makes category a child of parent (a child's volume and pause follow its parent's).</summary>
-    public static void SetCategoryParent(string category, string parent) { Get(category).parent = parent; ApplyAll(); }
-
     /// <summary>Host: forgets categories, item categories, the current music and the list of played objects.</summary>
     public static void Reset() { categories.Clear(); itemCategories.Clear(); playing.Clear(); currentMusic = null; }
-
-    /// <summary>The AudioObjects still alive (playing, paused or fading), oldest first.</summary>
-    public static AudioObject[] GetPlayingAudioObjects() { Prune(); return playing.ToArray(); }
 
     // ---- toolkit API ----
 
@@ -40,8 +31,6 @@ public static class AudioController
     }
 
     public static AudioObject PlayMusic(string audioID) { return PlayMusic(audioID, 1f, 0f, 0f); }
-    public static AudioObject PlayMusic(string audioID, float volume) { return PlayMusic(audioID, volume, 0f, 0f); }
-    public static AudioObject PlayMusic(string audioID, float volume, float delay) { return PlayMusic(audioID, volume, delay, 0f); }
     public static AudioObject PlayMusic(string audioID, float volume, float delay, float startTime)
     {
         StopMusic(0f);
@@ -50,7 +39,6 @@ public static class AudioController
         return currentMusic;
     }
 
-    public static bool StopMusic() { return StopMusic(0f); }
     public static bool StopMusic(float fadeOut)
     {
         AudioObject m = GetCurrentMusic();
@@ -63,9 +51,7 @@ public static class AudioController
     public static AudioObject GetCurrentMusic() { return currentMusic != null ? currentMusic : null; }
 
     public static void SetCategoryVolume(string name, float volume) { Get(name).volume = volume; ApplyAll(); }
-    public static float GetCategoryVolume(string name) { Category c; return categories.TryGetValue(name, out c) ? c.volume : 1f; }
 
-    public static void PauseCategory(string categoryName) { PauseCategory(categoryName, 0f); }
     public static void PauseCategory(string categoryName, float fadeOut)
     {
         Get(categoryName).paused = true;
@@ -73,7 +59,6 @@ public static class AudioController
         foreach (AudioObject o in playing) if (InCategory(o.category, categoryName)) o.Pause();
     }
 
-    public static void UnpauseCategory(string categoryName) { UnpauseCategory(categoryName, 0f); }
     public static void UnpauseCategory(string categoryName, float fadeIn)
     {
         Get(categoryName).paused = false;
@@ -169,11 +154,6 @@ public class AudioObject : MonoBehaviour
         set { AudioSource s = source; if (s != null) s.time = value; }
     }
 
-    public float volume { get { AudioSource s = source; return s != null ? s.volume : 0f; } }
-
-    public bool IsPlaying() { AudioSource s = source; return !stopping && s != null && s.isPlaying; }
-    public bool IsPaused() { return paused; }
-
     public void Stop() { Stop(0f); }
     public void Stop(float fadeOut)
     {
@@ -216,6 +196,5 @@ public class PoolableReference<T> where T : Component
     T obj;
     public PoolableReference() { }
     public PoolableReference(T reference) { obj = reference; }
-    public void Set(T reference) { obj = reference; }
     public T Get() { return obj != null ? obj : null; }
 }

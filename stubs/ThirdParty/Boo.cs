@@ -11,7 +11,6 @@ namespace Boo.Lang
     public class Hash : Hashtable
     {
         public Hash() { }
-        public Hash(IDictionary other) : base(other) { }
     }
 }
 
@@ -123,7 +122,6 @@ namespace Boo.Lang.Runtime
 
         public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
         public static string op_Addition(string lhs, object rhs) { return lhs + (rhs == null ? "" : rhs.ToString()); }
-        public static string op_Addition(object lhs, string rhs) { return (lhs == null ? "" : lhs.ToString()) + rhs; }
 
         // ---- late binding (used by UnityScript.Lang.UnityRuntimeServices) ----
 

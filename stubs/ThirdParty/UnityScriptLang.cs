@@ -19,7 +19,6 @@ namespace UnityScript.Lang
         public object this[int index] { get { return items[index]; } set { items[index] = value; } }
 
         public int Add(object value) { items.Add(value); return items.Count - 1; }
-        public int Push(object value) { items.Add(value); return items.Count; }
         public object Pop() { if (items.Count == 0) return null; object o = items[items.Count - 1]; items.RemoveAt(items.Count - 1); return o; }
         public void RemoveAt(int index) { items.RemoveAt(index); }
         public void Clear() { items.Clear(); }

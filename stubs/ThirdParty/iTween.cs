@@ -91,16 +91,6 @@ public class iTween : MonoBehaviour
     public static void PunchScale(GameObject target, Vector3 amount, float time) { PunchScale(target, Hash("amount", amount, "time", time)); }
     public static void PunchScale(GameObject target, Hashtable args) { Launch(target, CleanArgs(args), "punch", "scale"); }
 
-    /// <summary>Stops every iTween in the scene.</summary>
-    public static void Stop() { foreach (iTween t in FindObjectsOfType(typeof(iTween))) t.Dispose(); }
-
-    /// <summary>Stops every iTween in the scene whose type+method starts with type (e.g. "move", "punchposition").</summary>
-    public static void Stop(string type)
-    {
-        foreach (iTween t in FindObjectsOfType(typeof(iTween)))
-            if ((t.type + t.method).StartsWith(type, StringComparison.OrdinalIgnoreCase)) t.Dispose();
-    }
-
     public static void Stop(GameObject target) { foreach (iTween t in Tweens(target)) t.Dispose(); }
 
     public static void Pause(GameObject target)

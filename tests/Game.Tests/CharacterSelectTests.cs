@@ -1,4 +1,5 @@
 using UnityEngine;
+using XInputDotNetPure;
 using Xunit;
 
 [Collection("Host")]
@@ -27,6 +28,23 @@ public class CharacterSelectTests
 		Assert.True(Drive.Active("levelSelect"));
 		Assert.False(Drive.Active("characterSelect"));
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// A pad that joins rumbles (InputManager.AddVibration through PadVibrate), the rumble fades out, and the
+	// vibration setting turns it off
+	[Fact]
+	public void AJoiningPadRumblesUnlessVibrationIsOff()
+	{
+		Drive.ToCharacterSelect();
+		Drive.Pad(0, Drive.A, 1);
+		Assert.True(GamePad.GetVibration(PlayerIndex.One).left > 0.2f);
+		Host.Frames(15);
+		Assert.Equal(0f, GamePad.GetVibration(PlayerIndex.One).left);
+
+		Drive.ToCharacterSelect();
+		GameManager.setSetting(menuOptionsType.vibration, 0);
+		Drive.Pad(0, Drive.A, 1);
+		Assert.Equal(0f, GamePad.GetVibration(PlayerIndex.One).left);
 	}
 
 	[Fact]

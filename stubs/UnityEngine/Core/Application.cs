@@ -1,24 +1,16 @@
-// Stand-in for Unity 4's UnityEngine.Application (engine not available here): level loading through the host's scene builders, quit/URL records.
-using System.Collections.Generic;
+// Stand-in for Unity 4's UnityEngine.Application (engine not available here): level loading through the host's scene builders, Quit is recorded, OpenURL is logged and opens nothing.
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-        WindowsEditor = 7, IPhonePlayer = 8, XBOX360 = 10, PS3 = 9, Android = 11, LinuxPlayer = 13
-    }
-
     public static class Application
     {
         internal static int s_LoadedLevel = -1;
         internal static string s_LoadedLevelName = "";
         internal static bool s_Quit;
-        internal static List<string> s_URLs = new List<string>();
 
         internal static void ResetStatics()
         {
-            s_LoadedLevel = -1; s_LoadedLevelName = ""; s_Quit = false; s_URLs = new List<string>();
+            s_LoadedLevel = -1; s_LoadedLevelName = ""; s_Quit = false;
             targetFrameRate = -1; runInBackground = false;
         }
 
@@ -32,21 +24,13 @@ namespace UnityEngine
         }
         public static int loadedLevel { get { return s_LoadedLevel; } }
         public static string loadedLevelName { get { return s_LoadedLevelName; } }
-        public static int levelCount { get { return Host.SceneCount; } }
-        public static bool isLoadingLevel { get { return Host.s_PendingLevel != null; } }
 
         public static void Quit() { s_Quit = true; Host.Log("Application.Quit"); }
-        public static void OpenURL(string url) { s_URLs.Add(url); Host.Log("Application.OpenURL " + url); }
+        public static void OpenURL(string url) { Host.Log("Application.OpenURL " + url); }
 
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static string srcValue { get { return ""; } }
         public static string absoluteURL { get { return ""; } }
-        public static string dataPath { get { return System.AppDomain.CurrentDomain.BaseDirectory; } }
-        public static string persistentDataPath { get { return System.AppDomain.CurrentDomain.BaseDirectory; } }
-        public static string unityVersion { get { return "4.6.9f1"; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
     }

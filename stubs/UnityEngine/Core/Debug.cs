@@ -1,27 +1,11 @@
-// Stand-in for Unity 4's UnityEngine.Debug (engine not available here): log lines go to the host's log; drawing does nothing.
-using System;
+// Stand-in for Unity 4's UnityEngine.Debug (engine not available here): log lines go to the host's log.
 
 namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Host.Log(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Host.Log("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Host.Log("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception exception) { Host.Log("Exception: " + exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-        public static void Break() { Host.Log("Debug.Break"); }
     }
 }

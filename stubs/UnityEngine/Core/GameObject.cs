@@ -55,7 +55,6 @@ namespace UnityEngine
             return c;
         }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(string className) { Type t = Host.FindType(className); return t == null ? null : AddComponent(t); }
 
         public Component GetComponent(Type type)
         {
@@ -76,7 +75,6 @@ namespace UnityEngine
             foreach (Component c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
             return r.ToArray();
         }
-        public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 
         public Component GetComponentInChildren(Type type)
         {
@@ -99,16 +97,6 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                Component c = t.m_GameObject.activeInHierarchy ? t.m_GameObject.GetComponent(type) : null;
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
         // ---- obsolete Unity 4 shortcuts
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -119,9 +107,7 @@ namespace UnityEngine
         public Camera camera { get { return GetComponent<Camera>(); } }
         public Light light { get { return GetComponent<Light>(); } }
         public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
         public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
         // ---- messages
         public void SendMessage(string methodName) { Host.SendMessage(this, methodName, Host.NoArg, SendMessageOptions.RequireReceiver, 0); }
@@ -130,12 +116,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Host.SendMessage(this, methodName, value, options, 0); }
         public void BroadcastMessage(string methodName) { Host.SendMessage(this, methodName, Host.NoArg, SendMessageOptions.RequireReceiver, 1); }
         public void BroadcastMessage(string methodName, object parameter) { Host.SendMessage(this, methodName, parameter, SendMessageOptions.RequireReceiver, 1); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Host.SendMessage(this, methodName, Host.NoArg, options, 1); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Host.SendMessage(this, methodName, parameter, options, 1); }
-        public void SendMessageUpwards(string methodName) { Host.SendMessage(this, methodName, Host.NoArg, SendMessageOptions.RequireReceiver, -1); }
-        public void SendMessageUpwards(string methodName, object value) { Host.SendMessage(this, methodName, value, SendMessageOptions.RequireReceiver, -1); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { Host.SendMessage(this, methodName, Host.NoArg, options, -1); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Host.SendMessage(this, methodName, value, options, -1); }
 
         // Legacy animation sampling: nothing is animated here (clips carry no curves), so it changes nothing.
         public void SampleAnimation(AnimationClip animation, float time) { }
@@ -164,7 +144,6 @@ namespace UnityEngine
             foreach (GameObject go in Host.s_Objects) if (go.InScene && go.m_Tag == tag && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> r = new List<GameObject>();

@@ -16,7 +16,7 @@
 // Input set with SetKey/SetButton is held until released; its Down/Up is seen during the next Frame() only.
 // The world is static: tests that use Host must not run in parallel (put them in one xunit collection or turn
 // parallelization off); every test starts with Host.Reset(), which leaves no state behind (it also restores Log,
-// Step, PrefsFile = null, ThrowExceptions = false and forgets registered scenes). Static fields of the game's own
+// Step, PrefsWritten = null, ThrowExceptions = false and forgets registered scenes). Static fields of the game's own
 // classes are not reset here.
 using System;
 using System.Collections;
@@ -53,12 +53,8 @@ namespace UnityEngine
         public static List<Exception> Exceptions = new List<Exception>();
         /// <summary>When true, a script exception is rethrown out of Frame() instead of only logged.</summary>
         public static bool ThrowExceptions;
-        /// <summary>File that keeps PlayerPrefs (loaded when set, written on every change); null = memory only.</summary>
-        public static string PrefsFile { get { return PlayerPrefs.s_File; } set { PlayerPrefs.SetFile(value); } }
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested { get { return Application.s_Quit; } }
-        /// <summary>Addresses given to Application.OpenURL, in order.</summary>
-        public static List<string> OpenedURLs { get { return Application.s_URLs; } }
 
         static partial void ResetPhysics();
         /// <summary>Called at the end of every Reset(): the other stand-ins (stubs/ThirdParty) clear their state here.</summary>
@@ -92,7 +88,6 @@ namespace UnityEngine
             s_Scenes[name] = build;
         }
         internal static string SceneName(int index) { return index >= 0 && index < s_SceneOrder.Count ? s_SceneOrder[index] : null; }
-        internal static int SceneCount { get { return s_SceneOrder.Count; } }
 
         /// <summary>Loads a scene now: destroys scene objects not kept by DontDestroyOnLoad, then builds the scene.</summary>
         public static void LoadScene(string name)
@@ -459,16 +454,6 @@ namespace UnityEngine
             SendMessage(go, method, arg ?? NoArg, SendMessageOptions.DontRequireReceiver, 0);
         }
 
-        internal static Type FindType(string name)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
-                if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
-            }
-            return null;
-        }
-
         // ---------------------------------------------------------------- coroutines
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
         {
@@ -533,13 +518,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends OnApplicationFocus(focused) to the scripts of active scene objects, as when the window gains/loses focus.</summary>
-        public static void SetFocus(bool focused)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (mb && mb.m_Awoken && mb.m_GameObject.activeInHierarchy) CallMessage(mb, "OnApplicationFocus", focused);
-        }
-
         // ---------------------------------------------------------------- input (state for the coming frames)
         public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
         /// <summary>Key by Unity's name: "space", "left shift", "a", "up", "return", "joystick 1 button 0", "mouse 0" ...</summary>
@@ -550,7 +528,5 @@ namespace UnityEngine
         public static void SetButton(string name, bool down) { Input.SetButton(name, down); }
         public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
         public static void SetMouseButton(int button, bool down) { Input.SetKey(KeyCode.Mouse0 + button, down); }
-        public static void SetJoystickNames(params string[] names) { Input.s_JoystickNames = names ?? new string[0]; }
-        public static void ClearInput() { Input.ResetStatics(); }
     }
 }

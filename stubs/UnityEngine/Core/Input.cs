@@ -10,7 +10,6 @@ namespace UnityEngine
         internal static HashSet<string> s_Buttons = new HashSet<string>(), s_ButtonDown = new HashSet<string>(), s_ButtonUp = new HashSet<string>();
         internal static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         internal static Vector3 s_MousePosition, s_PrevMouse;
-        internal static string[] s_JoystickNames = new string[0];
         static Dictionary<string, KeyCode> s_Names;
 
         internal static void ResetStatics()
@@ -19,7 +18,6 @@ namespace UnityEngine
             s_Buttons = new HashSet<string>(); s_ButtonDown = new HashSet<string>(); s_ButtonUp = new HashSet<string>();
             s_Axes = new Dictionary<string, float>();
             s_MousePosition = s_PrevMouse = Vector3.zero;
-            s_JoystickNames = new string[0];
         }
 
         internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); s_ButtonDown.Clear(); s_ButtonUp.Clear(); s_PrevMouse = s_MousePosition; }
@@ -45,18 +43,13 @@ namespace UnityEngine
         }
         public static bool GetKey(KeyCode key) { return Test(s_Held, key); }
         public static bool GetKeyDown(KeyCode key) { return Test(s_Down, key); }
-        public static bool GetKeyUp(KeyCode key) { return Test(s_Up, key); }
         public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-        public static bool anyKey { get { return s_Held.Count > 0 || s_Buttons.Count > 0; } }
-        public static bool anyKeyDown { get { return s_Down.Count > 0 || s_ButtonDown.Count > 0; } }
 
         // ---- mouse
         public static Vector3 mousePosition { get { return s_MousePosition; } }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         // ---- virtual buttons and axes: what the host set; Unity's default ones follow the keys and mouse when not set.
         static KeyCode[] DefaultKeys(string button)
@@ -75,7 +68,6 @@ namespace UnityEngine
         static bool AnyKey(HashSet<KeyCode> set, string button) { foreach (KeyCode k in DefaultKeys(button)) if (Test(set, k)) return true; return false; }
         public static bool GetButton(string buttonName) { return s_Buttons.Contains(buttonName) || AnyKey(s_Held, buttonName); }
         public static bool GetButtonDown(string buttonName) { return s_ButtonDown.Contains(buttonName) || AnyKey(s_Down, buttonName); }
-        public static bool GetButtonUp(string buttonName) { return s_ButtonUp.Contains(buttonName) || AnyKey(s_Up, buttonName); }
 
         public static float GetAxis(string axisName)
         {
@@ -91,9 +83,6 @@ namespace UnityEngine
         }
         public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         static float Dir(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
-        public static void ResetInputAxes() { s_Axes.Clear(); s_Buttons.Clear(); s_Held.Clear(); }
-
-        public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
 
         // ---- Unity's key names ("a", "space", "left shift", "joystick 1 button 0", "mouse 0", "[1]", "f1", ...)
         internal static KeyCode KeyFromName(string name)

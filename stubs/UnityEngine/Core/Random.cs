@@ -46,10 +46,6 @@ namespace UnityEngine
         {
             get { while (true) { Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
         }
-        public static Vector2 insideUnitCircle
-        {
-            get { while (true) { Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
-        }
         public static Vector3 onUnitSphere
         {
             get { while (true) { Vector3 v = insideUnitSphere; float m = v.magnitude; if (m > 1e-4f) return v / m; } }

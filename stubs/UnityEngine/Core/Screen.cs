@@ -24,7 +24,6 @@ namespace UnityEngine
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
         public static bool fullScreen { get { return s_FullScreen; } set { s_FullScreen = value; } }
-        public static float dpi { get { return 96f; } }
         public static bool showCursor { get; set; } = true;
         public static bool lockCursor { get; set; }
         public static Resolution currentResolution { get { return Res(s_Width, s_Height); } }
@@ -33,7 +32,6 @@ namespace UnityEngine
             get { return new[] { Res(800, 600), Res(1024, 768), Res(1280, 720), Res(1280, 1024), Res(1366, 768), Res(1600, 900), Res(1920, 1080) }; }
         }
         public static void SetResolution(int width, int height, bool fullscreen) { s_Width = width; s_Height = height; s_FullScreen = fullscreen; }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
     }
 
     public static class QualitySettings
@@ -44,8 +42,6 @@ namespace UnityEngine
         public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index < 0 ? 0 : index > 5 ? 5 : index; }
-        public static void IncreaseLevel() { SetQualityLevel(s_Level + 1); }
-        public static void DecreaseLevel() { SetQualityLevel(s_Level - 1); }
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
     }

@@ -28,10 +28,6 @@ namespace UnityEngine
         // Inside FixedUpdate, as in Unity, time and deltaTime are the fixed step's.
         public static float time { get { return (float)(s_InFixed ? s_FixedTime : s_Time); } }
         public static float deltaTime { get { return s_InFixed ? s_FixedDeltaTime : s_DeltaTime; } }
-        public static float unscaledDeltaTime { get { return s_Unscaled; } }
-        public static float unscaledTime { get { return (float)s_Real; } }
-        public static float smoothDeltaTime { get { return s_DeltaTime; } }
-        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value < 0.0001f ? 0.0001f : value; } }
         public static float realtimeSinceStartup { get { return (float)s_Real; } }
         public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }

@@ -56,7 +56,6 @@ namespace UnityEngine
         }
         public float length { get { return clip != null ? clip.length : 0f; } }
         public float normalizedTime { get { float l = length; return l > 0f ? time / l : 0f; } set { time = value * length; } }
-        public float normalizedSpeed { get { float l = length; return l > 0f ? speed / l : 0f; } set { speed = value * length; } }
 
         internal void StopAndRewind() { enabled = false; time = 0f; weight = 0f; }
         internal void FadeTo(float target, float fadeLength, bool stopAtZero)
@@ -136,8 +135,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { Auto(); return new List<AnimationState>(m_States).GetEnumerator(); }
 
-        public int GetClipCount() { return m_States.Count; }
-
         public void AddClip(AnimationClip clip, string newName)
         {
             var s = FindState(newName);
@@ -173,8 +170,6 @@ namespace UnityEngine
             st.FadeTo(1f, fadeLength, false);
         }
 
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
         public void Blend(string animation, float targetWeight, float fadeLength)
         {
             Auto();
@@ -184,12 +179,8 @@ namespace UnityEngine
         }
 
         public AnimationState PlayQueued(string animation) { return Enqueue(animation, 0f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return Enqueue(animation, 0f, queue, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Enqueue(animation, 0f, queue, mode); }
         public AnimationState CrossFadeQueued(string animation) { return Enqueue(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
         public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Enqueue(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return Enqueue(animation, fadeLength, queue, PlayMode.StopSameLayer); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Enqueue(animation, fadeLength, queue, mode); }
 
         public void Stop() { Auto(); m_Queue.Clear(); foreach (var s in m_States) s.StopAndRewind(); }
         public void Stop(string name) { Auto(); var s = State(name); RemoveQueued(s); s.StopAndRewind(); }

@@ -14,10 +14,8 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
         public TransparencySortMode transparencySortMode;
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active object of the scene.</summary>
@@ -91,7 +89,6 @@ namespace UnityEngine
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         public Ray ViewportPointToRay(Vector3 position)
         {

@@ -15,21 +15,8 @@ namespace UnityEngine
         public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
     }
 
-    public class GUIStyleState
-    {
-        public Color textColor = Color.black;
-    }
-
-    public class GUIStyle
-    {
-        public GUIStyleState normal = new GUIStyleState();
-        public int fontSize;
-        public TextAnchor alignment;
-    }
-
     public class GUISkin : Object
     {
-        public GUIStyle box = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle(), toggle = new GUIStyle();
     }
 
     public sealed class GUILayoutOption
@@ -134,14 +121,10 @@ namespace UnityEngine
 
         // ---- controls ----
         public static void Label(Rect position, string text) { DoLabel("Label", new GUIContent(text)); }
-        public static void Label(Rect position, GUIContent content) { DoLabel("Label", content); }
         public static void Box(Rect position, string text) { DoLabel("Box", new GUIContent(text)); }
         public static bool Button(Rect position, string text) { return DoButton("Button", text); }
-        public static bool RepeatButton(Rect position, string text) { return DoButton("RepeatButton", text); }
         public static bool Toggle(Rect position, bool value, string text) { return DoToggle(value, text); }
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return DoSlider("HorizontalSlider", value, leftValue, rightValue); }
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return DoSlider("VerticalSlider", value, topValue, bottomValue); }
-        public static void DrawTexture(Rect position, Texture image) { Record("DrawTexture " + Q(image != null ? image.name : "")); }
 
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount)
         {
@@ -163,7 +146,6 @@ namespace UnityEngine
         // groups and scroll views only nest; nothing is laid out
         public static void BeginGroup(Rect position) { }
         public static void EndGroup() { }
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
         public static void EndScrollView() { }
 
@@ -175,13 +157,10 @@ namespace UnityEngine
     public static class GUILayout
     {
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
-        public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
-        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("ExpandWidth", expand); }
 
         public static void Label(string text, params GUILayoutOption[] options) { GUI.DoLabel("Label", new GUIContent(text)); }
         public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.DoLabel("Label", content); }
         public static void Box(string text, params GUILayoutOption[] options) { GUI.DoLabel("Box", new GUIContent(text)); }
-        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.DoButton("Button", new GUIContent(text)); }
         public static bool RepeatButton(string text, params GUILayoutOption[] options) { return GUI.DoButton("RepeatButton", new GUIContent(text)); }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.DoToggle(value, text); }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return GUI.DoSlider("HorizontalSlider", value, leftValue, rightValue); }
@@ -192,8 +171,6 @@ namespace UnityEngine
         public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
     }
 
     public class GUIElement : Behaviour { }
@@ -201,14 +178,12 @@ namespace UnityEngine
     public class GUITexture : GUIElement
     {
         public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        public Texture texture;
         public Rect pixelInset;
     }
 
     public class GUIText : GUIElement
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     /// <summary>Editor drawing aids: no-ops.</summary>

@@ -6,13 +6,6 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        static readonly Dictionary<string, Shader> s_Found = new Dictionary<string, Shader>();
-        public static Shader Find(string name)
-        {
-            Shader s;
-            if (!s_Found.TryGetValue(name, out s) || !s) { s = new Shader(); s.name = name; s_Found[name] = s; }
-            return s;
-        }
     }
 
     public class Material : Object
@@ -27,7 +20,6 @@ namespace UnityEngine
         public int renderQueue = 2000;
 
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; if (shader != null) name = shader.name; }
         public Material(Material source)
         {
             name = source.name; shader = source.shader; renderQueue = source.renderQueue;
@@ -40,8 +32,6 @@ namespace UnityEngine
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         // Unset colours read as the usual shader defaults: grey half-alpha for particle tints, white otherwise.
         public Color GetColor(string propertyName)
@@ -51,19 +41,12 @@ namespace UnityEngine
             return propertyName == "_TintColor" ? new Color(0.5f, 0.5f, 0.5f, 0.5f) : Color.white;
         }
         public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
-        public float GetFloat(string propertyName) { float f; return m_Floats.TryGetValue(propertyName, out f) ? f : 0f; }
         public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
         public Texture GetTexture(string propertyName) { Texture t; return m_Textures.TryGetValue(propertyName, out t) ? t : null; }
         public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
         public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_Offsets.TryGetValue(propertyName, out v) ? v : new Vector2(0f, 0f); }
         public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
         public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_Scales.TryGetValue(propertyName, out v) ? v : new Vector2(1f, 1f); }
-        public void SetTextureScale(string propertyName, Vector2 scale) { m_Scales[propertyName] = scale; }
-        public bool HasProperty(string propertyName)
-        {
-            return m_Colors.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName)
-                || m_Textures.ContainsKey(propertyName) || propertyName == "_Color" || propertyName == "_MainTex";
-        }
         public void CopyPropertiesFromMaterial(Material mat)
         {
             m_Colors = new Dictionary<string, Color>(mat.m_Colors); m_Floats = new Dictionary<string, float>(mat.m_Floats);
@@ -75,8 +58,6 @@ namespace UnityEngine
     public class Texture : Object
     {
         protected int m_Width, m_Height;
-        public int width { get { return m_Width; } }
-        public int height { get { return m_Height; } }
         public float mipMapBias;
     }
 
@@ -84,16 +65,7 @@ namespace UnityEngine
     {
         Color32[] m_Pixels;
         public Texture2D(int width, int height) { m_Width = Math.Max(0, width); m_Height = Math.Max(0, height); m_Pixels = new Color32[m_Width * m_Height]; }
-        public Color GetPixel(int x, int y)
-        {
-            if (m_Pixels.Length == 0) return new Color(0f, 0f, 0f, 0f);
-            return m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
-        }
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
         public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-        /// <summary>Row by row from the bottom left, as in Unity (a scene builder fills pattern textures with it).</summary>
-        public void SetPixels32(Color32[] colors) { for (int i = 0; i < m_Pixels.Length && i < colors.Length; i++) m_Pixels[i] = colors[i]; }
-        public void Apply() { }
     }
 
     /// <summary>Only bounds are kept (no vertices): enough for Renderer.bounds and CombineMeshes.</summary>

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-
     public class Renderer : Component
     {
         Material[] m_Materials = new Material[0];
@@ -79,9 +77,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         List<Vector3> m_Positions = new List<Vector3>();
-        public bool useWorldSpace = true;
-        // Read-back members (named as in later Unity versions; Unity 4 has only the setters).
-        public float startWidth = 1f, endWidth = 1f;
         public Color startColor = Color.white, endColor = Color.white;
         public int positionCount { get { return m_Positions.Count; } }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
@@ -97,13 +92,11 @@ namespace UnityEngine
             if (index < 0 || index >= m_Positions.Count) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
             m_Positions[index] = position;
         }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
         public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
     }
 
     public class TrailRenderer : Renderer
     {
-        public float time = 5f;
         public float startWidth = 1f;
         public float endWidth = 1f;
     }
@@ -111,8 +104,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
-        public TextAnchor anchor;
     }
 
     public class Light : Behaviour
@@ -126,7 +117,6 @@ namespace UnityEngine
     public class Projector : Behaviour
     {
         public Material material;
-        public bool orthographic;
         public float orthographicSize = 2f;
     }
 

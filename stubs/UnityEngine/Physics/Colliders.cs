@@ -22,15 +22,6 @@ namespace UnityEngine
             }
         }
 
-        public Bounds bounds
-        {
-            get
-            {
-                if (!GetShape(out Shape s)) return new Bounds(transform.position, Vector3.zero);
-                return new Bounds(s.Centre, s.Extents * 2f);
-            }
-        }
-
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = default(RaycastHit);
@@ -73,26 +64,6 @@ namespace UnityEngine
                 kind = 2, a = transform.TransformPoint(center), rot = transform.rotation,
                 half = new Vector3(Math.Abs(size.x * sc.x), Math.Abs(size.y * sc.y), Math.Abs(size.z * sc.z)) * 0.5f
             };
-            return true;
-        }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1; // 0 = X, 1 = Y, 2 = Z
-        public Vector3 center { get; set; } = Vector3.zero;
-
-        internal override bool GetShape(out Shape s)
-        {
-            Vector3 sc = transform.lossyScale;
-            Vector3 axis = direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up;
-            float axisScale = Math.Abs(direction == 0 ? sc.x : direction == 2 ? sc.z : sc.y);
-            float r = radius * (direction == 0 ? MaxAbs(sc.y, sc.z) : direction == 2 ? MaxAbs(sc.x, sc.y) : MaxAbs(sc.x, sc.z));
-            float halfSeg = Math.Max(0f, height * axisScale * 0.5f - r);
-            Vector3 c = transform.TransformPoint(center), w = transform.rotation * axis * halfSeg;
-            s = new Shape { kind = 1, a = c - w, b = c + w, r = r };
             return true;
         }
     }

@@ -33,7 +33,6 @@ namespace UnityEngine
 
         List<Particle> m_Particles = new List<Particle>();
         float m_EmitDebt;
-        bool m_HadParticles;
         System.Random m_Rng;
 
         public Particle[] particles
@@ -47,9 +46,6 @@ namespace UnityEngine
         public void ClearParticles() => m_Particles.Clear();
 
         float Rand(float a, float b) { m_Rng ??= new System.Random(1); return a + (float)m_Rng.NextDouble() * (b - a); }
-
-        // Emits a random number of particles between minEmission and maxEmission.
-        public void Emit() => Emit((int)Math.Round(Rand(minEmission, maxEmission)));
 
         public void Emit(int count)
         {
@@ -71,7 +67,7 @@ namespace UnityEngine
         public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color, float rotation, float angularVelocity)
             => Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, startEnergy = energy, color = color, rotation = rotation, angularVelocity = angularVelocity });
 
-        void Add(Particle p) { m_Particles.Add(p); m_HadParticles = true; }
+        void Add(Particle p) { m_Particles.Add(p); }
 
         // Advances this emitter by t seconds.
         public void Simulate(float t)
@@ -137,7 +133,6 @@ namespace UnityEngine
                 m_EmitDebt -= count;
                 if (count > 0) Emit(count);
             }
-            if (anim != null && anim.autodestruct && m_HadParticles && m_Particles.Count == 0) Destroy(gameObject);
         }
 
         static Collider FirstHit(List<Collider> targets, Vector3 a, Vector3 b)
@@ -159,15 +154,13 @@ namespace UnityEngine
 
     public class ParticleAnimator : Component
     {
-        public bool doesAnimateColor { get; set; } = true;
         public Color[] colorAnimation { get; set; } = { Color.white, Color.white, Color.white, Color.white, Color.white };
-        public bool autodestruct { get; set; }
 
         // Colour over the particle's life, spread evenly over the colorAnimation keys.
         internal Color ColorAt(Particle p)
         {
             Color[] keys = colorAnimation;
-            if (!doesAnimateColor || keys == null || keys.Length == 0) return p.color;
+            if (keys == null || keys.Length == 0) return p.color;
             float life = p.startEnergy > 0f ? Math.Clamp(1f - p.energy / p.startEnergy, 0f, 1f) : 0f;
             float x = life * (keys.Length - 1);
             int i = Math.Min((int)x, keys.Length - 1), j = Math.Min(i + 1, keys.Length - 1);
@@ -184,17 +177,10 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool playOnAwake { get; set; } = true;
-        public bool loop { get; set; } = true;
         int m_State; // 0 = not started (playing when playOnAwake), 1 = playing, 2 = paused, 3 = stopped
-
-        public bool isPlaying => m_State == 1 || (m_State == 0 && playOnAwake);
-        public bool isPaused => m_State == 2;
-        public bool isStopped => !isPlaying && !isPaused;
 
         public void Play(bool withChildren = true) { m_State = 1; ForChildren(withChildren, s => s.Play(false)); }
         public void Stop(bool withChildren = true) { m_State = 3; ForChildren(withChildren, s => s.Stop(false)); }
-        public void Pause(bool withChildren = true) { if (isPlaying) m_State = 2; ForChildren(withChildren, s => s.Pause(false)); }
 
         void ForChildren(bool withChildren, Action<ParticleSystem> act)
         {
