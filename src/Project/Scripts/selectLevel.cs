@@ -105,7 +105,9 @@ public class selectLevel : MonoBehaviour
         if (this.levelToLoad != string.Empty && 
             ((Component)this.transform).renderer.isVisible)
         {
-            this.levelSelectScript.loadLevel(this.levelToLoad);
+            ((LevelSelectManager)
+                this.levelSelectManager.GetComponent(
+                typeof(LevelSelectManager))).setSelectedLevel(this.levelToLoad);
         }
         else
         {
