@@ -123,9 +123,6 @@ public static class Prefabs
 
 	/* === The avatar (cactus_behaviour) ================================ */
 
-	public const string BoneWeapon1 = "CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip R Clavicle/CactusBip R UpperArm/CactusBip R Forearm/CactusBip R Hand/CactusBip Weapon1";
-	public const string BoneWeapon2 = "CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip Weapon2";
-
 	public static Transform Avatar(string name = "Cactus")
 	{
 		Transform rankUp = Effect("rankUp"), rankDown = Effect("rankDown"), wings = Wings();
