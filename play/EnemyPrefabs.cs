@@ -350,9 +350,7 @@ public static class EnemyPrefabs
 			GameObject go = Prefabs.Obj(name);
 			go.AddComponent<Animation>();
 			Clip(go, "effect_vine_grow", 0.5f);
-			AnimationClip dissolve = new AnimationClip("effect_vine_disolve", 1f);
-			dissolve.AddEvent(new AnimationEvent { time = 1f, functionName = "Disable" });
-			go.animation.AddClip(dissolve, dissolve.name);
+			Prefabs.EndEvent(go, "effect_vine_disolve", 1f, "Disable");
 			effectVineScript v = go.AddComponent<effectVineScript>();
 			v.m_meshAnimated = Prefabs.MeshChild("vineAnimated", go.transform);
 			v.m_meshStatic = Prefabs.MeshChild("vineStatic", go.transform);

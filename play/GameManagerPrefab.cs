@@ -11,6 +11,9 @@ public static class GameManagerPrefab
 	public static readonly levelEntry[] Levels = {
 		new levelEntry { m_name = "Tutorial", m_scene = "tutorial", m_type = levelType.tutorial },
 		new levelEntry { m_name = "Quarantine Bay", m_scene = "level1", m_type = levelType.normal },
+		new levelEntry { m_name = "Hive Deck", m_scene = StageScene.HiveName, m_type = levelType.normal },
+		new levelEntry { m_name = "Embryo", m_scene = StageScene.EmbryoName, m_type = levelType.boss },
+		new levelEntry { m_name = "Queen", m_scene = StageScene.QueenName, m_type = levelType.boss },
 	};
 
 	public static GameObject Get()
@@ -18,11 +21,15 @@ public static class GameManagerPrefab
 		if (s_prefab) return s_prefab;
 		Transform assault = Prefabs.Assault(), blaster = Prefabs.Weapon("weapon_blaster", fireType.emitter, false, g => { g.fireRate = 0.15f; });
 		Transform stream = Prefabs.Stream(), burner = Prefabs.Weapon("weapon_burner", fireType.emitter, true, g => { g.fuelRate = 2f; });
+		// the weapons of each fire type: primaries in the hand, fuel weapons on the back (play/WeaponPrefabs.cs)
+		Transform scattershot = WeaponPrefabs.Scattershot(), spreadshot = WeaponPrefabs.Spreadshot(), carbine = WeaponPrefabs.Carbine(), homing = WeaponPrefabs.Homing(), laser = WeaponPrefabs.Laser();
+		Transform grenade = WeaponPrefabs.Grenade(true, true), mine = WeaponPrefabs.Grenade(false, true), cannon = WeaponPrefabs.Cannon(), rocket = WeaponPrefabs.Rocket(), missiles = WeaponPrefabs.MicroMissiles();
 		avatarType[] avatars = {
-			Avatar("cactus", new Color(0.3f, 0.9f, 0.3f, 1f), 0, assault, stream),
-			Avatar("agave", new Color(0.3f, 0.6f, 1f, 1f), 0, blaster, stream),
-			Avatar("saguaro", new Color(1f, 0.6f, 0.2f, 1f), 0, assault, burner),
-			Avatar("ocotillo", new Color(0.9f, 0.3f, 0.8f, 1f), 1, blaster, burner),	// unlocked by the first boss
+			Avatar("cactus", new Color(0.3f, 0.9f, 0.3f, 1f), 0, carbine, rocket),
+			Avatar("agave", new Color(0.3f, 0.6f, 1f, 1f), 0, spreadshot, cannon),
+			Avatar("saguaro", new Color(1f, 0.6f, 0.2f, 1f), 0, homing, grenade),
+			Avatar("yucca", new Color(1f, 0.9f, 0.3f, 1f), 0, scattershot, mine),
+			Avatar("ocotillo", new Color(0.9f, 0.3f, 0.8f, 1f), 1, laser, missiles),	// unlocked by the first boss
 		};
 		s_prefab = Host.Prefab(() => {
 			GameObject go = new GameObject("GameManager");
@@ -32,14 +39,33 @@ public static class GameManagerPrefab
 			levels.m_mainLevels = Levels;
 			weaponList weapons = go.AddComponent<weaponList>();
 			weapons.avatarCharacters = avatars;
-			weapons.primaryWeapon = new Transform[] { assault, blaster };
-			weapons.secondaryWeapon = new Transform[] { stream, burner };
+			weapons.primaryWeapon = new Transform[] { assault, blaster, scattershot, spreadshot, carbine, homing, laser };
+			weapons.secondaryWeapon = new Transform[] { stream, burner, grenade, mine, cannon, rocket, missiles };
 			DebugGUI debug = go.AddComponent<DebugGUI>();
-			debug.fpsPlayer = debug.shoulderPlayer = avatars[0].avatar;
+			debug.fpsPlayer = CameraAvatar("cactus_fps", false);
+			debug.shoulderPlayer = CameraAvatar("cactus_shoulder", true);
 			go.AddComponent<FPSCounter>().enabled = false;
 			return go;
 		});
 		return s_prefab;
+	}
+
+	// The debug panel's fps and shoulder avatars: the avatar holding the camera its mode looks through
+	// (cactus_behaviour.fpsCamera, the main camera while the stage's own is off), behind it in shoulder mode
+	static Transform CameraAvatar(string name, bool thirdPerson)
+	{
+		return Host.Prefab(() => {
+			cactus_behaviour cactus = Prefabs.Avatar(name).GetComponent<cactus_behaviour>();
+			GameObject cam = Prefabs.Obj("fpsCamera", cactus.transform, 0f, 1f, 0f);
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>().fieldOfView = 70f;
+			cam.AddComponent<AudioListener>();
+			cam.AddComponent<AudioLowPassFilter>();
+			cam.AddComponent<lowpassEffectScript>();
+			cactus.fpsCamera = cam.transform;
+			cactus.thirdPerson = thirdPerson;
+			return cactus.gameObject;
+		}).transform;
 	}
 
 	// One avatarType: the stage avatar (play/Prefabs.cs), the character-select preview (selectNew, with the

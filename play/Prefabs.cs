@@ -68,6 +68,14 @@ public static class Prefabs
 
 	static Transform Asset(Func<GameObject> build) { return Host.Prefab(build).transform; }
 
+	// A clip of the object's animation whose event at its end calls this function of the object's scripts
+	public static void EndEvent(GameObject go, string clip, float length, string function)
+	{
+		AnimationClip c = new AnimationClip(clip, length);
+		c.AddEvent(new AnimationEvent { time = length, functionName = function });
+		go.animation.AddClip(c, clip);
+	}
+
 	// A plain effect prefab: an object with a blank mesh and an animation (rank up/down, lockdown, wings, ...)
 	public static Transform Effect(string name)
 	{
@@ -348,6 +356,7 @@ public static class Prefabs
 			drone.m_enemyPoints = 150;
 			drone.m_hitPoints = 16;
 			drone.m_moveSpeed = 1.5f;
+			drone.m_turnAccel = 180f;
 			drone.m_bulletSpawnPoint = Obj("bulletSpawn", go.transform, 0f, 0.4f, 0.3f).transform;
 			drone.m_audioSpawn = "EnemyDroneSpawn";
 			drone.m_audioMove = "EnemyDroneMove";
@@ -387,6 +396,7 @@ public static class Prefabs
 			bomber.m_enemyPoints = 200;
 			bomber.m_hitPoints = 24;
 			bomber.m_moveSpeed = 0.8f;
+			bomber.m_turnAccel = 180f;
 			bomber.m_minePrefab = mine;
 			Transform spine1 = Obj("bomberBip Spine1", Obj("bomberBip Spine", Obj("bomberBip Pelvis", Obj("bomberBip", go.transform, 0f, 0.4f, 0f).transform).transform).transform).transform;
 			foreach (string side in new string[] { "R", "L" })

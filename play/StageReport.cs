@@ -14,7 +14,7 @@ public static class StageReport
 	static LevelManager s_level;
 	static HashSet<GameObject> s_enemies = new HashSet<GameObject>();
 	static Dictionary<GameObject, string> s_items = new Dictionary<GameObject, string>();
-	static int[] s_kills = new int[4], s_score = new int[4], s_volts = new int[4], s_times = new int[4], s_deaths = new int[4];
+	static int[] s_score = new int[4], s_volts = new int[4], s_times = new int[4], s_deaths = new int[4];
 	static int s_wave, s_totalScore;
 	static string s_dialogue;
 	static bool s_clear, s_timeOver, s_results;
@@ -44,25 +44,16 @@ public static class StageReport
 		if (level != s_level)
 			Begin(level);
 
-		// spawns and kills: enemies that became active, and active ones that went (a kill, a pool's return)
+		// spawns and kills: enemies that became active, and active ones that went (a kill, a pool's return); one still
+		// there untagged is changing form (the Queen balled up), not down. Kill credit: the players' lines below.
 		HashSet<GameObject> now = new HashSet<GameObject>(GameObject.FindGameObjectsWithTag("enemy"));
 		foreach (GameObject e in now)
 			if (!s_enemies.Contains(e)) Say("spawn " + Who(e) + " at " + Where(e.transform.position));
-		playerStatsType[] stats = Field<playerStatsType[]>(level, "playerStats");
-		List<string> killers = new List<string>();
-		for (int i = 0; i < 4 && stats != null; i++)
-		{
-			for (int k = s_kills[i]; k < stats[i].kills; k++) killers.Add("player " + (i + 1));
-			s_kills[i] = stats[i].kills;
-		}
 		foreach (GameObject e in s_enemies)
-			if (!e || !now.Contains(e))
-			{
-				string by = killers.Count > 0 ? " by " + killers[0] : "";
-				if (killers.Count > 0) killers.RemoveAt(0);
-				Say("enemy down: " + (e ? Who(e) + " at " + Where(e.transform.position) : "enemy") + by);
-			}
+			if (e && e.activeInHierarchy) now.Add(e);
+			else Say("enemy down: " + (e ? Who(e) + " at " + Where(e.transform.position) : "enemy"));
 		s_enemies = now;
+		playerStatsType[] stats = Field<playerStatsType[]>(level, "playerStats");
 
 		// score, volts, batteries, deaths per player
 		if (stats != null)
@@ -130,12 +121,11 @@ public static class StageReport
 			Say("TIME OVER: score " + s_totalScore);
 		}
 		HUDBehaviour hud = StageScene.HudScript();
-		if (hud != null && !s_results && hud.m_stageClearNode && hud.m_stageClearNode.gameObject.activeInHierarchy)
+		// the results once their count-up ends: the total and the rank as the HUD shows them
+		if (hud != null && !s_results && hud.m_stageClearNode && hud.m_stageClearNode.gameObject.activeInHierarchy && Field<float>(hud, "m_stageClearScorePercent") == 0f)
 		{
 			s_results = true;
-			float rank = Field<float>(hud, "m_stageClearScoreRankTarget");
-			string[] marks = { "-", "C", "B", "A", "S", "S++" };
-			Say("results: total " + Field<float>(hud, "m_stageClearScoreTarget").ToString("n0") + ", rank " + marks[Mathf.Clamp(Mathf.FloorToInt(rank), 0, 5)] + "; " + Join(hud.scoreSeperate) + "; next " + hud.m_stageClearNext.text);
+			Say("results: total " + hud.scoreNumber.text + ", rank " + (string.IsNullOrEmpty(hud.m_stageClearRank.text) ? "-" : hud.m_stageClearRank.text) + "; " + Join(hud.scoreSeperate) + "; next " + hud.m_stageClearNext.text);
 		}
 	}
 
@@ -159,7 +149,7 @@ public static class StageReport
 		s_level = level;
 		s_enemies = new HashSet<GameObject>();
 		s_items = new Dictionary<GameObject, string>();
-		s_kills = new int[4]; s_score = new int[4]; s_volts = new int[4]; s_times = new int[4]; s_deaths = new int[4];
+		s_score = new int[4]; s_volts = new int[4]; s_times = new int[4]; s_deaths = new int[4];
 		s_wave = 0; s_totalScore = 0; s_dialogue = null; s_clear = s_timeOver = s_results = false;
 		EnemySpawnManager spawner = StageScene.Spawner();
 		GameObject[] players = GameObject.FindGameObjectsWithTag("player");

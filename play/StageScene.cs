@@ -1,10 +1,11 @@
-// The stage scenes: the normal stage ("level1") and the tutorial stage ("tutorial"), built from the project's own
-// classes as the Unity scenes hold them. A stage holds what the scripts find by name and tag: MainGameObjectLoader
-// (the GameManager prefab, so a stage can be started directly), "LevelManager" (levelmanager), "spawnmanager"
-// (EnemySpawnManager and its CSpawnWave waves), the spawn emitters (spawnemitter), "pathmanager" and the path nodes
-// (path), "itemManager" (itemSpawnBehaviour with the volt, battery and powerup prefabs), "hud" (HUDBehaviour and its
-// nodes, the HUD camera tagged HUDCamera), "Main Camera Mover" / "Main Camera Shake" / "Main Camera" (MainCamera),
-// the shared emitters, a floor (layer 11) and walls (layer 9), and the lobby avatar that LevelManager clears.
+// The stage scenes: the normal stages ("level1", "level2"), the tutorial stage ("tutorial") and the boss stages
+// ("bossEmbryo", "bossQueen"), built from the project's own classes as the Unity scenes hold them. A stage holds what
+// the scripts find by name and tag: MainGameObjectLoader (the GameManager prefab, so a stage can be started directly),
+// "LevelManager" (levelmanager, with its music manager), "spawnmanager" (EnemySpawnManager and its CSpawnWave waves),
+// the spawn emitters (spawnemitter), "pathmanager" and the path nodes (path), "itemManager" (itemSpawnBehaviour with
+// the volt, battery and powerup prefabs), "hud" (HUDBehaviour and its nodes, the HUD camera tagged HUDCamera),
+// "Main Camera Mover" / "Main Camera Shake" / "Main Camera" (MainCamera), the shared emitters, a floor (layer 11) and
+// walls (layer 9), and the lobby avatar that LevelManager clears.
 // Tests and other helpers build "a stage made the same way" with StageSetup: one enemy kind, one weapon, N players.
 using System;
 using System.Collections.Generic;
@@ -43,15 +44,22 @@ public static class StageScene
 {
 	public const string NormalName = "level1";
 	public const string TutorialName = "tutorial";
+	public const string HiveName = "level2";
+	public const string EmbryoName = "bossEmbryo";
+	public const string QueenName = "bossQueen";
 
 	// The GameManager prefab that every scene's MainGameObjectLoader holds (made once per Host.Reset)
 	public static Func<GameObject> GameManagerPrefabSource = GameManagerPrefab.Get;
 
-	/// <summary>Registers the normal stage and the tutorial stage by the names in the GameManager prefab's levelList.</summary>
+	/// <summary>Registers the stages by the names in the GameManager prefab's levelList: the normal stage, the tutorial,
+	/// the stage of the other regular kinds and the two boss stages (the Embryo's clear unlocks the fifth avatar).</summary>
 	public static void Register()
 	{
 		Host.RegisterScene(NormalName, BuildNormal);
 		Host.RegisterScene(TutorialName, BuildTutorial);
+		Host.RegisterScene(HiveName, () => Build(HiveSetup()));
+		Host.RegisterScene(EmbryoName, () => Build(BossSetup(EmbryoName, EnemyPrefabs.Egg(30), 1)));
+		Host.RegisterScene(QueenName, () => Build(BossSetup(QueenName, EnemyPrefabs.Queen(40), 0)));
 	}
 
 	/// <summary>Registers a stage of this setup under its scene name.</summary>
@@ -91,6 +99,36 @@ public static class StageScene
 	// The regular kinds of the normal stage: keg and drone (Prefabs.Bomber() and Prefabs.Bomb() too, but their bombs
 	// call a morph animation script that is not in the project: "no receiver" lines)
 	public static Transform[] DefaultKinds() { return new Transform[] { Prefabs.Keg(), Prefabs.Drone() }; }
+
+	// The stage of the other regular kinds: the melee keg and the wasp; the bomber (its mines) and the dog (its mortar);
+	// the red bomber, the turret and the laser turret
+	public static StageSetup HiveSetup()
+	{
+		Transform melee = EnemyPrefabs.MeleeKeg(), wasp = EnemyPrefabs.Wasp(), bomber = Prefabs.Bomber(), dog = EnemyPrefabs.Dog();
+		Transform red = EnemyPrefabs.BomberRed(), turret = EnemyPrefabs.Turret(), laserTurret = EnemyPrefabs.Turret(true, "enemyTurretLaser");
+		StageSetup s = new StageSetup();
+		s.scene = HiveName;
+		s.waves = new CSpawnWave[] {
+			Wave(1, 1.5f, 2, 3, Enemies(melee, 3, 3, 1), Enemies(wasp, 3, 3, 1)),
+			Wave(2, 1.5f, 2, 3, Enemies(bomber, 2, 2, 1), Enemies(dog, 2, 2, 1)),
+			Wave(3, 1.5f, 2, 3, Enemies(red, 2, 2, 1), Enemies(turret, 1, 1, 1), Enemies(laserTurret, 1, 1, 1)) };
+		s.extra = EnemyPrefabs.SceneParts;
+		return s;
+	}
+
+	// A boss stage: the boss alone in its wave, a longer battery; its clear unlocks the avatar of this unlock level (0: none)
+	public static StageSetup BossSetup(string scene, Transform boss, int unlock)
+	{
+		StageSetup s = new StageSetup();
+		s.scene = scene;
+		s.levelTime = 90f;
+		s.waves = new CSpawnWave[] { Wave(1, 1f, 1, 1, Enemies(boss, 1, 1, 1)) };
+		s.extra = level => {
+			EnemyPrefabs.SceneParts(level);
+			level.GetComponent<LevelManager>().m_characterUnlockOnComplete = unlock;
+		};
+		return s;
+	}
 
 	/* === The stage ==================================================== */
 
@@ -155,6 +193,7 @@ public static class StageScene
 		lm.timeToWaitForComplete = s.timeToWaitForComplete;
 		lm.m_audioController = Prefabs.Effect("AudioController");
 		lm.m_musicLevels = new string[] { "MusicStage", "MusicStageMid", "MusicStageHigh" };
+		lm.m_musicManager = Music();
 		lm.m_effectLowpass = new LowpassEffect[] {
 			new LowpassEffect { m_start = 22000f, m_startTime = 0.1f, m_hold = 800f, m_holdTime = 0.5f, m_end = 22000f, m_endTime = 1f },
 			new LowpassEffect { m_start = 22000f, m_startTime = 0.1f, m_hold = 400f, m_holdTime = 1f, m_end = 22000f, m_endTime = 1.5f } };
@@ -172,6 +211,19 @@ public static class StageScene
 			lm.levelScript = script;
 		}
 		if (s.extra != null) s.extra(level);
+	}
+
+	// "musicManager": the stage music's layers (beat, bass, lead), each fading in above its intensity and out below
+	static MusicManagerScript Music()
+	{
+		MusicManagerScript music = Prefabs.Obj("musicManager").AddComponent<MusicManagerScript>();
+		music.m_layers = new MusicLayer[] { Layer("beat", 0f, -1f), Layer("bass", 0.3f, 0.2f), Layer("lead", 0.9f, 0.6f) };
+		return music;
+	}
+
+	static MusicLayer Layer(string clip, float on, float off)
+	{
+		return new MusicLayer { m_audio = new AudioClip[] { Prefabs.Clip(clip) }, m_thresholdOn = on, m_thresholdOff = off, m_fadeTimeOn = 0.5f, m_fadeTimeOff = 1f };
 	}
 
 	// A spawn emitter (tag spawnemitter) for these kinds
@@ -281,6 +333,10 @@ public static class StageScene
 		h.enemyCounter = enemies.transform;
 		Renderer status = Prefabs.MeshChild("statusFrame", ui);
 		status.gameObject.AddComponent<Animation>();
+		status.gameObject.AddComponent<ringGUIScript>();
+		Prefabs.EndEvent(status.gameObject, "hudStatusPulseIn", 0.5f, "rendererDisable");
+		Prefabs.EndEvent(status.gameObject, "hudStatusPulseOut", 0.5f, "rendererDisable");
+		Prefabs.EndEvent(status.gameObject, "hudStatusPulseOutHold", 0.5f, "pulseLoop");
 		h.statusFrame = status.transform;
 		h.statusColour = new Color[] { Color.red, Color.green, Color.blue, Color.yellow };
 		h.addScorePrefab = ScorePopup("addScore");
@@ -304,6 +360,7 @@ public static class StageScene
 			nt.meterLevel = Prefabs.MeshChild("meterLevel", n.transform).transform;
 			GameObject combo = Prefabs.Obj("combo", n.transform);
 			combo.AddComponent<Animation>();
+			Prefabs.EndEvent(combo, "comboFadeOff", 0.5f, "renderDisable");
 			comboCountBehaviour cc = combo.AddComponent<comboCountBehaviour>();
 			cc.m_side = i % 2 == 0 ? -1 : 1;
 			cc.m_comboHolder = Prefabs.Obj("comboHolder", combo.transform);

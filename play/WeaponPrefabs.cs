@@ -154,8 +154,9 @@ public static class WeaponPrefabs
 		});
 	}
 
-	// The laser: gun_behaviour instantiates the laserBehaviour prefab at Start; its width and damage rate come only from
-	// the rank upgrades (laserWidthMin/Max, laserDamageMin/Max: hits per second)
+	// The laser, a primary: gun_behaviour instantiates the laserBehaviour prefab at Start; its width and damage rate come
+	// only from the rank upgrades (laserWidthMin/Max, laserDamageMin/Max: hits per second), which the avatar's setup
+	// sets only on its primary
 	public static Transform Laser()
 	{
 		Transform laser = Host.Prefab(() => {
@@ -182,9 +183,8 @@ public static class WeaponPrefabs
 			go.AddComponent<bullet_id_behaviour>();
 			return go;
 		}).transform;
-		return Prefabs.Weapon("weapon_laser", fireType.laser, true, g => {
+		return Prefabs.Weapon("weapon_laser", fireType.laser, false, g => {
 			g.projectileSpawn = laser;
-			g.fuelRate = 0.5f;
 			g.muzzleType = 1;
 			g.rankUpgrades = new upgradeType[] {
 				Upgrade(upgradeTypes.laserWidthMin, 0.05f, 0.07f, 0.09f, 0.11f),

@@ -2,16 +2,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J16: the stage's layered music (MusicManagerScript and its MusicLayers, driven by LevelManager's intensity) at the
+// J16: the stage's layered music (its MusicManagerScript and MusicLayers, driven by LevelManager's intensity) at the
 // player's music volume, stopped while the game is paused.
 [Collection("Host")]
 public class AudioTests
 {
-	static MusicLayer Layer(string clip, float on, float off)
-	{
-		return new MusicLayer { m_audio = new[] { Prefabs.Clip(clip) }, m_thresholdOn = on, m_thresholdOff = off, m_fadeTimeOn = 0.5f, m_fadeTimeOff = 1f };
-	}
-
 	static AudioSource Source(string clip)
 	{
 		return Object.FindObjectsOfType<AudioSource>().First(a => a.gameObject.name == "musicLayer" && a.clip.name == clip);
@@ -22,11 +17,7 @@ public class AudioTests
 	{
 		Host.Reset();
 		PlayerPrefs.SetFloat("volumeMusic", 0.5f);
-		StageDrive.Stage(extra: level => {
-			MusicManagerScript music = Prefabs.Obj("musicManager").AddComponent<MusicManagerScript>();
-			music.m_layers = new[] { Layer("beat", 0f, -1f), Layer("bass", 0.3f, 0.2f), Layer("lead", 0.9f, 0.6f) };
-			level.GetComponent<LevelManager>().m_musicManager = music;
-		});
+		StageDrive.Stage();
 		AudioSource beat = Source("beat"), bass = Source("bass"), lead = Source("lead");
 		float full = 0.35f * GameManager.getVolumeMusic();	// LevelManager's music volume at the player's setting
 		Assert.Equal(full, beat.volume, 3);

@@ -72,9 +72,9 @@ public class GameManagerTests
 		game.setPlayerInput(1, inputType.joypadX0);
 
 		Assert.Equal(2, game.getNextAvatar(0, 1));	// 1 is player one's
-		Assert.Equal(0, game.getNextAvatar(2, 1));	// 3 is locked until the first unlock
-		Assert.Equal(2, game.getNextAvatar(0, -1));
+		Assert.Equal(0, game.getNextAvatar(3, 1));	// 4 is locked until the first unlock
+		Assert.Equal(3, game.getNextAvatar(0, -1));
 		PlayerPrefs.SetInt("unlockCharacter", 1);
-		Assert.Equal(3, game.getNextAvatar(2, 1));
+		Assert.Equal(4, game.getNextAvatar(3, 1));
 	}
 }

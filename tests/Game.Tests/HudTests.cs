@@ -24,8 +24,23 @@ public class HudTests
 		Assert.Equal("3", combo.m_comboCount.text);
 		Assert.Equal("2x", combo.m_comboMulti.text);
 
-		Host.Frames(200);	// the chain time runs out: the ring empties
+		Host.Frames(200);	// the chain time runs out: the ring empties, the counter fades off and hides
 		Assert.Equal(0f, combo.m_comboRing.GetComponent<UISprite>().fillAmount);
+		Assert.False(combo.m_comboHolder.activeSelf);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The battery's last seconds: each second's warning pulse shows the status ring (ringGUIScript), which hides again
+	[Fact]
+	public void ABatteryWarningPulseShowsTheStatusRingThenHidesIt()
+	{
+		Host.Reset();
+		StageDrive.Stage(levelTime: 12f);
+		Renderer ring = StageScene.HudScript().statusFrame.renderer;
+		for (int i = 0; i < 600 && !ring.enabled; i++) Host.Frame();	// under ten seconds: the pulse
+		Assert.True(StageScene.Level().levelTime < 10f);
+		Host.Frames(40);
+		Assert.False(ring.enabled);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -33,7 +33,7 @@ public class StartTests
 		Assert.Equal(new[] { "MainMenu", "LevelSelect", "level1" }, scenes);
 		Assert.Equal(0.85f, PlayerPrefs.GetFloat("volumeSfx"), 4);
 		Assert.Equal(0, PlayerPrefs.GetInt("playerCount"));
-		Assert.Equal(1, PlayerPrefs.GetInt("p1Avatar"));
+		Assert.Equal(2, PlayerPrefs.GetInt("p1Avatar"));
 		Assert.Equal("0", scoreOnEntry);
 		Assert.True(int.Parse(StageScene.HudScript().scoreCounter.text.Replace(",", "")) > 0);
 		Assert.Empty(Host.Exceptions);
