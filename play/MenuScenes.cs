@@ -304,16 +304,25 @@ public static class MenuScenes
 		return go;
 	}
 
-	// A stage button of the grid: the block, its "icon_level" (selectLevel, clickable) and the stage's name
+	// A stage button of the grid: the block, its "icon_level" (selectLevel, clickable; levelSelectRank with a hidden
+	// icon per mark, as the stage results name them) and the stage's name
 	static Transform StageButton()
 	{
 		return Host.Prefab(() => {
 			GameObject go = Prefabs.Obj("levelButton");
+			GameObject name = Text("levelName", go.transform, 0f, 0f, "");	// first: the start's report reads the button's first text
 			GameObject icon = Prefabs.Obj("icon_level", go.transform);
 			Prefabs.Mesh(icon);
 			icon.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.1f, 0.05f);
-			selectLevel button = icon.AddComponent<selectLevel>();
-			button.levelNameText = Text("levelName", go.transform, 0f, 0f, "");
+			icon.AddComponent<selectLevel>().levelNameText = name;
+			string[] marks = { "-", "C", "B", "A", "S", "S++" };
+			GameObject[] ranks = new GameObject[marks.Length];
+			for (int i = 0; i < marks.Length; i++)
+			{
+				ranks[i] = Text("rank" + marks[i], icon.transform, 0.12f, 0f, marks[i]);
+				ranks[i].SetActive(false);
+			}
+			icon.AddComponent<levelSelectRank>().m_rankIcons = ranks;
 			return go;
 		}).transform;
 	}
