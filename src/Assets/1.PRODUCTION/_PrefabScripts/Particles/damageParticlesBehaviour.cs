@@ -205,6 +205,11 @@ public class damageParticlesBehaviour : MonoBehaviour
 		hitsToPlay--;
 	}
 	
+	public void playShotTriple(Vector3 pos)
+	{
+		AudioController.Play("EnemyShotTriple", pos);
+	}
+	
 	// Spawn Muzzle Flash
 	public void muzzleFlash(Vector3 _position)
 	{
