@@ -39,6 +39,18 @@ public class BossTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// Embryo's intro: the avatar dropped in waits in its dialogue state, so fire held through it does the boss no harm
+	[Fact]
+	public void FireHeldThroughTheEmbryosIntroDoesItNoHarm()
+	{
+		Host.Reset();
+		StageScene.Fire(true);
+		GameObject player = EnemyScene.Stage(EnemyPrefabs.Egg(), new Vector3(0f, 0f, 3f), spawnMethodType.drop)[0];
+		Host.Frames(60);
+		Assert.Equal(avatarState.dialogue, (avatarState)player.GetComponent<cactus_behaviour>().getCharacterState());
+		Assert.Equal(60, ((bossEggBehaviour)Object.FindObjectOfType(typeof(bossEggBehaviour))).hitPoints);
+	}
+
 	// Queen: spawned by her wave, she balls up with her wasps, which sting the player; each wasp the player's fire
 	// downs hurts her (the boss bar falls). Standing between balls she fires burst pods (their rings and bodies hit),
 	// then slashes a player next to her and grows vines toward him. The end of her third standing phase is her death:

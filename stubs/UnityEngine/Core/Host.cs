@@ -484,6 +484,7 @@ namespace UnityEngine
             if (c.m_Done) return;   // stopped from inside
             if (!more) { Finish(c); return; }
             object y = c.m_Routine.Current;
+            s_Coroutines.Remove(c); s_Coroutines.Add(c);   // waits ending on one frame resume in the order they yielded
             c.m_Frame = Time.s_FrameCount + 1;
             c.m_Wait = Coroutine.Wait.Frame;
             if (y is WaitForSeconds w) { c.m_Wait = Coroutine.Wait.Seconds; c.m_Until = Time.s_Time + w.m_Seconds; }
