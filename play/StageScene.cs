@@ -191,7 +191,7 @@ public static class StageScene
 		lm.levelGoalTime = s.levelGoalTime;
 		lm.m_levelGoalScore = s.levelGoalScore;
 		lm.timeToWaitForComplete = s.timeToWaitForComplete;
-		lm.m_audioController = Prefabs.Effect("AudioController");
+		lm.m_audioController = AudioCategories.Prefab();
 		lm.m_musicLevels = new string[] { "MusicStage", "MusicStageMid", "MusicStageHigh" };
 		lm.m_musicManager = Music();
 		lm.m_effectLowpass = new LowpassEffect[] {

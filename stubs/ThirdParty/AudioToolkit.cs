@@ -1,4 +1,4 @@
-// Stand-in for the ClockStone Audio Toolkit (not available here): AudioController keeps category volumes/pause state and the current music, and plays each audio id as an AudioObject (a GameObject with an AudioSource on a placeholder clip named after the id); no sound.
+// Stand-in for the ClockStone Audio Toolkit (not available here): AudioController keeps category volumes/pause state, the categories that the host sets for items and categories (the toolkit's AudioController asset) and the current music, and plays each audio id as an AudioObject (a GameObject with an AudioSource on a placeholder clip named after the id); no sound.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,6 +16,10 @@ public static class AudioController
 
     /// <summary>Host: forgets categories, item categories, the current music and the list of played objects.</summary>
     public static void Reset() { categories.Clear(); itemCategories.Clear(); playing.Clear(); currentMusic = null; }
+    /// <summary>Host: the asset's set-up: the category that an audio item is in.</summary>
+    public static void SetItemCategory(string audioID, string category) { itemCategories[audioID] = category; }
+    /// <summary>Host: the asset's set-up: the category that a category sits under.</summary>
+    public static void SetCategoryParent(string category, string parent) { Get(category).parent = parent; }
 
     // ---- toolkit API ----
 

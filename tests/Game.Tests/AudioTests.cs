@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // J16: the stage's layered music (its MusicManagerScript and MusicLayers, driven by LevelManager's intensity) at the
-// player's music volume, stopped while the game is paused.
+// player's music volume, stopped while the game is paused; the settings' volumes on what plays through AudioController.
 [Collection("Host")]
 public class AudioTests
 {
@@ -42,5 +42,18 @@ public class AudioTests
 		Assert.Equal(0f, bass.volume);
 		Assert.Equal(full, beat.volume, 3);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The stage's music ("Music Stage" under "Music") and a keg's death sound ("SFX") at the volumes of the settings
+	[Fact]
+	public void TheSettingsVolumesReachTheSoundsTheGamePlays()
+	{
+		Host.Reset();
+		PlayerPrefs.SetFloat("volumeSfx", 0.4f);
+		PlayerPrefs.SetFloat("volumeMusic", 0.5f);
+		StageDrive.Stage();
+		Assert.Equal(0.5f, AudioController.GetCurrentMusic().audio.volume, 3);
+		StageDrive.ShootDown(StageScene.PlaceEnemy(StageDrive.Keg(), new Vector3(0f, 0f, 4f)));
+		Assert.Equal(0.4f, Object.FindObjectsOfType<AudioObject>().First(a => a.audioID == "EnemyDeathGeneric").audio.volume, 3);
 	}
 }
