@@ -15,30 +15,6 @@ public static class EnemyPrefabs
 		go.animation.AddClip(new AnimationClip(name, length, wrap), name);
 	}
 
-	// The red bomber's bone sockets ("bomberBip/... R Bomb" and "L Bomb")
-	static void BomberBones(Transform root)
-	{
-		Transform spine1 = Prefabs.Obj("bomberBip Spine1", Prefabs.Obj("bomberBip Spine", Prefabs.Obj("bomberBip Pelvis", Prefabs.Obj("bomberBip", root, 0f, 0.4f, 0f).transform).transform).transform).transform;
-		foreach (string side in new string[] { "R", "L" })
-		{
-			Transform forearm = Prefabs.Obj("bomberBip " + side + " Forearm", Prefabs.Obj("bomberBip " + side + " UpperArm", Prefabs.Obj("bomberBip " + side + " Clavicle", spine1).transform).transform).transform;
-			Prefabs.Obj("bomberBip " + side + " Bomb", forearm, side == "R" ? 0.3f : -0.3f, 0f, 0.1f);
-		}
-	}
-
-	// A bullet catcher child for the scripts that hold one catcher (turret, wasp, egg)
-	static bulletCatcherBehaviour Catcher(Transform parent, float size, float height)
-	{
-		GameObject catcher = Prefabs.Obj("bulletCatcher", parent);
-		catcher.tag = "bulletcatcher";
-		catcher.layer = Prefabs.LayerCatcherOff;
-		BoxCollider box = catcher.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(size, height, size);
-		box.center = new Vector3(0f, height * 0.5f, 0f);
-		return catcher.AddComponent<bulletCatcherBehaviour>();
-	}
-
 	static indicatorBehaviour Indicator(GameObject go, Transform shadow, indicatorTypes type)
 	{
 		indicatorBehaviour ind = go.AddComponent<indicatorBehaviour>();
@@ -87,7 +63,7 @@ public static class EnemyPrefabs
 			red.m_moveSpeed = 0.8f;
 			red.m_attackDelay = 3f;
 			red.m_turnAccel = 180f;
-			BomberBones(go.transform);
+			Prefabs.BomberBones(go.transform);
 			red.m_audioSpawn = "EnemyBomberSpawn";
 			red.m_audioGroundHit = "EnemyBomberGroundHit";
 			red.m_audioShockwave = "EnemyBomberShockwave";
@@ -186,7 +162,7 @@ public static class EnemyPrefabs
 			t.bodyMesh = Prefabs.MeshChild(name + "_mesh", go.transform).transform;
 			t.shadowBone = shadow;
 			t.bulletSpawnPoint = Prefabs.Obj("bulletSpawn", go.transform, 0f, 0.4f, 0f).transform;
-			t.bulletCatcher = Catcher(go.transform, 0.8f, 0.8f);
+			t.bulletCatcher = Prefabs.Catcher(go.transform, 0.8f, 0.8f);
 			t.indicatorScript = ind;
 			t.lockdownPrefab = lockdown;
 			t.laserPrefab = laser;
@@ -225,7 +201,7 @@ public static class EnemyPrefabs
 			Prefabs.Mesh(burst);
 			burst.AddComponent<Animation>();
 			w.m_burst = burst.transform;
-			w.bulletCatcher = Catcher(go.transform, 0.4f, 0.4f);
+			w.bulletCatcher = Prefabs.Catcher(go.transform, 0.4f, 0.4f);
 			w.indicatorScript = ind;
 			w.lockdownPrefab = lockdown;
 			w.damageFlashMat = new Material { name = "enemyDamageFlash" };
@@ -278,7 +254,7 @@ public static class EnemyPrefabs
 			bossEggBehaviour egg = go.AddComponent<bossEggBehaviour>();
 			egg.bodyMesh = Prefabs.MeshChild(name + "_mesh", go.transform).transform;
 			egg.shadowBone = shadow;
-			egg.bulletCatcher = Catcher(go.transform, 1.2f, 1.2f);
+			egg.bulletCatcher = Prefabs.Catcher(go.transform, 1.2f, 1.2f);
 			egg.indicatorScript = ind;
 			GameObject jet = Prefabs.Obj("jetParticles", go.transform);
 			egg.jetParticle = Prefabs.Emitter(jet);

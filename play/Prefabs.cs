@@ -10,7 +10,7 @@ public static class Prefabs
 {
 	// Layers the scripts test (Raycast/Linecast masks): 8 player bodies, 9 structures (walls), 10 low blocks,
 	// 11 floor, 13 items, 14 disabled bullet catchers, 16 enemy bullet catchers, 18 player bullet catchers.
-	public const int LayerPlayer = 8, LayerWall = 9, LayerBlock = 10, LayerFloor = 11, LayerItem = 13;
+	public const int LayerPlayer = 8, LayerWall = 9, LayerFloor = 11, LayerItem = 13;
 	public const int LayerCatcherOff = 14, LayerCatcherEnemy = 16, LayerCatcherPlayer = 18;
 	// 12: enemy bodies (the micro-missiles' and the bomb explosion's OverlapSphere masks: 12 and 20)
 	public const int LayerEnemy = 12;
@@ -265,14 +265,7 @@ public static class Prefabs
 		Renderer mesh = MeshChild(go.name + "_mesh", go.transform);
 		Transform shadow = Obj("shadow", go.transform).transform;
 		Transform group = Obj("bulletCatchers", go.transform).transform;
-		GameObject catcher = Obj("bulletCatcher", group);
-		catcher.tag = "bulletcatcher";
-		catcher.layer = LayerCatcherOff;
-		BoxCollider box = catcher.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(radius * 2f, height, radius * 2f);
-		box.center = new Vector3(0f, height * 0.5f, 0f);
-		catcher.AddComponent<bulletCatcherBehaviour>();
+		Catcher(group, radius * 2f, height);
 		indicatorBehaviour ind = go.AddComponent<indicatorBehaviour>();
 		ind.shadowBone = shadow;
 		ind.indicatorType = indicator;
@@ -282,6 +275,19 @@ public static class Prefabs
 		enemy.m_bulletCatcherGroup = group;
 		enemy.m_damageFlashMat = new Material { name = "enemyDamageFlash" };
 		return enemy;
+	}
+
+	// An enemy's bullet catcher (off until the enemy is spawned): a trigger box of this width and height on the ground
+	public static bulletCatcherBehaviour Catcher(Transform parent, float size, float height)
+	{
+		GameObject catcher = Obj("bulletCatcher", parent);
+		catcher.tag = "bulletcatcher";
+		catcher.layer = LayerCatcherOff;
+		BoxCollider box = catcher.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(size, height, size);
+		box.center = new Vector3(0f, height * 0.5f, 0f);
+		return catcher.AddComponent<bulletCatcherBehaviour>();
 	}
 
 	// The corpse an enemy leaves (enemyCorpseBehaviour and its indicator)
@@ -398,17 +404,23 @@ public static class Prefabs
 			bomber.m_moveSpeed = 0.8f;
 			bomber.m_turnAccel = 180f;
 			bomber.m_minePrefab = mine;
-			Transform spine1 = Obj("bomberBip Spine1", Obj("bomberBip Spine", Obj("bomberBip Pelvis", Obj("bomberBip", go.transform, 0f, 0.4f, 0f).transform).transform).transform).transform;
-			foreach (string side in new string[] { "R", "L" })
-			{
-				Transform forearm = Obj("bomberBip " + side + " Forearm", Obj("bomberBip " + side + " UpperArm", Obj("bomberBip " + side + " Clavicle", spine1).transform).transform).transform;
-				Obj("bomberBip " + side + " Bomb", forearm, side == "R" ? 0.3f : -0.3f, 0f, 0.1f);
-			}
+			BomberBones(go.transform);
 			bomber.m_audioSpawn = "EnemyBomberSpawn";
 			bomber.m_audioMove = "EnemyBomberStep";
 			if (configure != null) configure(bomber);
 			return go;
 		});
+	}
+
+	// The bombers' bone sockets ("bomberBip/... R Bomb" and "L Bomb")
+	public static void BomberBones(Transform root)
+	{
+		Transform spine1 = Obj("bomberBip Spine1", Obj("bomberBip Spine", Obj("bomberBip Pelvis", Obj("bomberBip", root, 0f, 0.4f, 0f).transform).transform).transform).transform;
+		foreach (string side in new string[] { "R", "L" })
+		{
+			Transform forearm = Obj("bomberBip " + side + " Forearm", Obj("bomberBip " + side + " UpperArm", Obj("bomberBip " + side + " Clavicle", spine1).transform).transform).transform;
+			Obj("bomberBip " + side + " Bomb", forearm, side == "R" ? 0.3f : -0.3f, 0f, 0.1f);
+		}
 	}
 
 	/* === Items ======================================================== */

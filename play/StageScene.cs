@@ -17,9 +17,6 @@ public class StageSetup
 	public string scene = StageScene.NormalName;
 	public bool tutorial;
 	public float levelTime = 60f;
-	public int levelGoalTime = 120;
-	public int levelGoalScore = 300000;
-	public float timeToWaitForComplete = 5f;
 	// the waves (null: StageScene.DefaultWaves of the kinds below); enemy kinds are prefabs (Prefabs.Keg(), ...)
 	public CSpawnWave[] waves;
 	public Transform[] enemyKinds;
@@ -28,11 +25,9 @@ public class StageSetup
 		new Vector3(-5f, 0f, 5f), new Vector3(5f, 0f, 5f), new Vector3(-5f, 0f, -5f), new Vector3(5f, 0f, -5f),
 		new Vector3(0f, 0f, 6f), new Vector3(-6f, 0f, 0f), new Vector3(6f, 0f, 0f), new Vector3(0f, 0f, -6f) };
 	public spawnMethodType spawnMethod = spawnMethodType.drop;
-	public float minSpawnDistance = 2f, maxSpawnDistance = 30f;
+	public float minSpawnDistance = 2f;
 	public Vector3[] pathNodes = {
 		new Vector3(0f, 0f, 0f), new Vector3(-4f, 0f, 4f), new Vector3(4f, 0f, 4f), new Vector3(-4f, 0f, -4f), new Vector3(4f, 0f, -4f) };
-	// half size of the square arena (walls on its edges)
-	public float arena = 8f;
 	public bool spawnEnabled = true;
 	// the level script that receives "advanceState" from the waves' events (null: none; the tutorial sets its own)
 	public Action<GameObject> levelScript;
@@ -149,7 +144,7 @@ public static class StageScene
 		GameObject lobby = Prefabs.Obj("lobbyAvatar");
 		lobby.tag = "player";
 
-		Ground(s.arena);
+		Ground(8f);
 		Camera();
 		Hud();
 		Prefabs.SharedEmitters();
@@ -181,16 +176,16 @@ public static class StageScene
 		esm.m_spawnWaves = waves;
 		esm.m_spawnEnabled = s.spawnEnabled;
 		for (int i = 0; i < s.emitterPositions.Length; i++)
-			Emitter(s.emitterPositions[i], s.spawnMethod, s.minSpawnDistance, s.maxSpawnDistance, used.ToArray());
+			Emitter(s.emitterPositions[i], s.spawnMethod, s.minSpawnDistance, 30f, used.ToArray());
 
 		GameObject level = Prefabs.Obj("LevelManager");
 		level.tag = "levelmanager";
 		LevelManager lm = level.AddComponent<LevelManager>();
 		lm.tutorialMode = s.tutorial;
 		lm.levelTime = s.levelTime;
-		lm.levelGoalTime = s.levelGoalTime;
-		lm.m_levelGoalScore = s.levelGoalScore;
-		lm.timeToWaitForComplete = s.timeToWaitForComplete;
+		lm.levelGoalTime = 120;
+		lm.m_levelGoalScore = 300000;
+		lm.timeToWaitForComplete = 5f;
 		lm.m_audioController = AudioCategories.Prefab();
 		lm.m_musicLevels = new string[] { "MusicStage", "MusicStageMid", "MusicStageHigh" };
 		lm.m_musicManager = Music();
@@ -239,7 +234,7 @@ public static class StageScene
 		return go;
 	}
 
-	// Floor (layer 11) and four walls (layer 9)
+	// Floor (layer 11) and four walls (layer 9) round a square arena of this half size
 	static void Ground(float arena)
 	{
 		GameObject floor = Prefabs.Obj("floor", null, 0f, -0.5f, 0f);
@@ -532,43 +527,7 @@ public static class StageScene
 		return t;
 	}
 
-	/* === Players and input (for tests and the start) ================== */
-
-	/// <summary>Sets the players as character select and level select leave them: GameManager(Clone) made if missing,
-	/// each player's device (inputType) and avatar (PlayerPrefs "p{n}Avatar" = avatars[i], else i).</summary>
-	public static GameManager Players(inputType[] inputs, params int[] avatars)
-	{
-		if (GameManager.Script() == null)
-			Host.Build(() => UnityEngine.Object.Instantiate(GameManagerPrefabSource()));
-		GameManager gm = GameManager.Script();
-		gm.resetPlayerInput();
-		for (int i = 0; i < inputs.Length; i++)
-		{
-			gm.setPlayerInput(i, inputs[i]);
-			gm.setPlayerAvatar(i, i < avatars.Length ? avatars[i] : i);
-		}
-		return gm;
-	}
-
-	/// <summary>Points the mouse at a point of the stage (the keyboard-and-mouse player aims there).</summary>
-	public static void AimAt(Vector3 world)
-	{
-		Host.SetMousePosition(UnityEngine.Camera.main.WorldToScreenPoint(world));
-	}
-
-	/// <summary>Holds or releases fire for the keyboard-and-mouse player (mouse button 0).</summary>
-	public static void Fire(bool down) { Host.SetMouseButton(0, down); }
-
-	/// <summary>Places an enemy of this kind (a prefab) on the stage now, already spawned (spawnMethodType.instant).</summary>
-	public static GameObject PlaceEnemy(Transform kind, Vector3 position)
-	{
-		Transform t = (Transform)UnityEngine.Object.Instantiate(kind, position, Quaternion.identity);
-		t.SendMessage("setSpawnType", spawnMethodType.instant);
-		return t.gameObject;
-	}
-
-	// The stage's objects, for tests
-	public static LevelManager Level() { GameObject g = GameObject.Find("LevelManager"); return g ? (LevelManager)g.GetComponent(typeof(LevelManager)) : null; }
+	// The stage's objects
 	public static EnemySpawnManager Spawner() { GameObject g = GameObject.FindWithTag("spawnmanager"); return g ? (EnemySpawnManager)g.GetComponent(typeof(EnemySpawnManager)) : null; }
 	public static HUDBehaviour HudScript() { GameObject g = GameObject.FindWithTag("hud"); return g ? (HUDBehaviour)g.GetComponent(typeof(HUDBehaviour)) : null; }
 }

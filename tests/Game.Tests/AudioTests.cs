@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J16: the stage's layered music (its MusicManagerScript and MusicLayers, driven by LevelManager's intensity) at the
+// The stage's layered music (its MusicManagerScript and MusicLayers, driven by LevelManager's intensity) at the
 // player's music volume, stopped while the game is paused; the settings' volumes on what plays through AudioController.
 [Collection("Host")]
 public class AudioTests
@@ -25,7 +25,7 @@ public class AudioTests
 
 		Transform keg = StageDrive.Keg(points: 400);
 		for (int i = 0; i < 3; i++)
-			StageDrive.ShootDown(StageScene.PlaceEnemy(keg, new Vector3(i - 1f, 0f, 6f)));
+			StageDrive.ShootDown(StageDrive.PlaceEnemy(keg, new Vector3(i - 1f, 0f, 6f)));
 		Host.Frames(150);
 		Assert.Equal(full, bass.volume, 3);	// three quick kills: the bass fades in
 		Assert.Equal(0f, lead.volume);
@@ -53,7 +53,7 @@ public class AudioTests
 		PlayerPrefs.SetFloat("volumeMusic", 0.5f);
 		StageDrive.Stage();
 		Assert.Equal(0.5f, AudioController.GetCurrentMusic().audio.volume, 3);
-		StageDrive.ShootDown(StageScene.PlaceEnemy(StageDrive.Keg(), new Vector3(0f, 0f, 4f)));
+		StageDrive.ShootDown(StageDrive.PlaceEnemy(StageDrive.Keg(), new Vector3(0f, 0f, 4f)));
 		Assert.Equal(0.4f, Object.FindObjectsOfType<AudioObject>().First(a => a.audioID == "EnemyDeathGeneric").audio.volume, 3);
 	}
 }

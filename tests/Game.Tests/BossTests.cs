@@ -1,10 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-// J12: the bosses as their prefabs hold them (play/EnemyPrefabs.cs) on a stage made as the start builds one: the
+// The bosses as their prefabs hold them (play/EnemyPrefabs.cs) on a stage made as the start builds one: the
 // Embryo spawned by its wave fights through its phases and its death ends the stage; so does the Queen, through her
-// balls of wasps and her standing phases; the prototype queen keeps its wasps orbiting. (The Embryo's ownerless hit
-// is in the waves helper's tests.)
+// balls of wasps and her standing phases; the prototype queen keeps its wasps orbiting; the avatar waits through the
+// Embryo's intro. (The Embryo's ownerless hit is in CombatTests.)
 [Collection("Host")]
 public class BossTests
 {
@@ -24,7 +24,7 @@ public class BossTests
 		float bar = 0f;
 		for (int i = 0; i < 3600 && !hud.m_stageClearNode.gameObject.activeInHierarchy; i++)
 		{
-			StageScene.Fire(i % 20 < 2);	// dialogue lines advance on fire presses
+			StageDrive.Fire(i % 20 < 2);	// dialogue lines advance on fire presses
 			if (i % 6 == 0 && catcher.layer == Prefabs.LayerCatcherEnemy)
 				EnemyScene.Shoot(player, egg.transform.position + new Vector3(-1.5f, 0.5f, 0f), egg.transform.position + new Vector3(0f, 0.5f, 0f));
 			Host.Frame();
@@ -44,7 +44,7 @@ public class BossTests
 	public void FireHeldThroughTheEmbryosIntroDoesItNoHarm()
 	{
 		Host.Reset();
-		StageScene.Fire(true);
+		StageDrive.Fire(true);
 		GameObject player = EnemyScene.Stage(EnemyPrefabs.Egg(), new Vector3(0f, 0f, 3f), spawnMethodType.drop)[0];
 		Host.Frames(60);
 		Assert.Equal(avatarState.dialogue, (avatarState)player.GetComponent<cactus_behaviour>().getCharacterState());
@@ -66,7 +66,7 @@ public class BossTests
 		bool stung = false;
 		for (int i = 0; i < 4000 && !hud.m_stageClearNode.gameObject.activeInHierarchy; i++)
 		{
-			StageScene.Fire(i % 10 < 5);	// knocked down, the player mashes back up
+			StageDrive.Fire(i % 10 < 5);	// knocked down, the player mashes back up
 			if (stung && i % 4 == 0)
 			{
 				if (queen.CompareTag("enemy"))	// standing; balled up she is untagged and her wasps take the hits

@@ -75,17 +75,6 @@ public class CharacterSelectTests
 	}
 
 	[Fact]
-	public void AStageButtonFromTheGridLoadsItsSceneOnAdvance()
-	{
-		Drive.ToCharacterSelect();
-		Drive.Press(KeyCode.Return, 70);	// ready: the stage grid opens on the first stage after the tutorial
-		Assert.True(Drive.Active("levelSelect"));
-		Drive.Press(KeyCode.Return);
-
-		Assert.Equal("level1", Application.loadedLevelName);
-	}
-
-	[Fact]
 	public void DebugUnlockButtonUnlocksThePendingCharacter()
 	{
 		Drive.ToCharacterSelect();

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J7/J8/J6/J15/J11/J12: the avatar's input, the cannonball, the leader's crown, the avatar's dialogue calls, the
+// The avatar's input, the cannonball, the leader's crown, the avatar's dialogue calls, the
 // turret's drops and the Embryo's ownerless hits, in a stage made with the stage kit (play/StageScene.cs).
 [Collection("Host")]
 public class CombatTests
@@ -15,7 +15,7 @@ public class CombatTests
 			waves = new[] { StageScene.Wave(1, 1f, 1, 1, StageScene.Enemies(keg, 20, 1, 1)) },
 			spawnEnabled = false,
 		});
-		StageScene.Players(players);
+		StageDrive.Players(players);
 	}
 
 	static cactus_behaviour Avatar(int player)
@@ -26,18 +26,6 @@ public class CombatTests
 			if (c.getPlayerID() == player) return c;
 		}
 		return null;
-	}
-
-	// Fire held by the keyboard-and-mouse player, aimed at the target, until it is down (or frames run out)
-	static void ShootDown(GameObject target, int frames = 300)
-	{
-		for (int i = 0; i < frames && target.activeInHierarchy; i++)
-		{
-			StageScene.AimAt(target.transform.position);
-			StageScene.Fire(true);
-			Host.Frame();
-		}
-		StageScene.Fire(false);
 	}
 
 	static int Bullets(cactus_behaviour avatar)
@@ -68,12 +56,12 @@ public class CombatTests
 		Assert.True(Mathf.Abs(two.transform.position.z - twoStart.z) < 0.1f);
 
 		Assert.Equal(0, Bullets(one));
-		StageScene.AimAt(one.transform.position + new Vector3(0f, 0f, 4f));
-		StageScene.Fire(true);
+		StageDrive.AimAt(one.transform.position + new Vector3(0f, 0f, 4f));
+		StageDrive.Fire(true);
 		Host.Frames(20);
 		Assert.True(Bullets(one) > 2);
 		Assert.Equal(0, Bullets(two));
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 		Host.Frames(60);
 		Assert.Equal(0, Bullets(one));
 		Assert.Empty(Host.Exceptions);
@@ -88,14 +76,14 @@ public class CombatTests
 		Host.LoadScene(StageScene.NormalName);
 		Host.Frames(150);
 		Transform keg = Prefabs.Keg();	// 12 hit points, 100 points
-		enemyBaseBehaviour near = StageScene.PlaceEnemy(keg, new Vector3(0f, 0f, 3f)).GetComponent<enemyBaseBehaviour>();
-		enemyBaseBehaviour far = StageScene.PlaceEnemy(keg, new Vector3(0f, 0f, 5f)).GetComponent<enemyBaseBehaviour>();
-		StageScene.AimAt(new Vector3(0f, 0f, 6f));
+		enemyBaseBehaviour near = StageDrive.PlaceEnemy(keg, new Vector3(0f, 0f, 3f)).GetComponent<enemyBaseBehaviour>();
+		enemyBaseBehaviour far = StageDrive.PlaceEnemy(keg, new Vector3(0f, 0f, 5f)).GetComponent<enemyBaseBehaviour>();
+		StageDrive.AimAt(new Vector3(0f, 0f, 6f));
 		Host.Frames(10);
 
-		StageScene.Fire(true);	// one shot: 20 energy (the cannon's fireCount, out of a full fuel gauge)
+		StageDrive.Fire(true);	// one shot: 20 energy (the cannon's fireCount, out of a full fuel gauge)
 		Host.Frames(3);
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 		Host.Frames(60);
 		Assert.False(near.gameObject.activeInHierarchy);
 		Assert.True(far.gameObject.activeInHierarchy);
@@ -124,15 +112,15 @@ public class CombatTests
 		Assert.Null(GameObject.Find("crown(Clone)"));
 
 		// player 1 shoots a keg worth 2000: the first leader
-		GameObject first = StageScene.PlaceEnemy(Prefabs.Keg("enemyKeg", k => k.m_enemyPoints = 2000), one.transform.position + new Vector3(0f, 0f, 3f));
-		ShootDown(first);
+		GameObject first = StageDrive.PlaceEnemy(Prefabs.Keg("enemyKeg", k => k.m_enemyPoints = 2000), one.transform.position + new Vector3(0f, 0f, 3f));
+		StageDrive.ShootDown(first);
 		Host.Frames(40);
 		GameObject crown = GameObject.Find("crown(Clone)");
 		Assert.NotNull(crown);
 		Assert.True(Flat(crown.transform.position, one.transform.position) < 0.3f);
 
 		// player 2 (pad: right stick aims, the trigger fires) shoots one worth 5000 and leads
-		GameObject second = StageScene.PlaceEnemy(Prefabs.Keg("enemyKeg", k => k.m_enemyPoints = 5000), two.transform.position + new Vector3(0f, 0f, 3f));
+		GameObject second = StageDrive.PlaceEnemy(Prefabs.Keg("enemyKeg", k => k.m_enemyPoints = 5000), two.transform.position + new Vector3(0f, 0f, 3f));
 		Host.SetAxis("Vertical Aim Joy1", 1f);
 		Host.SetAxis("Fire Joy1", 1f);
 		for (int i = 0; i < 300 && second.activeInHierarchy; i++) Host.Frame();
@@ -155,9 +143,9 @@ public class CombatTests
 
 	static void Press(int frames)
 	{
-		StageScene.Fire(true);
+		StageDrive.Fire(true);
 		Host.Frame();
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 		Host.Frames(frames);
 	}
 
@@ -197,7 +185,7 @@ public class CombatTests
 		GameObject t = ((Transform)Object.Instantiate(turret, new Vector3(0f, 0f, 3f), Quaternion.identity)).gameObject;
 		t.SendMessage("setSpawnType", 0);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("volt"));
-		ShootDown(t.GetComponent<turretBehaviour>().bulletCatcher.gameObject, 600);
+		StageDrive.ShootDown(t.GetComponent<turretBehaviour>().bulletCatcher.gameObject, 600);
 		Host.Frames(5);
 		Assert.Equal(3, GameObject.FindGameObjectsWithTag("volt").Length);
 		Assert.Empty(Host.Exceptions);

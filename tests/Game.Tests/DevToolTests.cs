@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
-// J19: the developer tools.
+// The developer tools.
 [Collection("Host")]
 public class DevToolTests
 {

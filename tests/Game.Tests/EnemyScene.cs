@@ -15,7 +15,7 @@ static class EnemyScene
 			minSpawnDistance = 0f,
 			extra = EnemyPrefabs.SceneParts,
 		});
-		StageScene.Players(players.Length > 0 ? players : new[] { inputType.keyboard });
+		StageDrive.Players(players.Length > 0 ? players : new[] { inputType.keyboard });
 		Host.LoadScene(StageScene.NormalName);
 		Host.Frames(150);	// the stage starts, the avatars drop in
 		return Players();
@@ -43,7 +43,7 @@ static class EnemyScene
 	public static playerStatsType Stats(int player)
 	{
 		FieldInfo f = typeof(LevelManager).GetField("playerStats", BindingFlags.NonPublic | BindingFlags.Instance);
-		return ((playerStatsType[])f.GetValue(StageScene.Level()))[player];
+		return ((playerStatsType[])f.GetValue(StageDrive.Level()))[player];
 	}
 
 	// One of the player's own bullets (its gun's emitter, with its bullet id) fired from `from` through `to` (it lives

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J10/J11: each enemy kind as its prefab holds it (play/Prefabs.cs, play/EnemyPrefabs.cs), spawned by its wave on a
+// Each enemy kind as its prefab holds it (play/Prefabs.cs, play/EnemyPrefabs.cs), spawned by its wave on a
 // stage made as the start builds one, attacks the player through its own attack, and dies to the player's fire with
 // the kill credited; then the rules the kinds rest on (stun, knock-back, path nodes). The keg's shots, its drop spawn
 // and the melee trigger are in EngineTests, a keg's kill score in StageTests.
@@ -42,7 +42,7 @@ public class EnemyTests
 		GameObject keg = Enemy();
 		keg.rigidbody.isKinematic = true;
 		keg.transform.position = new Vector3(0f, 0f, 1.3f);
-		GameObject bomb = StageScene.PlaceEnemy(Prefabs.Bomb(), new Vector3(0.6f, 0f, 1.3f));
+		GameObject bomb = StageDrive.PlaceEnemy(Prefabs.Bomb(), new Vector3(0.6f, 0f, 1.3f));
 		bomb.rigidbody.isKinematic = true;
 		Host.Frames(2);
 		for (int i = 0; i < 40 && bomb.activeSelf; i++)
@@ -135,7 +135,7 @@ public class EnemyTests
 		Host.Reset();
 		GameObject player = EnemyScene.Stage(Prefabs.Keg(configure: k => k.m_hitPoints = 4), new Vector3(-2f, 0f, 3f), spawnMethodType.instant)[0];
 		GameObject plain = Enemy();
-		GameObject stunned = StageScene.PlaceEnemy(Prefabs.Keg(configure: k => k.m_hitPoints = 4), new Vector3(2f, 0f, 3f));
+		GameObject stunned = StageDrive.PlaceEnemy(Prefabs.Keg(configure: k => k.m_hitPoints = 4), new Vector3(2f, 0f, 3f));
 		plain.rigidbody.isKinematic = stunned.rigidbody.isKinematic = true;
 		stunned.SendMessage("stun", 3f);
 		Host.Frame();
@@ -181,7 +181,7 @@ public class EnemyTests
 		Host.Reset();
 		EnemyScene.Stage(Prefabs.Keg(configure: k => k.m_moveSpeed = 0.01f), new Vector3(-2f, 0f, 4f), spawnMethodType.instant);
 		GameObject walking = Enemy();
-		GameObject stunned = StageScene.PlaceEnemy(Prefabs.Keg(configure: k => k.m_moveSpeed = 0.01f), new Vector3(2f, 0f, 4f));
+		GameObject stunned = StageDrive.PlaceEnemy(Prefabs.Keg(configure: k => k.m_moveSpeed = 0.01f), new Vector3(2f, 0f, 4f));
 		stunned.SendMessage("stun", 3f);
 		Host.Frame();
 		walking.SendMessage("knockBack", new Vector3(4f, 0f, 0f));
@@ -211,7 +211,7 @@ public class EnemyTests
 				wall.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 0.4f);
 			},
 		});
-		StageScene.Players(new[] { inputType.keyboard });
+		StageDrive.Players(new[] { inputType.keyboard });
 		Host.LoadScene(StageScene.NormalName);
 		Host.Frames(270);
 		GameObject enemy = Enemy();

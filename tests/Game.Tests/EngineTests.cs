@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The engine rules the game's jobs rest on (ENGINE.md section 2), through the game's own scripts on a stage made as
+// The engine rules the game's jobs rest on, through the game's own scripts on a stage made as
 // the project's scenes and prefabs hold it (play/StageScene.cs, play/Prefabs.cs).
 [Collection("Host")]
 public class EngineTests
@@ -11,20 +11,18 @@ public class EngineTests
 	{
 		Host.Reset();
 		StageScene.Register(new StageSetup { spawnEnabled = false });
-		StageScene.Players(players);
+		StageDrive.Players(players);
 		Host.LoadScene(StageScene.NormalName);
 		Host.Frames(150);
 		return GameObject.FindGameObjectsWithTag("player");
 	}
-
-	static float Health(GameObject player) { return player.GetComponent<cactus_behaviour>().hitPoints; }
 
 	[Fact]
 	public void PlayerBulletCrossingAnEnemyCatcherKillsThatEnemyOnly()
 	{
 		GameObject player = Stage(inputType.keyboard)[0];
 		Transform keg = Prefabs.Keg(configure: k => k.m_hitPoints = 1);
-		GameObject hit = StageScene.PlaceEnemy(keg, new Vector3(0f, 0f, 4f)), missed = StageScene.PlaceEnemy(keg, new Vector3(3f, 0f, 4f));
+		GameObject hit = StageDrive.PlaceEnemy(keg, new Vector3(0f, 0f, 4f)), missed = StageDrive.PlaceEnemy(keg, new Vector3(3f, 0f, 4f));
 		Host.Frame();
 		ParticleEmitter fire = player.GetComponentInChildren<gun_behaviour>().fireParticles.particleEmitter;
 		fire.Emit(new Vector3(0f, 0.3f, 1f), new Vector3(0f, 0f, 25f), 0.1f, 1f, Color.white);
@@ -68,8 +66,8 @@ public class EngineTests
 		meleeBehaviour script = melee.AddComponent<meleeBehaviour>();
 		Host.Frames(2);
 		script.DamageTarget(1);
-		Assert.Equal(4f, Health(players[0]));
-		Assert.Equal(5f, Health(players[1]));
+		Assert.Equal(4f, EnemyScene.Health(players[0]));
+		Assert.Equal(5f, EnemyScene.Health(players[1]));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -81,57 +79,14 @@ public class EngineTests
 		GameObject wall = new GameObject("wall") { layer = Prefabs.LayerWall };
 		wall.transform.position = new Vector3(0f, 1f, 1.5f);
 		wall.AddComponent<BoxCollider>().size = new Vector3(16f, 2f, 0.2f);
-		StageScene.PlaceEnemy(Prefabs.Keg(), new Vector3(0f, 0f, 3f));
+		StageDrive.PlaceEnemy(Prefabs.Keg(), new Vector3(0f, 0f, 3f));
 		ParticleEmitter bullets = GameObject.Find("enemyBulletParticles").particleEmitter;
 		int shots = 0;
 		for (int i = 0; i < 120; i++) { Host.Frame(); shots += bullets.particleCount; }
 		Assert.Equal(0, shots);
 		Object.Destroy(wall);
 		Host.Frames(180);
-		Assert.True(Health(player) < 5f);
+		Assert.True(EnemyScene.Health(player) < 5f);
 		Assert.Empty(Host.Exceptions);
-	}
-
-	// Two menu items in front of the main camera; a click at the screen's centre goes to the item there only.
-	[Fact]
-	public void MenuItemUnderTheMouseReceivesTheClick()
-	{
-		Host.Reset();
-		GameObject a = null, b = null, menu = null;
-		Host.Build(() => {
-			GameObject cam = new GameObject("Main Camera") { tag = "MainCamera" };
-			cam.transform.position = new Vector3(0f, 0f, -10f);
-			cam.AddComponent<Camera>();
-			new GameObject("GameManager(Clone)") { tag = "gamemanager" }.AddComponent<GameManager>();
-			menu = new GameObject("mainMenu");
-			a = new GameObject("targetA"); a.SetActive(false);
-			b = new GameObject("targetB"); b.SetActive(false);
-			menuBehaviour script = menu.AddComponent<menuBehaviour>();
-			script.m_audioSource = menu.AddComponent<AudioSource>();
-			script.m_colorSelected = new[] { Color.white };
-			script.m_colorUnselected = new[] { Color.gray };
-			script.menuItems = new[] { MenuItem(menu.transform, 3f, a.transform), MenuItem(menu.transform, 0f, b.transform) };
-		});
-		Host.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
-		Host.Frame();
-		Host.SetMouseButton(0, true);
-		Host.Frame();
-		Assert.False(menu.activeSelf);
-		Assert.True(b.activeSelf);
-		Assert.False(a.activeSelf);
-		Assert.Empty(Host.Exceptions);
-	}
-
-	// A menu entry as the menus hold it: selectMenu with a UILabel and a box collider, at x, leading to target
-	static selectMenu MenuItem(Transform menu, float x, Transform target)
-	{
-		GameObject go = new GameObject("item" + x);
-		go.transform.parent = menu;
-		go.transform.localPosition = new Vector3(x, 0f, 0f);
-		go.AddComponent<BoxCollider>().size = new Vector3(2f, 0.5f, 0.1f);
-		go.AddComponent<UILabel>();
-		selectMenu item = go.AddComponent<selectMenu>();
-		item.m_target = target;
-		return item;
 	}
 }

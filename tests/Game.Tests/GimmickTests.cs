@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J17: the stage gimmicks, driven by "advanceState" from the waves' events (EnemySpawnManager -> LevelManager.levelEvent).
+// The stage gimmicks, driven by "advanceState" from the waves' events (EnemySpawnManager -> LevelManager.levelEvent).
 [Collection("Host")]
 public class GimmickTests
 {
@@ -16,11 +16,11 @@ public class GimmickTests
 		{
 			GameObject[] enemies = Enemies();
 			if (enemies.Length == 0 && i > 0) break;
-			if (enemies.Length > 0) StageScene.AimAt(enemies[0].transform.position);
-			StageScene.Fire(enemies.Length > 0);
+			if (enemies.Length > 0) StageDrive.AimAt(enemies[0].transform.position);
+			StageDrive.Fire(enemies.Length > 0);
 			Host.Frame();
 		}
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 	}
 
 	// Runs frames until an enemy is out, then gives where it is
@@ -53,7 +53,7 @@ public class GimmickTests
 			},
 		};
 		StageScene.Register(setup);
-		StageScene.Players(new[] { inputType.keyboard });
+		StageDrive.Players(new[] { inputType.keyboard });
 		Host.LoadScene(setup.scene);
 		Assert.Equal(-5f, NextSpawn(600).x, 1);
 		ShootAll(1200);

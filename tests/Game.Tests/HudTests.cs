@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-// J14/J15: the HUD in a stage made with the stage kit: a chain of kills on the player's combo counter
-// (comboCountBehaviour), and a line queued on LevelManager's dialogue queue shown in the dialogue box, the avatar
-// talking, and the line's callback when the player moves on.
+// The HUD in a stage made with the stage kit: a chain of kills on the player's combo counter (comboCountBehaviour),
+// the battery's warning pulse on the status ring, and a line queued on LevelManager's dialogue queue shown in the
+// dialogue box, the avatar talking, and the line's callback when the player moves on.
 [Collection("Host")]
 public class HudTests
 {
@@ -13,7 +13,7 @@ public class HudTests
 		Host.Reset();
 		StageDrive.Stage();
 		Transform keg = StageDrive.Keg();
-		GameObject[] kegs = { StageScene.PlaceEnemy(keg, new Vector3(-2f, 0f, 6f)), StageScene.PlaceEnemy(keg, new Vector3(0f, 0f, 6.5f)), StageScene.PlaceEnemy(keg, new Vector3(2f, 0f, 6f)) };
+		GameObject[] kegs = { StageDrive.PlaceEnemy(keg, new Vector3(-2f, 0f, 6f)), StageDrive.PlaceEnemy(keg, new Vector3(0f, 0f, 6.5f)), StageDrive.PlaceEnemy(keg, new Vector3(2f, 0f, 6f)) };
 		comboCountBehaviour combo = StageScene.HudScript().node[0].comboCounter;
 		StageDrive.ShootDown(kegs[0]);
 		StageDrive.ShootDown(kegs[1]);
@@ -38,7 +38,7 @@ public class HudTests
 		StageDrive.Stage(levelTime: 12f);
 		Renderer ring = StageScene.HudScript().statusFrame.renderer;
 		for (int i = 0; i < 600 && !ring.enabled; i++) Host.Frame();	// under ten seconds: the pulse
-		Assert.True(StageScene.Level().levelTime < 10f);
+		Assert.True(StageDrive.Level().levelTime < 10f);
 		Host.Frames(40);
 		Assert.False(ring.enabled);
 		Assert.Empty(Host.Exceptions);
@@ -56,7 +56,7 @@ public class HudTests
 		Host.Reset();
 		StageDrive.Stage();
 		cactus_behaviour avatar = StageDrive.Avatar();
-		LevelManager level = StageScene.Level();
+		LevelManager level = StageDrive.Level();
 		HUDBehaviour hud = StageScene.HudScript();
 		Listener listener = new GameObject("listener").AddComponent<Listener>();
 		float time = level.levelTime;
@@ -70,9 +70,9 @@ public class HudTests
 		Assert.Equal(time, level.levelTime);	// the clock waits
 		Assert.Null(listener.answer);
 
-		StageScene.Fire(true);
+		StageDrive.Fire(true);
 		Host.Frames(2);
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 		Host.Frames(30);
 		Assert.Equal("ok", listener.answer);
 		Assert.False(hud.m_dialogueNode.activeSelf);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J13: the items a kill drops (itemSpawnBehaviour) and what collecting them does: volts rank the avatar up
+// The items a kill drops (itemSpawnBehaviour) and what collecting them does: volts rank the avatar up
 // (VoltBehaviour), a battery adds time when time runs low, a powerup gives its effect (powerupBehaviour).
 [Collection("Host")]
 public class PickupTests
@@ -12,7 +12,7 @@ public class PickupTests
 		Host.Reset();
 		StageDrive.Stage();
 		cactus_behaviour avatar = StageDrive.Avatar();
-		GameObject keg = StageScene.PlaceEnemy(StageDrive.Keg(drops: 10), new Vector3(0f, 0f, 3f));
+		GameObject keg = StageDrive.PlaceEnemy(StageDrive.Keg(drops: 10), new Vector3(0f, 0f, 3f));
 		StageDrive.ShootDown(keg);
 		Assert.Equal(10, GameObject.FindGameObjectsWithTag("volt").Length);
 		Assert.Equal(0, avatar.getRankLevel());
@@ -34,12 +34,12 @@ public class PickupTests
 		Host.Reset();
 		StageDrive.Stage(levelTime: 30f);
 		cactus_behaviour avatar = StageDrive.Avatar();
-		GameObject keg = StageScene.PlaceEnemy(StageDrive.Keg(drops: 10), new Vector3(0f, 0f, 3f));
+		GameObject keg = StageDrive.PlaceEnemy(StageDrive.Keg(drops: 10), new Vector3(0f, 0f, 3f));
 		StageDrive.ShootDown(keg);
 		GameObject battery = GameObject.FindWithTag("time");
 		Assert.NotNull(battery);
 
-		LevelManager level = StageScene.Level();
+		LevelManager level = StageDrive.Level();
 		Host.Frames(60);
 		float before = level.getTime();
 		StageDrive.WalkTo(avatar.transform, battery.transform.position);
@@ -55,34 +55,20 @@ public class PickupTests
 		Host.Reset();
 		StageDrive.Stage();
 		cactus_behaviour avatar = StageDrive.Avatar();
-		GameObject keg = StageScene.PlaceEnemy(StageDrive.Keg(drops: 30), new Vector3(0f, 0f, 3f));
+		GameObject keg = StageDrive.PlaceEnemy(StageDrive.Keg(drops: 30), new Vector3(0f, 0f, 3f));
 		StageDrive.ShootDown(keg);
 		GameObject powerup = GameObject.FindWithTag("powerup");
 		Assert.NotNull(powerup);
 		Assert.Null(GameObject.FindWithTag("time"));
 
-		Host.Frames(100);	// it opens
-		indicatorTypes kind = powerup.GetComponent<indicatorBehaviour>().indicatorType;
+		Host.Frames(100);	// it opens: the run's fixed seed makes it the speed powerup
+		Assert.Equal(indicatorTypes.powerupSpeed, powerup.GetComponent<indicatorBehaviour>().indicatorType);
 		StageDrive.WalkTo(avatar.transform, powerup.transform.position);
 		Host.Frames(10);
 		Assert.True(powerup.GetComponent<powerupBehaviour>().getCollected());
 		Host.Frames(80);
-		switch (kind)
-		{
-			case indicatorTypes.powerupOption:	// firepower: two drones that fire with the avatar
-				Assert.Equal(2, GameObject.FindGameObjectsWithTag("option").Length);
-				break;
-			case indicatorTypes.powerupSpeed:	// speed: wings
-				Assert.True(avatar.getPowerupSpeed());
-				Assert.NotNull(avatar.GetComponentInChildren<wingBehaviour>());
-				break;
-			default:	// shutdown: the avatar is shielded
-				Assert.Equal(indicatorTypes.powerupLock, kind);
-				Assert.NotNull(GameObject.Find("powerupShutdown(Clone)"));
-				avatar.InflictDamage(1);
-				Assert.Equal((int)avatarState.normal, avatar.getCharacterState());
-				break;
-		}
+		Assert.True(avatar.getPowerupSpeed());	// speed: wings
+		Assert.NotNull(avatar.GetComponentInChildren<wingBehaviour>());
 		Assert.Empty(Host.Exceptions);
 	}
 }

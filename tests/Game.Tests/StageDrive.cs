@@ -1,10 +1,46 @@
 using System;
 using UnityEngine;
 
-// Drives a stage made with the stage kit (play/StageScene.cs) for the pickup, HUD and audio tests: a stage whose wave
-// never spawns (the tests place their enemies), the keyboard-and-mouse player's fire and walk.
+// Drives a stage made with the stage kit (play/StageScene.cs): the players as character select leaves them, a stage
+// whose wave never spawns (the tests place their enemies), enemies placed, the keyboard-and-mouse player's aim, fire
+// and walk.
 static class StageDrive
 {
+	/// <summary>Sets the players as character select and level select leave them: GameManager(Clone) made if missing,
+	/// each player's device (inputType) and avatar (PlayerPrefs "p{n}Avatar" = avatars[i], else i).</summary>
+	public static GameManager Players(inputType[] inputs, params int[] avatars)
+	{
+		if (GameManager.Script() == null)
+			Host.Build(() => UnityEngine.Object.Instantiate(StageScene.GameManagerPrefabSource()));
+		GameManager gm = GameManager.Script();
+		gm.resetPlayerInput();
+		for (int i = 0; i < inputs.Length; i++)
+		{
+			gm.setPlayerInput(i, inputs[i]);
+			gm.setPlayerAvatar(i, i < avatars.Length ? avatars[i] : i);
+		}
+		return gm;
+	}
+
+	/// <summary>Points the mouse at a point of the stage (the keyboard-and-mouse player aims there).</summary>
+	public static void AimAt(Vector3 world)
+	{
+		Host.SetMousePosition(Camera.main.WorldToScreenPoint(world));
+	}
+
+	/// <summary>Holds or releases fire for the keyboard-and-mouse player (mouse button 0).</summary>
+	public static void Fire(bool down) { Host.SetMouseButton(0, down); }
+
+	/// <summary>Places an enemy of this kind (a prefab) on the stage now, already spawned (spawnMethodType.instant).</summary>
+	public static GameObject PlaceEnemy(Transform kind, Vector3 position)
+	{
+		Transform t = (Transform)UnityEngine.Object.Instantiate(kind, position, Quaternion.identity);
+		t.SendMessage("setSpawnType", spawnMethodType.instant);
+		return t.gameObject;
+	}
+
+	public static LevelManager Level() { GameObject g = GameObject.Find("LevelManager"); return g ? (LevelManager)g.GetComponent(typeof(LevelManager)) : null; }
+
 	// The stage started and the avatar dropped in (one player on the keyboard and mouse)
 	public static void Stage(float levelTime = 60f, Action<GameObject> extra = null)
 	{
@@ -14,7 +50,7 @@ static class StageDrive
 			levelTime = levelTime,
 			extra = extra,
 		});
-		StageScene.Players(new[] { inputType.key_and_joypad }, 0);
+		Players(new[] { inputType.key_and_joypad }, 0);
 		Host.LoadScene(StageScene.NormalName);
 		Host.Frames(150);
 	}
@@ -30,11 +66,11 @@ static class StageDrive
 	{
 		for (int i = 0; i < frames && target.activeInHierarchy; i++)
 		{
-			StageScene.AimAt(target.transform.position);
-			StageScene.Fire(true);
+			AimAt(target.transform.position);
+			Fire(true);
 			Host.Frame();
 		}
-		StageScene.Fire(false);
+		Fire(false);
 	}
 
 	// W A S D held towards the target until the avatar stands on it

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J6/J7/J9: a stage as the start builds it (play/StageScene.cs): the player's scripted fire kills an enemy of the
+// A stage as the start builds it (play/StageScene.cs): the player's scripted fire kills an enemy of the
 // wave, the kill is credited and scored, and the last wave's death clears the stage, saving score and progress.
 [Collection("Host")]
 public class StageTests
@@ -17,7 +17,7 @@ public class StageTests
 			spawnMethod = spawnMethodType.instant,
 			minSpawnDistance = 0f,
 		});
-		StageScene.Players(new[] { inputType.key_and_joypad }, 0);
+		StageDrive.Players(new[] { inputType.key_and_joypad }, 0);
 		levelList levels = GameManager.Script().GetComponent<levelList>();
 		levels.m_mainLevels = new[] { levels.m_mainLevels[0], levels.m_mainLevels[1], new levelEntry { m_name = "Two", m_scene = "level2", m_type = levelType.normal } };
 		Host.LoadScene(StageScene.NormalName);
@@ -29,11 +29,11 @@ public class StageTests
 		Assert.Equal("0", hud.scoreCounter.text);
 		for (int i = 0; i < 300 && enemy.activeInHierarchy; i++)
 		{
-			StageScene.AimAt(enemy.transform.position);
-			StageScene.Fire(true);
+			StageDrive.AimAt(enemy.transform.position);
+			StageDrive.Fire(true);
 			Host.Frame();
 		}
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 		Assert.False(enemy.activeInHierarchy);
 		Host.Frames(90);
 		Assert.Equal("100", hud.scoreCounter.text);
@@ -57,7 +57,7 @@ public class StageTests
 			emitterPositions = new[] { new Vector3(0f, 0f, 6f) },
 			spawnMethod = spawnMethodType.instant,
 		});
-		StageScene.Players(new[] { inputType.key_and_joypad }, 0);
+		StageDrive.Players(new[] { inputType.key_and_joypad }, 0);
 		levelList levels = GameManager.Script().GetComponent<levelList>();
 		levels.m_mainLevels = new[] { levels.m_mainLevels[0], levels.m_mainLevels[1], new levelEntry { m_name = "Two", m_scene = "level2", m_type = levelType.normal },
 			new levelEntry { m_name = "Three", m_scene = "level3", m_type = levelType.normal }, new levelEntry { m_name = "Four", m_scene = "level4", m_type = levelType.normal } };

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J18: the tutorial stage (tutorialManagerNew as the level script) and the hints that fit the player's device.
+// The tutorial stage (tutorialManagerNew as the level script) and the hints that fit the player's device.
 [Collection("Host")]
 public class TutorialTests
 {
@@ -12,7 +12,7 @@ public class TutorialTests
 	{
 		Host.Reset();
 		StageScene.Register();
-		StageScene.Players(new[] { inputType.keyboard });
+		StageDrive.Players(new[] { inputType.keyboard });
 		PlayerPrefs.SetInt("p1AimAssist", 1);
 		Host.LoadScene(StageScene.TutorialName);
 		tutorialManagerNew tutorial = (tutorialManagerNew)GameObject.Find("tutorialManager").GetComponent(typeof(tutorialManagerNew));
@@ -23,8 +23,8 @@ public class TutorialTests
 		for (int f = 0; f < 60 * 180 && !finalObjective.activeSelf; f++)
 		{
 			GameObject enemy = GameObject.FindGameObjectsWithTag("enemy").FirstOrDefault(e => e.activeInHierarchy);
-			if (enemy) StageScene.AimAt(enemy.transform.position);
-			StageScene.Fire((f / 10) % 2 == 0 && f % 600 < 400);
+			if (enemy) StageDrive.AimAt(enemy.transform.position);
+			StageDrive.Fire((f / 10) % 2 == 0 && f % 600 < 400);
 			Host.SetKey(KeyCode.Return, (f / 7) % 2 == 0);
 			Host.SetKey(KeyCode.Space, f % 900 > 880);
 			GameObject item = new[] { "volt", "powerup", "time" }.SelectMany(GameObject.FindGameObjectsWithTag)
@@ -78,7 +78,7 @@ public class TutorialTests
 	{
 		Host.Reset();
 		StageScene.Register(OldTutorialSetup());
-		StageScene.Players(new[] { inputType.keyboard });
+		StageDrive.Players(new[] { inputType.keyboard });
 		PlayerPrefs.SetInt("p1AimAssist", 1);
 		Host.LoadScene(StageScene.TutorialName);
 		GameObject player = GameObject.FindWithTag("player");
@@ -90,8 +90,8 @@ public class TutorialTests
 		for (int f = 0; f < 60 * 180 && !over; f++)
 		{
 			GameObject[] enemies = GameObject.FindGameObjectsWithTag("enemy").Where(e => e.activeInHierarchy).ToArray();
-			if (enemies.Length > 0) StageScene.AimAt(enemies[0].transform.position);
-			StageScene.Fire((f / 10) % 2 == 0);
+			if (enemies.Length > 0) StageDrive.AimAt(enemies[0].transform.position);
+			StageDrive.Fire((f / 10) % 2 == 0);
 			Host.SetKey(KeyCode.Return, (f / 7) % 2 == 0);
 			Host.SetKey(KeyCode.Space, f % 20 == 0 && !avatar.getWeaponUsesFuel() && enemies.Any(e => e.name.StartsWith("enemyKegBig")));
 			GameObject item = new[] { "volt", "powerup", "time" }.SelectMany(GameObject.FindGameObjectsWithTag)
@@ -109,7 +109,7 @@ public class TutorialTests
 	static void Hints(inputType device, out GameObject keyboardHint, out GameObject padHint, out Renderer sign, out TextMesh text, out UILabel label)
 	{
 		Host.Reset();
-		StageScene.Players(new[] { device });
+		StageDrive.Players(new[] { device });
 		GameObject k = null, p = null; Renderer r = null; TextMesh t = null; UILabel l = null;
 		Host.Build(() => {
 			GameObject hints = GimmickScenes.Obj("hints");

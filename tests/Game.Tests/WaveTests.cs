@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J9: the stage's enemy waves (EnemySpawnManager with its CSpawnWave/CEnemy pools and the spawn emitters) in a stage
+// The stage's enemy waves (EnemySpawnManager with its CSpawnWave/CEnemy pools and the spawn emitters) in a stage
 // made with the stage kit (play/StageScene.cs); the level script is spawnGroupToggleScript (toggles on event 1).
 [Collection("Host")]
 public class WaveTests

@@ -1,9 +1,8 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J8 and J7's knockdown: each fire type of gun_behaviour, built as its prefab holds it (play/WeaponPrefabs.cs), in the
+// Each fire type of gun_behaviour, built as its prefab holds it (play/WeaponPrefabs.cs), in the
 // hand of the keyboard player on a stage made as the start builds one (play/StageScene.cs), fires at a keg and kills
 // it with the kill and its points credited to the shooter (bullet_id_behaviour); then the rules they rest on: a rank
 // up changes the weapon, and a knocked-down avatar mashes back up with a shockwave that pushes or stuns enemies.
@@ -16,17 +15,11 @@ public class WeaponTests
 	{
 		Host.Reset();
 		StageScene.Register(new StageSetup { spawnEnabled = false });
-		StageScene.Players(new[] { inputType.keyboard }, 0);
+		StageDrive.Players(new[] { inputType.keyboard }, 0);
 		GameManager.Script().GetComponent<weaponList>().avatarCharacters[0].primaryWeapon = weapon();
 		Host.LoadScene(StageScene.NormalName);
 		Host.Frames(150);
 		return GameObject.FindWithTag("player").GetComponent<cactus_behaviour>();
-	}
-
-	static playerStatsType Stats(int player)
-	{
-		FieldInfo f = typeof(LevelManager).GetField("playerStats", BindingFlags.NonPublic | BindingFlags.Instance);
-		return ((playerStatsType[])f.GetValue(StageScene.Level()))[player];
 	}
 
 	static Transform Weapon(string kind)
@@ -46,9 +39,9 @@ public class WeaponTests
 
 	static void Press()
 	{
-		StageScene.Fire(true);
+		StageDrive.Fire(true);
 		Host.Frame();
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 		Host.Frames(3);
 	}
 
@@ -66,18 +59,18 @@ public class WeaponTests
 	public void EachFireTypeKillsAnEnemyCreditedToTheShooter(string kind, float distance)
 	{
 		cactus_behaviour player = Stage(() => Weapon(kind));
-		GameObject keg = StageScene.PlaceEnemy(Prefabs.Keg(configure: k => k.m_hitPoints = 4), player.transform.position + new Vector3(0f, 0f, distance));
+		GameObject keg = StageDrive.PlaceEnemy(Prefabs.Keg(configure: k => k.m_hitPoints = 4), player.transform.position + new Vector3(0f, 0f, distance));
 		for (int i = 0; i < 400 && keg.activeInHierarchy; i++)
 		{
-			StageScene.AimAt(keg.transform.position);
-			StageScene.Fire(true);
+			StageDrive.AimAt(keg.transform.position);
+			StageDrive.Fire(true);
 			Host.Frame();
 		}
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 		Host.Frames(30);
 		Assert.False(keg.activeInHierarchy);
-		Assert.Equal(1, Stats(0).kills);
-		Assert.Equal(100, Stats(0).score);
+		Assert.Equal(1, EnemyScene.Stats(0).kills);
+		Assert.Equal(100, EnemyScene.Stats(0).score);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -87,13 +80,13 @@ public class WeaponTests
 	public void HomingBulletsTurnIntoAnEnemyBesideTheAim()
 	{
 		cactus_behaviour player = Stage(WeaponPrefabs.Homing);
-		GameObject keg = StageScene.PlaceEnemy(Prefabs.Keg(configure: k => k.m_moveSpeed = 0f), player.transform.position + new Vector3(1.2f, 0f, 4f));
-		StageScene.AimAt(player.transform.position + new Vector3(0f, 0f, 6f));
-		StageScene.Fire(true);
+		GameObject keg = StageDrive.PlaceEnemy(Prefabs.Keg(configure: k => k.m_moveSpeed = 0f), player.transform.position + new Vector3(1.2f, 0f, 4f));
+		StageDrive.AimAt(player.transform.position + new Vector3(0f, 0f, 6f));
+		StageDrive.Fire(true);
 		for (int i = 0; i < 300 && keg.activeInHierarchy; i++) Host.Frame();
-		StageScene.Fire(false);
+		StageDrive.Fire(false);
 		Assert.False(keg.activeInHierarchy);
-		Assert.Equal(1, Stats(0).kills);
+		Assert.Equal(1, EnemyScene.Stats(0).kills);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -104,7 +97,7 @@ public class WeaponTests
 	{
 		cactus_behaviour player = Stage(() => WeaponPrefabs.Spreadshot(g => g.rankUpgrades = new[] { WeaponPrefabs.Upgrade(upgradeTypes.fireCount, 3f, 5f, 7f, 9f) }));
 		ParticleEmitter bullets = player.GetComponentInChildren<gun_behaviour>().fireParticles.particleEmitter;
-		StageScene.AimAt(player.transform.position + new Vector3(0f, 0f, 4f));
+		StageDrive.AimAt(player.transform.position + new Vector3(0f, 0f, 4f));
 		Host.Frames(10);
 		Press();
 		Assert.Equal(3, bullets.particleCount);
@@ -129,10 +122,10 @@ public class WeaponTests
 	{
 		cactus_behaviour player = Stage(Prefabs.Assault);
 		player.resurrectShockwave.GetComponent<shockwaveBehaviour>().shockwaveFunction = function;
-		GameObject keg = StageScene.PlaceEnemy(Prefabs.Keg(configure: k => k.m_moveSpeed = 0f), player.transform.position + new Vector3(0f, 0f, 2.5f));
+		GameObject keg = StageDrive.PlaceEnemy(Prefabs.Keg(configure: k => k.m_moveSpeed = 0f), player.transform.position + new Vector3(0f, 0f, 2.5f));
 		player.InflictDamage(6);
 		Host.Frames(120);
-		Assert.Equal(1, Stats(0).deaths);
+		Assert.Equal(1, EnemyScene.Stats(0).deaths);
 		Assert.Equal((int)avatarState.knockdown, player.getCharacterState());
 		Assert.True(player.hitPoints < 0f);
 		Assert.Null(GameObject.Find("resurrectShockwave(Clone)"));

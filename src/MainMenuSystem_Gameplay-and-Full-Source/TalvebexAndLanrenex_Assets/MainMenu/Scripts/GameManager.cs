@@ -23,7 +23,6 @@ public class GameManager : MonoBehaviour
 	private bool m_levelSelectOnReturn;
 	private bool m_levelSelectOnReturnRead;
 	private int m_bossSkipMode;
-	private bool m_cursorClipped;
 
 	public virtual void Awake()
 	{
@@ -371,10 +370,9 @@ public class GameManager : MonoBehaviour
 	}
 
 	// Keeps the cursor inside the game's window during play. Unity 4 has no such call (the game asked the
-	// operating system); here the request is only kept.
+	// operating system); here there is no window to keep it in.
 	public virtual void clipCursor(bool _clip)
 	{
-		m_cursorClipped = _clip;
 	}
 
 	/* === Menu memory ===================================================== */

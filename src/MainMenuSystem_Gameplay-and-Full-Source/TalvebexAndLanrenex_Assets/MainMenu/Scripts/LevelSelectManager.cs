@@ -4,7 +4,10 @@ using UnityEngine;
 [Serializable]
 public class LevelSelectManager : MonoBehaviour
 {
-	public static class guiStateEnum { public const int NONE = -1; }
+	public static class guiStateEnum
+	{
+		public const int NONE = -1;
+	}
 	private int LS_GUI_CURRENTSTATE = -1;
 	private int LS_GUI_STATE_LEVELSELECT;
 	private int LS_GUI_STATE_WEAPONSELECT = 1;
