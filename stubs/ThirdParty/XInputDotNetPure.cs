@@ -1,14 +1,10 @@
 // Stand-in for XInputDotNetPure (not available here): four XInput pads whose raw state the host sets (GamePad.SetState) and GetState reads back through XInput's dead zones; SetVibration records the motor values.
-using System;
-
 namespace XInputDotNetPure
 {
     public enum PlayerIndex { One = 0, Two = 1, Three = 2, Four = 3 }
 
     // Released first so that a default (disconnected) state has nothing pressed.
     public enum ButtonState { Released = 0, Pressed = 1 }
-
-    public enum GamePadDeadZone { Circular, IndependentAxes, None }
 
     public struct GamePadButtons
     {
@@ -39,7 +35,6 @@ namespace XInputDotNetPure
     public struct GamePadState
     {
         public bool IsConnected;
-        public uint PacketNumber;
         public GamePadButtons Buttons;
         public GamePadDPad DPad;
         public GamePadThumbSticks ThumbSticks;
@@ -55,13 +50,8 @@ namespace XInputDotNetPure
         static readonly float[] leftMotor = new float[4], rightMotor = new float[4];
         static GamePad() { UnityEngine.Host.Resetting += Reset; }
 
-        /// <summary>Host: sets the raw reading of a pad (before dead zones). PacketNumber advances when the state changes.</summary>
-        public static void SetState(PlayerIndex playerIndex, GamePadState state)
-        {
-            int i = (int)playerIndex;
-            if (!state.Equals(states[i]) && state.PacketNumber == states[i].PacketNumber) state.PacketNumber++;
-            states[i] = state;
-        }
+        /// <summary>Host: sets the raw reading of a pad (before dead zones).</summary>
+        public static void SetState(PlayerIndex playerIndex, GamePadState state) { states[(int)playerIndex] = state; }
 
         /// <summary>Host: the motor values last given to SetVibration.</summary>
         public static (float left, float right) GetVibration(PlayerIndex playerIndex)
@@ -75,16 +65,14 @@ namespace XInputDotNetPure
             System.Array.Clear(states, 0, 4); System.Array.Clear(leftMotor, 0, 4); System.Array.Clear(rightMotor, 0, 4);
         }
 
-        public static GamePadState GetState(PlayerIndex playerIndex) { return GetState(playerIndex, GamePadDeadZone.IndependentAxes); }
-
-        public static GamePadState GetState(PlayerIndex playerIndex, GamePadDeadZone deadZone)
+        public static GamePadState GetState(PlayerIndex playerIndex)
         {
             GamePadState s = states[(int)playerIndex];
-            if (!s.IsConnected) return new GamePadState { PacketNumber = s.PacketNumber };
-            s.ThumbSticks.Left = Stick(s.ThumbSticks.Left, deadZone, LeftStickDeadZone);
-            s.ThumbSticks.Right = Stick(s.ThumbSticks.Right, deadZone, RightStickDeadZone);
-            s.Triggers.Left = DeadZone(Clamp(s.Triggers.Left, 0f), deadZone == GamePadDeadZone.None ? 0f : TriggerDeadZone);
-            s.Triggers.Right = DeadZone(Clamp(s.Triggers.Right, 0f), deadZone == GamePadDeadZone.None ? 0f : TriggerDeadZone);
+            if (!s.IsConnected) return new GamePadState();
+            s.ThumbSticks.Left = Stick(s.ThumbSticks.Left, LeftStickDeadZone);
+            s.ThumbSticks.Right = Stick(s.ThumbSticks.Right, RightStickDeadZone);
+            s.Triggers.Left = DeadZone(Clamp(s.Triggers.Left, 0f), TriggerDeadZone);
+            s.Triggers.Right = DeadZone(Clamp(s.Triggers.Right, 0f), TriggerDeadZone);
             return s;
         }
 
@@ -94,18 +82,10 @@ namespace XInputDotNetPure
             GamePad.rightMotor[(int)playerIndex] = rightMotor;
         }
 
-        static GamePadThumbSticks.StickValue Stick(GamePadThumbSticks.StickValue v, GamePadDeadZone mode, float dz)
+        // Each axis on its own (XInput's IndependentAxes dead zone).
+        static GamePadThumbSticks.StickValue Stick(GamePadThumbSticks.StickValue v, float dz)
         {
-            float x = Clamp(v.X, -1f), y = Clamp(v.Y, -1f);
-            if (mode == GamePadDeadZone.Circular)
-            {
-                float d = (float)Math.Sqrt(x * x + y * y);
-                float k = DeadZone(d, dz);
-                k = k > 0f ? k / d : 0f;
-                return new GamePadThumbSticks.StickValue(Clamp(x * k, -1f), Clamp(y * k, -1f));
-            }
-            if (mode == GamePadDeadZone.None) dz = 0f;
-            return new GamePadThumbSticks.StickValue(DeadZone(x, dz), DeadZone(y, dz));
+            return new GamePadThumbSticks.StickValue(DeadZone(Clamp(v.X, -1f), dz), DeadZone(Clamp(v.Y, -1f), dz));
         }
 
         // XInput's dead zone: values inside are 0, the rest is rescaled to the full range.

@@ -1,29 +1,19 @@
-// Stand-in for iTween 2 (not available here): each call adds an iTween component to the target that runs its tween (move, scale, rotate, punch, value, audio) over its time after its delay in Update, with iTween's easing, looping and onstart/onupdate/oncomplete callbacks, then removes itself.
+// Stand-in for iTween 2 (not available here): each call adds an iTween component to the target that runs its tween (move, scale, rotate, punch, value, audio) over its time after its delay in Update, with the iTween easings the game names and onstart/onupdate/oncomplete callbacks, then removes itself.
 using System;
 using System.Collections;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType
-    {
-        easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInQuart, easeOutQuart,
-        easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint, easeInSine, easeOutSine, easeInOutSine, easeInExpo,
-        easeOutExpo, easeInOutExpo, easeInCirc, easeOutCirc, easeInOutCirc, linear, spring, easeInBounce, easeOutBounce,
-        easeInOutBounce, easeInBack, easeOutBack, easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic, punch
-    }
-    public enum LoopType { none, loop, pingPong }
-
     // iTween's public state
     public string type, method;
     public float time = 1f, delay;
     public bool isRunning, isPaused;
-    public LoopType loopType = LoopType.none;
 
     Hashtable args = new Hashtable();
     string ease = "easeoutexpo";
     float runningTime, percentage, delayLeft, lastRealTime;
-    bool launched, begun, waiting, loop, reverse, disposed, isLocal, useRealTime;
+    bool launched, begun, waiting, disposed, isLocal, useRealTime;
     Space space = Space.Self;
     Vector3[] v = new Vector3[4];
     Color[] c = new Color[3];
@@ -74,14 +64,14 @@ public class iTween : MonoBehaviour
         object from = args["from"];
         string m = from is float ? "float" : from is Vector3 ? "vector3" : from is Color ? "color" : from is Vector2 ? "vector2" : null;
         if (m == null) { Debug.LogError("iTween Error: ValueTo() only works with interpolating Vector3s, Vector2s, floats and Colors!"); return; }
-        if (!args.Contains("easetype")) args["easetype"] = EaseType.linear;
+        if (!args.Contains("easetype")) args["easetype"] = "linear";
         Launch(target, args, "value", m);
     }
 
     public static void AudioTo(GameObject target, Hashtable args)
     {
         args = CleanArgs(args);
-        if (!args.Contains("easetype")) args["easetype"] = EaseType.linear;
+        if (!args.Contains("easetype")) args["easetype"] = "linear";
         Launch(target, args, "audio", "to");
     }
 
@@ -138,9 +128,6 @@ public class iTween : MonoBehaviour
         if (args.Contains("delay")) t.delay = (float)args["delay"];
         t.delayLeft = t.delay;
         if (args.Contains("easetype")) t.ease = args["easetype"].ToString().ToLowerInvariant();
-        if (args.Contains("looptype"))
-            t.loopType = args["looptype"] is LoopType lt ? lt : (LoopType)Enum.Parse(typeof(LoopType), args["looptype"].ToString(), true);
-        if (type == "punch") t.loopType = LoopType.none;
         if (args.Contains("islocal")) t.isLocal = (bool)args["islocal"];
         if (args.Contains("ignoretimescale")) t.useRealTime = (bool)args["ignoretimescale"];
         if (args.Contains("space")) t.space = (Space)args["space"];
@@ -181,7 +168,7 @@ public class iTween : MonoBehaviour
             return;
         }
         if (!isRunning) return;
-        if (!reverse ? percentage < 1f : percentage > 0f) TweenUpdate(dt);
+        if (percentage < 1f) TweenUpdate(dt);
         else TweenComplete();
     }
 
@@ -190,17 +177,14 @@ public class iTween : MonoBehaviour
         waiting = false;
         CallBack("onstart");
         if (disposed) return;
-        if (!loop)
+        ConflictCheck();
+        if (disposed) return;
+        GenerateTargets();
+        if (disposed) return;
+        if (args.Contains("speed"))
         {
-            ConflictCheck();
-            if (disposed) return;
-            GenerateTargets();
-            if (disposed) return;
-            if (args.Contains("speed"))
-            {
-                float distance = type == "value" && method == "float" ? Math.Abs(c[1].r - c[0].r) : Vector3.Distance(v[0], v[1]);
-                time = distance / (float)args["speed"];
-            }
+            float distance = type == "value" && method == "float" ? Math.Abs(c[1].r - c[0].r) : Vector3.Distance(v[0], v[1]);
+            time = distance / (float)args["speed"];
         }
         isRunning = true;
     }
@@ -210,7 +194,7 @@ public class iTween : MonoBehaviour
         Apply();
         CallBack("onupdate");
         runningTime += dt;
-        percentage = reverse ? 1f - runningTime / time : runningTime / time;
+        percentage = runningTime / time;
     }
 
     void TweenComplete()
@@ -219,17 +203,7 @@ public class iTween : MonoBehaviour
         percentage = percentage > 0.5f ? 1f : 0f;
         Apply();
         if (type == "value") CallBack("onupdate");
-        if (loopType == LoopType.none) Dispose();
-        else
-        {
-            runningTime = 0f;
-            if (loopType == LoopType.loop) { percentage = 0f; Apply(); }
-            else reverse = !reverse;
-            loop = true;
-            waiting = true;
-            delayLeft = delay;
-            if (delay <= 0f) TweenStart();
-        }
+        Dispose();
         CallBack("oncomplete");
     }
 
@@ -420,31 +394,18 @@ public class iTween : MonoBehaviour
                 value = Mathf.Clamp01(value);
                 value = (Mathf.Sin(value * Mathf.PI * (0.2f + 2.5f * value * value * value)) * Mathf.Pow(1f - value, 2.2f) + value) * (1f + (1.2f * (1f - value)));
                 return start + (end - start) * value;
-            case "easeinquad": end -= start; return end * value * value + start;
-            case "easeoutquad": end -= start; return -end * value * (value - 2) + start;
-            case "easeinoutquad":
-                value /= .5f; end -= start;
-                if (value < 1) return end * 0.5f * value * value + start;
-                value--; return -end * 0.5f * (value * (value - 2) - 1) + start;
             case "easeincubic": end -= start; return end * value * value * value + start;
             case "easeoutcubic": value--; end -= start; return end * (value * value * value + 1) + start;
             case "easeinoutcubic":
                 value /= .5f; end -= start;
                 if (value < 1) return end * 0.5f * value * value * value + start;
                 value -= 2; return end * 0.5f * (value * value * value + 2) + start;
-            case "easeinsine": end -= start; return -end * Mathf.Cos(value * (Mathf.PI * 0.5f)) + end + start;
-            case "easeoutsine": end -= start; return end * Mathf.Sin(value * (Mathf.PI * 0.5f)) + start;
-            case "easeinoutsine": end -= start; return -end * 0.5f * (Mathf.Cos(Mathf.PI * value) - 1) + start;
-            case "easeinexpo": end -= start; return end * Mathf.Pow(2, 10 * (value - 1)) + start;
-            case "easeoutexpo": end -= start; return end * (-Mathf.Pow(2, -10 * value) + 1) + start;
             case "easeinoutexpo":
                 value /= .5f; end -= start;
                 if (value < 1) return end * 0.5f * Mathf.Pow(2, 10 * (value - 1)) + start;
                 value--; return end * 0.5f * (-Mathf.Pow(2, -10 * value) + 2) + start;
-            case "punch": return PunchAxis(end - start, value) + start;
-            default: // other curves: a smooth in-out
-                value = Mathf.Clamp01(value);
-                return start + (end - start) * value * value * (3f - 2f * value);
+            default: // easeoutexpo, iTween's default
+                end -= start; return end * (-Mathf.Pow(2, -10 * value) + 1) + start;
         }
     }
 

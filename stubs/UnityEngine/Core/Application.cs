@@ -11,7 +11,6 @@ namespace UnityEngine
         internal static void ResetStatics()
         {
             s_LoadedLevel = -1; s_LoadedLevelName = ""; s_Quit = false;
-            targetFrameRate = -1; runInBackground = false;
         }
 
         // The level is loaded at the end of the current frame (Host.Frame); unknown names are logged there.
@@ -31,7 +30,5 @@ namespace UnityEngine
         public static bool isWebPlayer { get { return false; } }
         public static string srcValue { get { return ""; } }
         public static string absoluteURL { get { return ""; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
     }
 }

@@ -51,38 +51,21 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 
-        // ---- virtual buttons and axes: what the host set; Unity's default ones follow the keys and mouse when not set.
-        static KeyCode[] DefaultKeys(string button)
-        {
-            switch (button)
-            {
-                case "Fire1": return new[] { KeyCode.LeftControl, KeyCode.Mouse0 };
-                case "Fire2": return new[] { KeyCode.LeftAlt, KeyCode.Mouse1 };
-                case "Fire3": return new[] { KeyCode.LeftCommand, KeyCode.Mouse2 };
-                case "Jump": return new[] { KeyCode.Space };
-                case "Submit": return new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.JoystickButton0 };
-                case "Cancel": return new[] { KeyCode.Escape, KeyCode.JoystickButton1 };
-                default: return new KeyCode[0];
-            }
-        }
-        static bool AnyKey(HashSet<KeyCode> set, string button) { foreach (KeyCode k in DefaultKeys(button)) if (Test(set, k)) return true; return false; }
-        public static bool GetButton(string buttonName) { return s_Buttons.Contains(buttonName) || AnyKey(s_Held, buttonName); }
-        public static bool GetButtonDown(string buttonName) { return s_ButtonDown.Contains(buttonName) || AnyKey(s_Down, buttonName); }
+        // ---- virtual buttons and axes: what the host set; Unity's default mouse axes follow the pointer when not set.
+        public static bool GetButton(string buttonName) { return s_Buttons.Contains(buttonName); }
+        public static bool GetButtonDown(string buttonName) { return s_ButtonDown.Contains(buttonName); }
 
         public static float GetAxis(string axisName)
         {
             if (s_Axes.TryGetValue(axisName, out float v)) return v;
             switch (axisName)
             {
-                case "Horizontal": return Dir(KeyCode.RightArrow, KeyCode.D) - Dir(KeyCode.LeftArrow, KeyCode.A);
-                case "Vertical": return Dir(KeyCode.UpArrow, KeyCode.W) - Dir(KeyCode.DownArrow, KeyCode.S);
                 case "Mouse X": return (s_MousePosition.x - s_PrevMouse.x) * 0.1f;
                 case "Mouse Y": return (s_MousePosition.y - s_PrevMouse.y) * 0.1f;
                 default: return 0f;
             }
         }
         public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-        static float Dir(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
 
         // ---- Unity's key names ("a", "space", "left shift", "joystick 1 button 0", "mouse 0", "[1]", "f1", ...)
         internal static KeyCode KeyFromName(string name)
@@ -107,20 +90,14 @@ namespace UnityEngine
             string[] names = { "backspace", "tab", "clear", "return", "pause", "escape", "space", "delete", "up", "down", "right", "left",
                 "insert", "home", "end", "page up", "page down", "numlock", "caps lock", "scroll lock", "right shift", "left shift",
                 "right ctrl", "left ctrl", "right alt", "left alt", "right cmd", "left cmd", "left super", "right super", "alt gr",
-                "help", "print", "sys req", "break", "menu", "[.]", "[/]", "[*]", "[-]", "[+]", "enter", "equals",
-                "!", "\"", "#", "$", "&", "'", "(", ")", "*", "+", ",", "-", ".", "/", ":", ";", "<", "=", ">", "?", "@",
-                "[", "\\", "]", "^", "_", "`" };
+                "help", "print", "sys req", "break", "menu", "[.]", "[/]", "[*]", "[-]", "[+]", "enter", "equals" };
             KeyCode[] codes = { KeyCode.Backspace, KeyCode.Tab, KeyCode.Clear, KeyCode.Return, KeyCode.Pause, KeyCode.Escape, KeyCode.Space,
                 KeyCode.Delete, KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.Insert, KeyCode.Home,
                 KeyCode.End, KeyCode.PageUp, KeyCode.PageDown, KeyCode.Numlock, KeyCode.CapsLock, KeyCode.ScrollLock, KeyCode.RightShift,
                 KeyCode.LeftShift, KeyCode.RightControl, KeyCode.LeftControl, KeyCode.RightAlt, KeyCode.LeftAlt, KeyCode.RightCommand,
                 KeyCode.LeftCommand, KeyCode.LeftWindows, KeyCode.RightWindows, KeyCode.AltGr, KeyCode.Help, KeyCode.Print, KeyCode.SysReq,
                 KeyCode.Break, KeyCode.Menu, KeyCode.KeypadPeriod, KeyCode.KeypadDivide, KeyCode.KeypadMultiply, KeyCode.KeypadMinus,
-                KeyCode.KeypadPlus, KeyCode.KeypadEnter, KeyCode.KeypadEquals, KeyCode.Exclaim, KeyCode.DoubleQuote, KeyCode.Hash,
-                KeyCode.Dollar, KeyCode.Ampersand, KeyCode.Quote, KeyCode.LeftParen, KeyCode.RightParen, KeyCode.Asterisk, KeyCode.Plus,
-                KeyCode.Comma, KeyCode.Minus, KeyCode.Period, KeyCode.Slash, KeyCode.Colon, KeyCode.Semicolon, KeyCode.Less,
-                KeyCode.Equals, KeyCode.Greater, KeyCode.Question, KeyCode.At, KeyCode.LeftBracket, KeyCode.Backslash,
-                KeyCode.RightBracket, KeyCode.Caret, KeyCode.Underscore, KeyCode.BackQuote };
+                KeyCode.KeypadPlus, KeyCode.KeypadEnter, KeyCode.KeypadEquals };
             for (int i = 0; i < names.Length; i++) d[names[i]] = codes[i];
             return d;
         }

@@ -37,13 +37,12 @@ namespace UnityEngine
     public static class QualitySettings
     {
         static int s_Level;
-        internal static void ResetStatics() { s_Level = 5; vSyncCount = 1; antiAliasing = 0; }
+        internal static void ResetStatics() { s_Level = 5; vSyncCount = 1; }
         public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
         public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index < 0 ? 0 : index > 5 ? 5 : index; }
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
     }
 
     public static class SystemInfo

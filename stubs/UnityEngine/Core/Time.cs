@@ -13,7 +13,6 @@ namespace UnityEngine
             s_Time = s_FixedTime = s_Real = s_LevelLoadTime = 0;
             s_DeltaTime = s_Unscaled = 0f; s_TimeScale = 1f; s_FixedDeltaTime = 0.02f;
             s_FrameCount = 0; s_InFixed = false;
-            captureFramerate = 0; maximumDeltaTime = 1f / 3f;
         }
 
         internal static void BeginFrame(float step)
@@ -33,7 +32,5 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
-        public static int captureFramerate { get; set; }
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
     }
 }

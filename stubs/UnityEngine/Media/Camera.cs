@@ -1,7 +1,6 @@
 // Stand-in for Unity 4's UnityEngine.Camera (engine not available here): a real perspective/orthographic projection from the camera's transform (position and rotation); nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,7 +13,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float depth;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public TransparencySortMode transparencySortMode;
 
@@ -99,10 +97,10 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
-        /// <summary>Called by the frame loop before OnGUI: OnPreRender to the enabled scripts on each enabled camera's object, by depth.</summary>
+        /// <summary>Called by the frame loop before OnGUI: OnPreRender to the enabled scripts on each enabled camera's object, in scene order.</summary>
         internal static void PreRenderAll()
         {
-            foreach (Camera cam in Host.SceneComponents<Camera>().FindAll(c => c.enabled).OrderBy(c => c.depth).ToArray())
+            foreach (Camera cam in Host.SceneComponents<Camera>().FindAll(c => c.enabled))
                 foreach (Component c in cam.gameObject.m_Components.ToArray())
                     if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Started && mb.m_EnableSent) Host.CallMessage(mb, "OnPreRender", Host.NoArg);
         }

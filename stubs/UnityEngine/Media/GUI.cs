@@ -37,10 +37,7 @@ namespace UnityEngine
 
         public static Color color = Color.white;
         public static Color backgroundColor = Color.white;
-        public static Color contentColor = Color.white;
-        public static int depth;
         public static bool enabled = true;
-        public static Matrix4x4 matrix = Matrix4x4.identity;
         public static GUISkin skin
         {
             get { if (s_Skin != null) return s_Skin; if (s_DefaultSkin == null) { s_DefaultSkin = new GUISkin(); s_DefaultSkin.name = "GameSkin"; } return s_DefaultSkin; }
@@ -58,8 +55,7 @@ namespace UnityEngine
         internal static void ResetStatics()
         {
             s_Lines = new List<string>(); s_Pending.Clear(); s_Skin = null; s_SliderCount = 0; s_LastLabel = "";
-            color = backgroundColor = contentColor = Color.white; depth = 0; enabled = true;
-            matrix = Matrix4x4.identity;
+            color = backgroundColor = Color.white; enabled = true;
         }
 
         // ---- record and host answers ----
