@@ -6,20 +6,23 @@ using Xunit;
 [Collection("Host")]
 public class StageTests
 {
+	// "level1" with one keg of one wave, placed at (0, 0, 6), and the keyboard-and-mouse player (the GameManager
+	// prefab's levelList: the tutorial, level1, then three more stages)
+	static void Stage()
+	{
+		Host.Reset();
+		StageScene.Register(new StageSetup {
+			waves = new[] { StageScene.Wave(1, 1f, 1, 1, StageScene.Enemies(Prefabs.Keg(), 1, 1, 1)) },
+			emitterPositions = new[] { new Vector3(0f, 0f, 6f) },
+			spawnMethod = spawnMethodType.instant,
+		});
+		StageDrive.Players(new[] { inputType.key_and_joypad }, 0);
+	}
+
 	[Fact]
 	public void ScriptedFireKillsTheLastEnemyScoresAndClearsTheStage()
 	{
-		Host.Reset();
-		Transform keg = Prefabs.Keg();
-		StageScene.Register(new StageSetup {
-			waves = new[] { StageScene.Wave(1, 1f, 1, 1, StageScene.Enemies(keg, 1, 1, 1)) },
-			emitterPositions = new[] { new Vector3(0f, 0f, 6f) },
-			spawnMethod = spawnMethodType.instant,
-			minSpawnDistance = 0f,
-		});
-		StageDrive.Players(new[] { inputType.key_and_joypad }, 0);
-		levelList levels = GameManager.Script().GetComponent<levelList>();
-		levels.m_mainLevels = new[] { levels.m_mainLevels[0], levels.m_mainLevels[1], new levelEntry { m_name = "Two", m_scene = "level2", m_type = levelType.normal } };
+		Stage();
 		Host.LoadScene(StageScene.NormalName);
 		Host.Frames(150);	// the stage starts: camera, HUD, the avatar's drop
 
@@ -43,24 +46,14 @@ public class StageTests
 		Assert.Equal("1", hud.scoreSeperate[3].text);
 		Assert.True(PlayerPrefs.GetInt("level1Score0") > 100);
 		Assert.Equal(2, PlayerPrefs.GetInt("stageReached"));
-		Assert.Equal("NEXT - TWO", hud.m_stageClearNext.text);
+		Assert.Equal("NEXT - HIVE DECK", hud.m_stageClearNext.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
 	public void ReplayingAnEarlierStageKeepsTheFurthestStageReached()
 	{
-		Host.Reset();
-		Transform keg = Prefabs.Keg();
-		StageScene.Register(new StageSetup {
-			waves = new[] { StageScene.Wave(1, 1f, 1, 1, StageScene.Enemies(keg, 1, 1, 1)) },
-			emitterPositions = new[] { new Vector3(0f, 0f, 6f) },
-			spawnMethod = spawnMethodType.instant,
-		});
-		StageDrive.Players(new[] { inputType.key_and_joypad }, 0);
-		levelList levels = GameManager.Script().GetComponent<levelList>();
-		levels.m_mainLevels = new[] { levels.m_mainLevels[0], levels.m_mainLevels[1], new levelEntry { m_name = "Two", m_scene = "level2", m_type = levelType.normal },
-			new levelEntry { m_name = "Three", m_scene = "level3", m_type = levelType.normal }, new levelEntry { m_name = "Four", m_scene = "level4", m_type = levelType.normal } };
+		Stage();
 		PlayerPrefs.SetInt("stageReached", 4);	// level 3 cleared before
 		Host.LoadScene(StageScene.NormalName);
 		Host.Frames(30);
