@@ -117,7 +117,9 @@ public static class StageScene
 		StageSetup s = new StageSetup();
 		s.scene = scene;
 		s.levelTime = 90f;
-		s.waves = new CSpawnWave[] { Wave(1, 1f, 1, 1, Enemies(boss, 1, 1, 1)) };
+		CEnemy one = Enemies(boss, 1, 1, 1);
+		one.singleSpawn = true;	// one boss however many players join: not scaled by GameManager.GetEnemyFactor()
+		s.waves = new CSpawnWave[] { Wave(1, 1f, 1, 1, one) };
 		s.extra = level => {
 			EnemyPrefabs.SceneParts(level);
 			level.GetComponent<LevelManager>().m_characterUnlockOnComplete = unlock;

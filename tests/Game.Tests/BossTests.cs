@@ -4,7 +4,7 @@ using Xunit;
 // The bosses as their prefabs hold them (play/EnemyPrefabs.cs) on a stage made as the start builds one: the
 // Embryo spawned by its wave fights through its phases and its death ends the stage; so does the Queen, through her
 // balls of wasps and her standing phases; the prototype queen keeps its wasps orbiting; the avatar waits through the
-// Embryo's intro. (The Embryo's ownerless hit is in CombatTests.)
+// Embryo's intro; a boss stage with two players holds one boss. (The Embryo's ownerless hit is in CombatTests.)
 [Collection("Host")]
 public class BossTests
 {
@@ -37,6 +37,19 @@ public class BossTests
 		Assert.Equal(6, EnemyScene.Stats(0).kills);	// each phase's break is credited by damage share
 		Assert.True(EnemyScene.Stats(0).score >= 6 * 5000);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The Embryo's stage as the start registers it, with two players: its wave spawns one Embryo, not one per the
+	// enemy factor
+	[Fact]
+	public void ABossStageWithTwoPlayersHoldsOneBoss()
+	{
+		Host.Reset();
+		StageScene.Register();
+		StageDrive.Players(new[] { inputType.key_and_joypad, inputType.joypad1 });
+		Host.LoadScene(StageScene.EmbryoName);
+		Host.Frames(600);
+		Assert.Single(Object.FindObjectsOfType(typeof(bossEggBehaviour)));
 	}
 
 	// Embryo's intro: the avatar dropped in waits in its dialogue state, so fire held through it does the boss no harm
