@@ -90,6 +90,44 @@ public class WeaponTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A pooled micro missile that exploded on a keg is fired again the other way: it takes a new target, the keg there,
+	// not the one it locked onto before
+	[Fact]
+	public void RelaunchedMicroMissileTakesANewTarget()
+	{
+		cactus_behaviour player = Stage(WeaponPrefabs.MicroMissiles);
+		Vector3 at = player.transform.position;
+		GameObject first = StageDrive.PlaceEnemy(Prefabs.Keg(configure: k => { k.m_moveSpeed = 0f; k.m_hitPoints = 1000; }), at + new Vector3(0f, 0f, 3.5f));
+		StageDrive.AimAt(first.transform.position);
+		Host.Frames(10);
+		Press();
+		Host.Frames(120);
+		GameObject second = StageDrive.PlaceEnemy(Prefabs.Keg(configure: k => { k.m_moveSpeed = 0f; k.m_hitPoints = 3; }), at + new Vector3(0f, 0f, -3.5f));
+		StageDrive.AimAt(second.transform.position);
+		Host.Frames(30);
+		Press();
+		Host.Frames(120);
+		Assert.False(second.activeInHierarchy);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A grenade whose fuse runs out on the frame it falls below the ground limit bursts once: its payload of 40
+	[Fact]
+	public void GrenadeFallingAsItsFuseEndsBurstsOnce()
+	{
+		cactus_behaviour player = Stage(() => Weapon("grenade"));
+		ParticleEmitter burst = player.GetComponentInChildren<gun_behaviour>().fireParticles.particleEmitter;
+		StageDrive.AimAt(player.transform.position + new Vector3(0f, 0f, 4f));
+		Host.Frames(10);
+		Press();
+		grenadeBehaviour grenade = GameObject.Find("grenade(Clone)").GetComponent<grenadeBehaviour>();
+		grenade.transform.position = new Vector3(0f, -1f, 0f);
+		grenade.lifeSpan = 0f;
+		Host.Frame();
+		Assert.Equal(40, burst.particleCount);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// Volts collected up to rank 1 (cactus_behaviour.rankEvaluate -> gun_behaviour.setRankUpgrade): the spreadshot's
 	// fireCount upgrade (3, 5, 7, 9) makes its next shot 5 bullets instead of 3
 	[Fact]

@@ -214,6 +214,7 @@ public class grenadeBehaviour : MonoBehaviour {
     }
     
     public virtual IEnumerator Die() {
+        if (!alive) yield break;
         int i = 0, j = 0;
         if (projectileSpawn == null) {
             if (explosionEmitter != null) {

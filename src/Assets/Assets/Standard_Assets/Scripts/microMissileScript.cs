@@ -30,6 +30,7 @@ public class microMissileScript : MonoBehaviour {
 	
 	public void Launch (Vector3 _position, Quaternion _rotation, Vector3 _target) {
 		this.gameObject.SetActive(true);
+		m_targetEnemy = null;
 		m_targetSeekTimer = Random.Range(m_targetSeekTimeMin, m_targetSeekTimeMax);
 		m_maxLifeTimer = m_maxLifeTime;
 		m_trailSoften = 0;
