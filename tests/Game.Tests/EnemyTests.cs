@@ -88,6 +88,35 @@ public class EnemyTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// bomber made without mines (Awake and loadBombs allow it): shot dead, its kill goes to the shooter
+	[Fact]
+	public void BomberWithoutMinesDiesToThePlayersFire()
+	{
+		Host.Reset();
+		GameObject player = EnemyScene.Stage(Prefabs.Bomber(configure: b => b.m_minePrefab = null), new Vector3(0f, 0f, 3f), spawnMethodType.drop)[0];
+		EnemyScene.ShootUntilKill(player, 0, Enemy(), 600);
+		Assert.Equal(1, EnemyScene.Stats(0).kills);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The mortar's mark leads the player by his average velocity; a wall in his path stops it short, on his side
+	[Fact]
+	public void MortarMarkStopsShortOfAWallInThePlayersPath()
+	{
+		Host.Reset();
+		GameObject player = EnemyScene.Stage(Prefabs.Keg(configure: k => k.m_moveSpeed = 0f), new Vector3(5f, 0f, 5f), spawnMethodType.instant)[0];
+		StageDrive.WalkTo(player.transform, new Vector3(-6f, 0f, -2f));
+		GameObject wall = Prefabs.Obj("cover", null, -1f, 1f, -2f);
+		wall.layer = Prefabs.LayerWall;
+		wall.AddComponent<BoxCollider>().size = new Vector3(0.4f, 2f, 1f);
+		Host.SetKey(KeyCode.D, true);
+		Host.Frames(90);
+		Host.SetKey(KeyCode.D, false);
+		Vector3 mark = GameObject.Find("missileManager").GetComponent<missileManagerBehaviour>().AlignTarget();
+		Assert.True(mark.x < -1.2f);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// turret: spins up and fires rings of bullets at everyone around; shot dead, its kill and points go to the
 	// shooter through the bullet's id (notifyKill)
 	[Fact]

@@ -271,6 +271,7 @@ public class enemyBomberBehaviour : enemyMoveBehaviour
 	{
 		m_mineLeft = -1;
 		m_mineRight = -1;
+		if (m_minePool != null)
 		foreach (Transform a in m_minePool)
 			if (a.parent != null)
 		{

@@ -48,7 +48,7 @@ public class missileManagerBehaviour : MonoBehaviour {
 		RaycastHit hit ;
 		if(Physics.Raycast (
 			playerTargets[nextPlayerTarget].transform.position + new Vector3(0.0F,0.5F,0.0F), 
-			alignTarget, out hit,
+			alignTarget-(playerTargets[nextPlayerTarget].transform.position + new Vector3(0.0F,0.5F,0.0F)), out hit,
 			(alignTarget-(playerTargets[nextPlayerTarget].transform.position + new Vector3(0.0F,0.5F,0.0F))).magnitude + 0.5F,
 			allButPlyaers
 		))	{
