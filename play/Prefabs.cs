@@ -493,6 +493,7 @@ public static class Prefabs
 			opt.m_fireLight = light.AddComponent<Animation>();
 			opt.weaponSound = go.AddComponent<AudioSource>();
 			opt.weaponSound.clip = Clip("optionFire");
+			opt.weaponSound.playOnAwake = false;
 			return go;
 		});
 	}

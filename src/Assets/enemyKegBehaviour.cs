@@ -373,7 +373,7 @@ public class enemyKegBehaviour : enemyMoveBehaviour {
 			//Update movement with turning
 			animation["idle_turn_right"].weight = Mathf.Clamp(-m_turnCurrent, 0, 1) * (1 - m_motionCurrent);
 			animation["idle_turn_left"].weight = Mathf.Clamp(m_turnCurrent, 0, 1) * (1 - m_motionCurrent);
-			animation["idle"].weight = 1 - Mathf.Abs(m_turnCurrent) - m_motionCurrent;
+			animation["idle"].weight = (1 - Mathf.Abs(m_turnCurrent)) * (1 - m_motionCurrent);
 			animation["walk_turn_right"].weight = Mathf.Clamp(-m_turnCurrent, 0, 1) * m_motionCurrent;
 			animation["walk_turn_left"].weight = Mathf.Clamp(m_turnCurrent, 0, 1) * m_motionCurrent;
 			animation["walk"].weight = (1 - Mathf.Abs(m_turnCurrent)) * m_motionCurrent;

@@ -319,10 +319,11 @@ public class bossEggBehaviour : MonoBehaviour {
 					bool hitSomeone = false;
 					foreach (GameObject player in playerTargets){
 						if (((cactus_behaviour)player.GetComponent(typeof(cactus_behaviour))).getCharacterTargetable()){
-						if ((player.transform.position - transform.position).magnitude < 1.4f)
+						if ((player.transform.position - transform.position).magnitude < 1.4f){
 							((cactus_behaviour)player.GetComponent(typeof(cactus_behaviour))).InflictDamage(6);
+							hitSomeone = true;
 						}
-						if (((cactus_behaviour)player.GetComponent(typeof(cactus_behaviour))).getCharacterTargetable()) hitSomeone = true;
+						}
 					}
 					if (phaseState==0){
 						if (hitSomeone)	fireBurstValue = fireBurst;

@@ -19,7 +19,7 @@ public class primeParticlesBehaviour : MonoBehaviour
     {
         for (float i = timeSkip; i > 0f; i -= 1f)
         {
-            particleEmitter.Simulate(i);
+            particleEmitter.Simulate(Mathf.Min(i, 1f));
         }
     }
 }

@@ -329,7 +329,7 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 				for (int i = 0; i < m_12_vinePoints.Length; i++) {
 					if (m_12_vineMaxStepCount >= m_12_vineMaxStep) {
 						m_12_vinePoints[i].SetActive(false);
-					} else {
+					} else if (m_12_vinePoints[i].activeSelf) {
 						UnityEngine.Transform targetPlayer = null;
 						float nearestPlayer = UnityEngine.Mathf.Infinity;
 						float pScore = 0;

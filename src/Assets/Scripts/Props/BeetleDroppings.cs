@@ -272,7 +272,7 @@ public class laserBehaviour : MonoBehaviour {
 		}
 		
 		laserSound.audio.pitch = Time.timeScale;
-		laserSparks.audio.pitch = Time.timeScale;
+		laserSparks.audio.pitch = (laserDamageInflict ? 1.0f : 0.5f) * Time.timeScale;
 	}
 	
 	

@@ -54,7 +54,7 @@ public class projectileBurstScript : MonoBehaviour {
 		if(m_burstTimer <= 0)
 		{
 			var stepRad = (2*Mathf.PI)/(float)m_burstCount;
-			float baseRad = transform.eulerAngles.y;
+			float baseRad = transform.eulerAngles.y * Mathf.Deg2Rad;
 			
 			bool burstInner =false;
 			int burstCounter =0;

@@ -30,6 +30,7 @@ public class rocketBehaviour : MonoBehaviour
     private ParticleEmitter m_explosionEmitter;
     private ParticleEmitter m_smokeEmitter;
     public AudioClip m_impactSound;
+    private bool m_dead;
 
     public rocketBehaviour()
     {
@@ -120,6 +121,11 @@ public class rocketBehaviour : MonoBehaviour
 
     public virtual void Die(GameObject _target)
     {
+        if (this.m_dead)
+        {
+            return;
+        }
+        this.m_dead = true;
         int i = default(int);
         int j = default(int);
         if (this.m_explosionEmitter != null)

@@ -233,7 +233,7 @@ public class enemyBomberRedBehaviour : enemyMoveBehaviour
                 //spawn shockwave particles (2 loops of 20)
                 for (int j = 0; j < 20; j++)
                 {
-                    float angle = ((float)j / 20) * 360;
+                    float angle = ((float)j / 20) * 360 * Mathf.Deg2Rad;
                     Vector3 angleVector = new Vector3(Mathf.Sin(angle), 0.25f, Mathf.Cos(angle));
                     m_shockwaveParticles.Emit(m_nodes[0].position + angleVector * 0.5f , angleVector * 0.1f, Random.Range(0.15f, 0.25f), Random.Range(0.01f, 0.5f), Color.white);
                     m_shockwaveParticles.Emit(m_nodes[1].position + angleVector * 0.5f, angleVector * 0.1f, Random.Range(0.15f, 0.25f), Random.Range(0.01f, 0.5f), Color.white);

@@ -258,7 +258,7 @@ public class enemyBaseBehaviour : MonoBehaviour {
 	}
 	
 	public virtual	void cannonballHit (cannonballBehaviour _cannonballScript) {//Called from bulletCatcher when getting hit from cannonball
-		if(m_hitPoints > 0) {
+		if(sumDamageRatios() < m_hitPoints) {
 			var playerID = _cannonballScript.getPlayerID();
 			var tempPoint = _cannonballScript.evaulateDamage(GetStunHitPoints(), m_enemyPoints, transform.position);
 			
