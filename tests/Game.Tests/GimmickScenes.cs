@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Small scenes for the developer tools and the tutorial hints, built as a Unity scene would be.
+// Small scenes for the developer tools, the tutorial hints and the stage gimmicks, built as a Unity scene would be.
 public static class GimmickScenes
 {
 	public static GameObject Obj(string name, Transform parent = null, float x = 0f, float y = 0f, float z = 0f, string tag = null)
@@ -35,5 +35,19 @@ public static class GimmickScenes
 		stats.iconPrimary = new Renderer[] { Obj("iconPrimary", board.transform).AddComponent<MeshRenderer>() };
 		stats.iconSecondary = new Renderer[] { Obj("iconSecondary", board.transform).AddComponent<MeshRenderer>() };
 		return stats;
+	}
+
+	// A block of the falling-floor stage (blockBehaviour): its ground on layer 11 (what its neighbours look for), the
+	// invisible wall it leaves when it drops, and its mesh
+	public static blockBehaviour Block(float x, float z)
+	{
+		GameObject go = Obj("block", null, x, 0f, z, "block");
+		go.AddComponent<Animation>();
+		blockBehaviour block = go.AddComponent<blockBehaviour>();
+		block.visualMesh = Obj("mesh", go.transform).AddComponent<MeshRenderer>().transform;
+		block.groundCollision = Obj("ground", go.transform).AddComponent<BoxCollider>().transform;
+		block.groundCollision.gameObject.layer = 11;
+		block.invisCollision = Obj("invis", go.transform).AddComponent<BoxCollider>().transform;
+		return block;
 	}
 }

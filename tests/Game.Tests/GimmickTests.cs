@@ -63,4 +63,20 @@ public class GimmickTests
 		Assert.Equal(5f, NextSpawn(600).x, 1);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// blockBehaviour: a dropped block asked again once its neighbours have fallen stays dropped
+	[Fact]
+	public void ADroppedBlockStaysDroppedWhenItsNeighboursFall()
+	{
+		Host.Reset();
+		blockBehaviour block = GimmickScenes.Block(0f, 0f);
+		blockBehaviour[] around = { GimmickScenes.Block(1f, 1f), GimmickScenes.Block(-1f, 1f), GimmickScenes.Block(-1f, -1f), GimmickScenes.Block(1f, -1f) };
+		Host.Frame();
+		Assert.True(block.dropBlock(0, 0f));
+		around[0].groundCollision.gameObject.SetActive(false);
+		around[1].groundCollision.gameObject.SetActive(false);
+		Assert.False(block.dropBlock(0, 0f));
+		Assert.Equal(-1, block.checkBlock());
+		Assert.Empty(Host.Exceptions);
+	}
 }

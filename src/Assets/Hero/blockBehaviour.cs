@@ -55,7 +55,6 @@ public class blockBehaviour : MonoBehaviour
 
         if (weight < 3)
         {
-            dropped = false;
             return false;
         }
 
