@@ -50,4 +50,19 @@ public static class GimmickScenes
 		block.invisCollision = Obj("invis", go.transform).AddComponent<BoxCollider>().transform;
 		return block;
 	}
+
+	// An escalator block (blockScriptEscalator) with its hole and pillar colliders and spawners, beside the spawn
+	// manager whose emitter list it refreshes
+	public static blockScriptEscalator EscalatorBlock()
+	{
+		Obj("spawnManager", tag: "spawnmanager").AddComponent<EnemySpawnManager>();
+		GameObject go = Obj("escalatorBlock");
+		blockScriptEscalator block = go.AddComponent<blockScriptEscalator>();
+		block.m_anim = go.AddComponent<Animation>();
+		block.m_holeCollision = Obj("hole", go.transform).transform;
+		block.m_pillarCollision = Obj("pillar", go.transform).transform;
+		block.m_holeSpawners = Obj("holeSpawners", go.transform).transform;
+		block.m_pillarSpawners = Obj("pillarSpawners", go.transform).transform;
+		return block;
+	}
 }

@@ -79,4 +79,27 @@ public class GimmickTests
 		Assert.Equal(-1, block.checkBlock());
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// blockScriptEscalator: switching asked again while the earlier switching waits runs one switching loop, whose
+	// low and high spells each last their 2 s
+	[Fact]
+	public void EscalatorSwitchingAskedAgainKeepsOneLoop()
+	{
+		Host.Reset();
+		blockScriptEscalator block = GimmickScenes.EscalatorBlock();
+		Host.Frame();
+		block.StartCoroutine(block.changeState(0, 2f, 0, true));
+		Host.Frames(66);
+		block.StartCoroutine(block.changeState(0, 2f, 0, true));
+		bool high = false;
+		for (int i = 1, last = 0; i <= 900; i++)
+		{
+			Host.Frame();
+			if (block.m_pillarCollision.gameObject.activeSelf == high) continue;
+			high = !high;
+			Assert.True(i - last >= 120, "changed after " + (i - last) + " frames");
+			last = i;
+		}
+		Assert.Empty(Host.Exceptions);
+	}
 }

@@ -14,6 +14,7 @@ public class blockScriptEscalator : MonoBehaviour
     bool m_switching;
     bool m_changing;
     bool m_enemyAbove = true;
+    int m_changeCall; // the latest changeState call: an older call's switching loop stops
 
     float m_switchOffset;
 
@@ -27,6 +28,7 @@ public class blockScriptEscalator : MonoBehaviour
 
     public IEnumerator changeState(object _initDelay, float _switchDelay, float _state, bool _switching)
     {
+        int call = ++m_changeCall;
         m_switching = false;
         while (m_changing)
         {
@@ -65,14 +67,14 @@ public class blockScriptEscalator : MonoBehaviour
         m_switching = _switching;
         yield return new WaitForSeconds(System.Convert.ToSingle(_initDelay));
 
-        while (m_switching)
+        while (m_switching && call == m_changeCall)
         {
             m_enemyAbove = true;
             if (m_state == 0)
                 yield return new WaitForSeconds(_switchDelay - 1);
             else
                 yield return new WaitForSeconds(_switchDelay);
-            if (m_switching)
+            if (m_switching && call == m_changeCall)
             {
                 if (m_state == 0)
                 {
