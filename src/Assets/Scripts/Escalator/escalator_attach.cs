@@ -78,20 +78,20 @@ public class escalator_attach : MonoBehaviour
    }
   }
   {
+   m_offsetValue += ((m_moveSpeed * Time.deltaTime) / transform.localScale.x);
+   if ((m_offsetValue > 1f))
+   {
+    m_offsetValue--;
+   }
+   else
+   {
+    if ((m_offsetValue < -1f))
+    {
+     m_offsetValue++;
+    }
+   }
    foreach (Transform child in transform)
    {
-    m_offsetValue += ((m_moveSpeed * Time.deltaTime) / transform.localScale.x);
-    if ((m_offsetValue > 1f))
-    {
-     m_offsetValue--;
-    }
-    else
-    {
-     if ((m_offsetValue < -1f))
-     {
-      m_offsetValue++;
-     }
-    }
     Material material = child.renderer.material;
     material.SetTextureOffset("_MainTex", new Vector2(m_offsetValue * material.GetTextureScale("_MainTex").x, 0f));
    }
