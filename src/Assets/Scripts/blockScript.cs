@@ -143,7 +143,7 @@ public class blockScript : MonoBehaviour
             m_meshes[fromIndex].enabled = false;
             m_meshes[0].enabled = true;
             m_anim.Play(animName); 
-            yield return new WaitForSeconds(m_anim.clip.length);
+            yield return new WaitForSeconds(m_anim[animName].length);
             if (m_dynamic)
                 m_meshes[m_meshIndex].enabled = true;
             m_meshes[0].enabled = false;    
