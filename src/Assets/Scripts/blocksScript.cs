@@ -463,7 +463,7 @@ public class blocksScript : MonoBehaviour {
 				m_blockIndex=((int)(m_multiBlocks[m_blockCount]));
 				foreach(Transform player in m_playerPositions){
 					if (player!=null){
-						m_distance=(m_blockList[m_blockIndex].transform.position - m_playerPositions[currentBlock].position).magnitude;
+						m_distance=(m_blockList[m_blockIndex].transform.position - player.position).magnitude;
 						if (m_distance<m_minDistance){
 							m_minDistance=m_distance;
 						}
