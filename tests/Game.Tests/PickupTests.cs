@@ -61,14 +61,13 @@ public class PickupTests
 		Assert.NotNull(powerup);
 		Assert.Null(GameObject.FindWithTag("time"));
 
-		Host.Frames(100);	// it opens: the run's fixed seed makes it the speed powerup
-		Assert.Equal(indicatorTypes.powerupSpeed, powerup.GetComponent<indicatorBehaviour>().indicatorType);
+		Host.Frames(100);	// it opens: the run's fixed seed makes it the options powerup
+		Assert.Equal(indicatorTypes.powerupOption, powerup.GetComponent<indicatorBehaviour>().indicatorType);
 		StageDrive.WalkTo(avatar.transform, powerup.transform.position);
 		Host.Frames(10);
 		Assert.True(powerup.GetComponent<powerupBehaviour>().getCollected());
 		Host.Frames(80);
-		Assert.True(avatar.getPowerupSpeed());	// speed: wings
-		Assert.NotNull(avatar.GetComponentInChildren<wingBehaviour>());
+		Assert.Equal(2, Object.FindObjectsOfType<optionBehaviour>().Length);	// options: one at each side
 		Assert.Empty(Host.Exceptions);
 	}
 }

@@ -37,7 +37,7 @@ using System.Collections;
     }
     public virtual System.Collections.IEnumerator setPowerup (System.Int32 value)
     {
-        currentPowerup = UnityEngine.Mathf.Clamp(value, 0, 2);
+        currentPowerup = UnityEngine.Mathf.Clamp(value, 0, 2) - 1; // Switch() steps on to it
         Switch();
         UnityEngine.Vector3 particleVector = new UnityEngine.Vector3();
         UnityEngine.Color particleColor = powerupIndicatorColours[currentPowerup];
