@@ -1722,7 +1722,7 @@ public class cactus_behaviour : MonoBehaviour
         AudioController.Play("AvatarResurrect", base.transform.position);
         GameObject.Find("LevelManager").SendMessage("MusicLowpass", (object) 0);
         this.invincibleTime = this.animation["resurrect"].clip.length - this.animation["resurrect"].time + 2f;
-        if (iTween.Count(this.cameraShake) == 0)
+        if (iTween.Count(this.cameraShake) != 0)
         {
             iTween.Stop(this.cameraShake);
             this.cameraShake.transform.localPosition = Vector3.zero;
@@ -1926,7 +1926,7 @@ public class cactus_behaviour : MonoBehaviour
                     {
                         this.WeaponSwapFinish();
                     }
-                    if (iTween.Count(this.cameraShake) == 0)
+                    if (iTween.Count(this.cameraShake) != 0)
                     {
                         iTween.Stop(this.cameraShake);
                         this.cameraShake.transform.localPosition = Vector3.zero;
