@@ -820,7 +820,7 @@ public class cactus_behaviour : MonoBehaviour
                             }
                         }
                     }
-                    if ((Mathf.DeltaAngle(base.transform.eulerAngles.y, targetAngle) < 10) && (shortest < ((gun_behaviour) this.weaponPrimary.GetComponent(typeof(gun_behaviour))).getRangeMinimum()))
+                    if ((Mathf.Abs(Mathf.DeltaAngle(base.transform.eulerAngles.y, targetAngle)) < 10) && (shortest < ((gun_behaviour) this.weaponPrimary.GetComponent(typeof(gun_behaviour))).getRangeMinimum()))
                     {
                         this.aiControlFire = true;
                     }
