@@ -1313,6 +1313,7 @@ public class cactus_behaviour : MonoBehaviour
                     this.rankMute = 0;
                 }
             }
+            this.hitDelayTime = Mathf.Max((float) 0, this.hitDelayTime - Time.deltaTime);
             float rankGlow = 0;
             if (this.rankPulse > 0)
             {
