@@ -50,6 +50,18 @@ public class StageTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A battery collected on a stage that has no time-increase sound still adds its time
+	[Fact]
+	public void ATimeBonusWithoutItsSoundAddsTime()
+	{
+		Host.Reset();
+		StageDrive.Stage(levelTime: 40f, extra: level => level.GetComponent<LevelManager>().levelTimeIncrease = null);
+		float before = StageDrive.Level().getTime();
+		StageDrive.Level().collectTime(10f);
+		Assert.Equal(before + 10f, StageDrive.Level().getTime(), 3);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Fact]
 	public void ReplayingAnEarlierStageKeepsTheFurthestStageReached()
 	{

@@ -691,7 +691,8 @@ public class LevelManager : MonoBehaviour
 		levelTime += timeAdd;
 		if(levelTime > 60f)
 			levelTime = 60f;
-		levelTimeIncreaseSource.Play();
+		if(levelTimeIncrease != null)
+			levelTimeIncreaseSource.Play();
 		hudScript.TriggerTimeExtend();
 		if(musicEnabled && (bool)m_musicManager)
 			m_musicFade = 1f;
