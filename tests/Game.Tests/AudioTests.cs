@@ -44,6 +44,18 @@ public class AudioTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A stage with one music track: a kill that lifts the intensity past both thresholds keeps that track playing
+	[Fact]
+	public void IntensityMusicWithOneTrackKeepsItsTrack()
+	{
+		Host.Reset();
+		StageDrive.Stage(extra: level => level.GetComponent<LevelManager>().m_musicLevels = new[] { "MusicStage" });
+		StageDrive.ShootDown(StageDrive.PlaceEnemy(StageDrive.Keg(points: 4000), new Vector3(0f, 0f, 4f)));
+		Host.Frames(10);
+		Assert.Equal("MusicStage", AudioController.GetCurrentMusic().audioID);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// The stage's music ("Music Stage" under "Music") and a keg's death sound ("SFX") at the volumes of the settings
 	[Fact]
 	public void TheSettingsVolumesReachTheSoundsTheGamePlays()

@@ -1144,9 +1144,9 @@ public class LevelManager : MonoBehaviour
 			if(m_intensity < 0.4f)
 				_track = 0;
 			else if(m_intensity < 1)
-				_track = 1;
+				_track = Mathf.Min(1, m_musicLevels.Length - 1);
 			else
-				_track = 2;
+				_track = Mathf.Min(2, m_musicLevels.Length - 1);
 				
 			if(_track != m_musicLevelsCurrent) {
 				float _t = AudioController.GetCurrentMusic().audioTime;
