@@ -27,12 +27,14 @@ public class statsBehaviour : MonoBehaviour {
 	private int lastSelection = 0;
 	
 	public void OnGUI () {
+		if (files.Length == 0)
+			return;
 		if (GUI.Button(new Rect(100, 50, 180, 25), files[fileIndex])) {
 			showFileDropdown = !showFileDropdown;
 			showSessionDropdown = false;
 			lastSelection = fileIndex;
 		}
-		if (GUI.Button(new Rect(300, 50, 180, 25), graphs[graphIndex])) {
+		if (graphs.Length > 0 && GUI.Button(new Rect(300, 50, 180, 25), graphs[graphIndex])) {
 			showSessionDropdown = !showSessionDropdown;
 			showFileDropdown = false;
 			lastSelection = graphIndex;
@@ -80,13 +82,13 @@ public class statsBehaviour : MonoBehaviour {
 			drawGraph(graphIndex);
 		}
 		
-		if (Input.GetKeyDown(KeyCode.DownArrow)) {
+		if (files.Length > 0 && Input.GetKeyDown(KeyCode.DownArrow)) {
 			fileIndex++;
 			if (fileIndex >= files.Length)
 				fileIndex = 0;
 			readFile(files[fileIndex]);
 		}
-		else if (Input.GetKeyDown(KeyCode.UpArrow)) {
+		else if (files.Length > 0 && Input.GetKeyDown(KeyCode.UpArrow)) {
 			fileIndex--;
 			if (fileIndex < 0)
 				fileIndex = files.Length-1;
@@ -212,8 +214,8 @@ public class statsBehaviour : MonoBehaviour {
 	}
 	
 	public void drawGraph(int index) {
-		//abort if the index is too high
-		if (index > levelLog.length-1)
+		//abort if the index is out of range
+		if (index < 0 || index > levelLog.length-1)
 			return;
 		
 		levelLogType log = (levelLogType)levelLog[index];

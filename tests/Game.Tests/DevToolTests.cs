@@ -47,20 +47,28 @@ public class DevToolTests
 
 	static string DataFile(string name, [CallerFilePath] string here = "") { return Path.Combine(Path.GetDirectoryName(here), "Data", name); }
 
-	[Fact]
-	public void StatsViewerReadsAPlayLogAndDrawsItsGraph()
+	// The play-log viewer started in a folder that holds these logs (name, text, name, text...), then `then` run there
+	static statsBehaviour StatsBoard(Action then, params string[] logs)
 	{
 		Host.Reset();
 		string dir = Directory.CreateTempSubdirectory("playlogs").FullName, old = Environment.CurrentDirectory;
-		File.Copy(DataFile("level1.txt"), Path.Combine(dir, "level1.txt"));
+		for (int i = 0; i < logs.Length; i += 2) File.WriteAllText(Path.Combine(dir, logs[i]), logs[i + 1]);
 		statsBehaviour stats = null;
 		try
 		{
 			Environment.CurrentDirectory = dir;
 			Host.Build(() => stats = GimmickScenes.StatsBoard());
 			Host.Frame();
+			then();
 		}
 		finally { Environment.CurrentDirectory = old; Directory.Delete(dir, true); }
+		return stats;
+	}
+
+	[Fact]
+	public void StatsViewerReadsAPlayLogAndDrawsItsGraph()
+	{
+		statsBehaviour stats = StatsBoard(() => { }, "level1.txt", File.ReadAllText(DataFile("level1.txt")));
 		Assert.Equal("level1", stats.titleText.text);
 		Assert.Equal("2013-05-01 10:00", stats.dateText.text);
 		LineRenderer counter = stats.statLine[0], score = stats.statLine[3];
@@ -71,6 +79,22 @@ public class DevToolTests
 		Assert.Equal(3, stats.verticalLine.particleCount);	// waves 1 and 2 begin, the clear time
 		Assert.Equal("weapon_blaster_icon", stats.iconPrimary[0].material.GetTexture("_MainTex").name);
 		Assert.Contains("Button \"2013-05-01 10:00\"", Host.GUIRecord);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// No play log at all, then a log without a whole session: nothing to draw, and the arrow keys change nothing
+	[Fact]
+	public void StatsViewerWithNoLogOrNoSessionKeepsRunning()
+	{
+		Action arrows = () => {
+			foreach (KeyCode key in new[] { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.UpArrow })
+			{
+				Host.SetKey(key, true); Host.Frame(); Host.SetKey(key, false); Host.Frame();
+			}
+		};
+		StatsBoard(arrows);
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal("level1", StatsBoard(arrows, "level1.txt", "LEVEL START\n").titleText.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
