@@ -163,8 +163,8 @@ public class statsBehaviour : MonoBehaviour {
 				//if we reach an empty line, or a success/fail header, stop reading
 				if (line == String.Empty || line.StartsWith("CLEAR TIME") || line.StartsWith("TIME OUT")) {
 					reading = false;
-					//remove end string
-					if (line == String.Empty)
+					//remove end string, or a session that ended before any stats
+					if (line == String.Empty || ((levelLogType)levelLog[levelLog.length-1]).stats.length == 0)
 						levelLog.Pop();
 				}
 				else {

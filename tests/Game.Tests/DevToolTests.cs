@@ -98,6 +98,16 @@ public class DevToolTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A session whose clear line follows its header, with no stats row, is left out; the whole one after it is drawn
+	[Fact]
+	public void StatsViewerLeavesOutASessionWithoutStats()
+	{
+		string empty = "LEVEL START\t2013-04-30 09:00\t1\t0\ngameTime\tcounter\tpoints\tenemies\twave\tscore\nTIME OUT\t0\n";
+		statsBehaviour stats = StatsBoard(() => { }, "level1.txt", empty + File.ReadAllText(DataFile("level1.txt")));
+		Assert.Equal("2013-05-01 10:00", stats.dateText.text);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// DebugScript's panel in a dev scene: the stage with the prototype's cactus-tracking camera on "Main Camera"
 	[Fact]
 	public void DebugScriptClearsTheStageAndGoesToTheMenu()
