@@ -308,7 +308,7 @@ public class statsBehaviour : MonoBehaviour {
 				wave = stat.wave;
 				verticalLine.Emit(new Vector3(stat.gameTime, 0, 0), -Vector3.up, 1, 1, new Color(0.5f, 0.5f, 0, 0.25f));
 			}
-			else if (i == log.stats.length-1) {
+			if (i == log.stats.length-1) {
 				//vertical lines show clear time
 				verticalLine.Emit(new Vector3(stat.gameTime, 0, 0), -Vector3.up, 1, 1, new Color(1, 0, 0, 1));
 			}
