@@ -96,6 +96,31 @@ public class MenuTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A page whose back item stands apart from its items: hovered, the arrow keys leave it be and advance goes back
+	[Fact]
+	public void AdvanceOnAHoveredBackItemApartFromTheItemsGoesBack()
+	{
+		Drive.Boot("MainMenu");
+		Drive.Press(KeyCode.Return);	// the main page, on the keyboard
+		GameObject main = GameObject.Find("menuManager/main");
+		Host.Build(() => {
+			menuBehaviour page = MenuScenes.Text("page", null, 0f, 0f, "").AddComponent<menuBehaviour>();
+			page.m_materialSelected = page.m_materialUnselected = new[] { new Material() };
+			page.m_audioSource = page.gameObject.AddComponent<AudioSource>();
+			page.menuItems = new[] { MenuScenes.Text("stay", page.transform, 0f, 1f, "stay", 2f).AddComponent<selectMenu>() };
+			page.m_backItem = MenuScenes.Text("back", page.transform, 0f, -1f, "back", 2f).AddComponent<selectMenu>();
+			page.m_backItem.m_target = main.transform;
+			main.SetActive(false);
+		});
+		Host.SetMousePosition(Camera.main.WorldToScreenPoint(GameObject.Find("page/back").transform.position));
+		Host.Frames(2);
+		Drive.Press(KeyCode.RightArrow);
+		Drive.Press(KeyCode.Return);
+		Assert.True(main.activeSelf);
+		Assert.False(GameObject.Find("page"));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Fact]
 	public void QuitGoesThroughTheDemoQuitScreen()
 	{

@@ -305,14 +305,16 @@ public class menuBehaviour : MonoBehaviour {
 						menuItems [_find].OnMouseEnter ();
 					//Evaluate horizontal action
 					} else {
-						if (_horizontal != 0) {
+						if (_horizontal != 0 && currentIndex != -1 && currentIndex < menuItems.Length) {
 							menuItems [currentIndex].horizontalChange (_horizontal);
 						}
 					}
 				
 					//Evaluate channel
 					if (InputManager.ButtonDown (m_input, buttonType.advance) || (m_acceptStart && InputManager.ButtonDown (m_input, buttonType.start))) {
-						if (currentIndex != -1) {
+						if (currentIndex == menuItems.Length) {
+							StartCoroutine (m_backItem.OnMouseDown ());
+						} else if (currentIndex != -1) {
 							StartCoroutine (menuItems [currentIndex].OnMouseDown ());
 						} else if (menuItems.Length == 1) {
 							StartCoroutine (menuItems [0].OnMouseDown ());
