@@ -8,13 +8,14 @@ public class StageTests
 {
 	// "level1" with one keg of one wave, placed at (0, 0, 6), and the keyboard-and-mouse player (the GameManager
 	// prefab's levelList: the tutorial, level1, then three more stages)
-	static void Stage()
+	static void Stage(System.Action<GameObject> extra = null)
 	{
 		Host.Reset();
 		StageScene.Register(new StageSetup {
 			waves = new[] { StageScene.Wave(1, 1f, 1, 1, StageScene.Enemies(Prefabs.Keg(), 1, 1, 1)) },
 			emitterPositions = new[] { new Vector3(0f, 0f, 6f) },
 			spawnMethod = spawnMethodType.instant,
+			extra = extra,
 		});
 		StageDrive.Players(new[] { inputType.key_and_joypad }, 0);
 	}
@@ -47,6 +48,28 @@ public class StageTests
 		Assert.True(PlayerPrefs.GetInt("level1Score0") > 100);
 		Assert.Equal(2, PlayerPrefs.GetInt("stageReached"));
 		Assert.Equal("NEXT - HIVE DECK", hud.m_stageClearNext.text);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The stage cleared with the avatar in a narrow east-west gap (a wall 0.6 either side): the camera turns to a clear view
+	[Fact]
+	public void StageClearTurnsTheCameraToAClearView()
+	{
+		Stage(level => {
+			GameObject wall = new GameObject("gapWall") { layer = Prefabs.LayerWall };
+			wall.transform.position = new Vector3(0f, 1f, -6.3f);
+			wall.AddComponent<BoxCollider>().size = new Vector3(16f, 2f, 1f);
+		});
+		Host.LoadScene(StageScene.NormalName);
+		Host.Frames(150);
+		Transform avatar = StageDrive.Avatar().transform;
+		avatar.position = new Vector3(0f, avatar.position.y, -7.4f);
+		GameObject.FindWithTag("enemy").SendMessage("Die");
+		Host.Frames(400);
+		Assert.Equal((int)avatarState.stageClear, StageDrive.Avatar().getCharacterState());
+		Vector3 eye = avatar.position + Vector3.up * 0.5f, view = Camera.main.transform.position - avatar.position;
+		view.y = 0f;
+		Assert.False(Physics.Linecast(eye, eye + view.normalized * 1.3f, (1 << Prefabs.LayerWall) | (1 << Prefabs.LayerFloor)));
 		Assert.Empty(Host.Exceptions);
 	}
 

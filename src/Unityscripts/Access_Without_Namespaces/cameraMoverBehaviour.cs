@@ -101,13 +101,13 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 			}
 			
 			if (turn != 0) {
-				iTween.RotateTo(gameObject, iTween.Hash("y", (angle + turn * 24), "time", 4f, "transition", "easeInCubic"));
+				iTween.RotateTo(gameObject, iTween.Hash("y", (angle + turn * 15), "time", 4f, "transition", "easeInCubic"));
 			}
 			movedCamera.animation.CrossFade("stageClearCameraMove");
 			break;
 		}
 		iTween.MoveTo(gameObject, focusPosition, 4f);
-		return (angle + turn * 24);
+		return (angle + turn * 15);
 	}
 	
 	public virtual void  EndStageTimeOut() {
