@@ -101,7 +101,7 @@ public class weaponSelectSetup : MonoBehaviour
             {
                 avatarSelect();
             }
-            if ((playerID == 0 && Input.GetKeyDown(KeyCode.Joystick1Button3)) || (playerID == 1 && Input.GetKeyDown(KeyCode.Joystick2Button3)) || (playerID == 2 && Input.GetKeyDown(KeyCode.Joystick3Button3)) || (playerID == 3 && Input.GetButton("Avatar Select4")))
+            if ((playerID == 0 && Input.GetKeyDown(KeyCode.Joystick1Button3)) || (playerID == 1 && Input.GetKeyDown(KeyCode.Joystick2Button3)) || (playerID == 2 && Input.GetKeyDown(KeyCode.Joystick3Button3)) || (playerID == 3 && Input.GetButtonDown("Avatar Select4")))
             {
                 avatarSelect();
             }
