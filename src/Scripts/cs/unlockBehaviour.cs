@@ -172,8 +172,8 @@ public class unlockBehaviour : MonoBehaviour
 		setBooleanPref("p4LaserSight", p4LaserSight);
 		setBooleanPref("p4AimAssist", p4AimAssist);
 		PlayerPrefs.SetInt("stageReached", stageReached);
-		PlayerPrefs.SetFloat("enemyFactor", Mathf.Round(enemyFactor * 10f) * 0.1f);
-		PlayerPrefs.SetFloat("timeFactor", Mathf.Round(timeFactor * 10f) * 0.1f);
+		PlayerPrefs.SetFloat("enemyFactor", Mathf.Round(enemyFactor * 20f) * 0.05f);
+		PlayerPrefs.SetFloat("timeFactor", Mathf.Round(timeFactor * 20f) * 0.05f);
 	}
 
 	public virtual void loadSettings()
