@@ -99,6 +99,7 @@ public class tutorialManager : MonoBehaviour
 				        ObjectiveText.RemoveAt ( i );
 				        ObjectiveState.RemoveAt ( i );
 				        ObjectiveFade.RemoveAt ( i );
+				        i--;
 			        }
 		        }
 	        }		
