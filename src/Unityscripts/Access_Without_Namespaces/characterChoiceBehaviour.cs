@@ -58,12 +58,14 @@ public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
 		if (UnityEngine.Mathf.Abs(checkInput) > 0.4f) {
 			if (checkInput > 0.4f && lastMenuSwitch != -1) {
 				selectionID = selectNextFree(selectionID, -1);
-				UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(UnityEngine.MonoBehaviour));
+				if (selectionID != -1)
+					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(UnityEngine.MonoBehaviour));
 				lastMenuSwitch = -1;
 			}
 			if (checkInput < -0.4f && lastMenuSwitch != 1) {
 				selectionID = selectNextFree(selectionID, 1);
-				UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(UnityEngine.MonoBehaviour));
+				if (selectionID != -1)
+					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(UnityEngine.MonoBehaviour));
 				lastMenuSwitch = 1;
 			}
 		} else {
