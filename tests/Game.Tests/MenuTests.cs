@@ -121,6 +121,27 @@ public class MenuTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// The older stage grid (levelSelectText) over three select3D blocks: it starts with the lowest-left block highlighted
+	[Fact]
+	public void OlderStageGridStartsOnItsLowestLeftBlock()
+	{
+		Host.Reset();
+		Renderer[] blocks = new Renderer[3];
+		Host.Build(() => {
+			new GameObject("levelSelect").AddComponent<levelSelectText>();
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject block = GimmickScenes.Obj("block" + i, null, 1f - i, -0.5f * i, 0f);
+				blocks[i] = Prefabs.Mesh(block);
+				block.AddComponent<select3D>();
+			}
+		});
+		Host.Frames(3);
+		Assert.Equal(0.8f, blocks[2].material.color.b);	// select3D.OnMouseEnter
+		Assert.NotEqual(0.8f, blocks[0].material.color.b);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Fact]
 	public void QuitGoesThroughTheDemoQuitScreen()
 	{

@@ -17,6 +17,10 @@ public class levelSelectText : MonoBehaviour {
 	private bool joystickVertical = false;
 	
 	public IEnumerator Start() {
+		Object[] blocks = FindObjectsOfType(typeof(select3D));
+		levelSelectBlocks = new GameObject[blocks.Length];
+		for(int i = 0; i < blocks.Length; i++)
+			levelSelectBlocks[i] = ((select3D)blocks[i]).gameObject;
 		sortBlocks();
 		yield return null;
 		levelSelectBlocks[levelSelectBlocks.Length-1].BroadcastMessage("OnMouseEnter");
