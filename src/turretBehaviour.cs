@@ -145,12 +145,11 @@ public class turretBehaviour : MonoBehaviour
 
 	public virtual void OnEnable()
 	{
-		turretBehaviour turretBehaviour = this;
 		playerTargets = GameObject.FindGameObjectsWithTag("player");
 		fireAngle = UnityEngine.Random.Range(0f, 360f);
 		indicatorScript.setColor(new Color(0.1f, 0.5f, 1f, 1f));
 		indicatorScript.SetValue(enemyPoints);
-		turretBehaviour.spawnSetup();
+		spawnSetup();
 	}
 
 	private void spawnSetup()
@@ -164,10 +163,10 @@ public class turretBehaviour : MonoBehaviour
 			bulletCatcher.enable(false);
 			if (spawnType == 1)
 			{
-				int num = UnityEngine.Random.Range(0, 360);
-				Vector3 vector = transform.eulerAngles;
-				vector.y = (float)num;
-				transform.eulerAngles = vector;
+				int spawnAngle = UnityEngine.Random.Range(0, 360);
+				Vector3 eulerAngles = transform.eulerAngles;
+				eulerAngles.y = (float)spawnAngle;
+				transform.eulerAngles = eulerAngles;
 				animation.Play("spawn_drop");
 			}
 		}
@@ -240,10 +239,10 @@ public class turretBehaviour : MonoBehaviour
 					{
 						lockdown.position = transform.position;
 						lockdown.renderer.material.SetTextureOffset("_MaskTex", new Vector2(1f - stunTime / 5f, 0f));
-						float num = lockdown.eulerAngles.y - Time.deltaTime * 20f;
-						Vector3 vector = lockdown.eulerAngles;
-						vector.y = num;
-						lockdown.eulerAngles = vector;
+						float lockdownAngle = lockdown.eulerAngles.y - Time.deltaTime * 20f;
+						Vector3 lockdownAngles = lockdown.eulerAngles;
+						lockdownAngles.y = lockdownAngle;
+						lockdown.eulerAngles = lockdownAngles;
 						if (stunTime < 1f && !lockdown.animation.IsPlaying("lockdownFadeOut"))
 						{
 							lockdown.animation.Play("lockdownFadeOut");
@@ -260,7 +259,7 @@ public class turretBehaviour : MonoBehaviour
 			}
 			else
 			{
-				int num3 = 0;
+				int spokeIndex = 0;
 				if (laserMode)
 				{
 					laserTimer -= Time.deltaTime;
@@ -271,13 +270,13 @@ public class turretBehaviour : MonoBehaviour
 							laserFiring = false;
 							laserTimer = laserFireRecover;
 							audio.Stop();
-							Transform[] array = laserPool;
+							Transform[] lasers = laserPool;
 							int i = 0;
-							for (int num4 = array.Length; i < num4; i++)
+							for (int laserCount = lasers.Length; i < laserCount; i++)
 							{
-								if (array[i].gameObject.activeInHierarchy)
+								if (lasers[i].gameObject.activeInHierarchy)
 								{
-									((laserBehaviour)array[i].GetComponent(typeof(laserBehaviour))).downpowerLaser();
+									((laserBehaviour)lasers[i].GetComponent(typeof(laserBehaviour))).downpowerLaser();
 								}
 								StartCoroutine_Auto(RetriggerLaserSound(1f));
 							}
@@ -293,16 +292,16 @@ public class turretBehaviour : MonoBehaviour
 						audio.Play();
 					}
 					audio.pitch = Time.timeScale;
-					for (num3 = 0; num3 < 4; num3++)
+					for (spokeIndex = 0; spokeIndex < 4; spokeIndex++)
 					{
-						laserPool[num3].position = bulletSpawnPoint.TransformPoint(new Vector3(Mathf.Sin((float)num3 * ((float)Math.PI / 2f)) * 0.1f, (0f - Mathf.Cos((float)num3 * ((float)Math.PI / 2f))) * 0.1f, 0f));
-						float num5 = bulletSpawnPoint.eulerAngles.y + (float)num3 * 90f;
-						Vector3 vector3 = laserPool[num3].eulerAngles;
-						vector3.y = num5;
-						laserPool[num3].eulerAngles = vector3;
-						if (laserFiring && !laserPool[num3].gameObject.activeInHierarchy)
+						laserPool[spokeIndex].position = bulletSpawnPoint.TransformPoint(new Vector3(Mathf.Sin((float)spokeIndex * ((float)Math.PI / 2f)) * 0.1f, (0f - Mathf.Cos((float)spokeIndex * ((float)Math.PI / 2f))) * 0.1f, 0f));
+						float laserAngle = bulletSpawnPoint.eulerAngles.y + (float)spokeIndex * 90f;
+						Vector3 laserAngles = laserPool[spokeIndex].eulerAngles;
+						laserAngles.y = laserAngle;
+						laserPool[spokeIndex].eulerAngles = laserAngles;
+						if (laserFiring && !laserPool[spokeIndex].gameObject.activeInHierarchy)
 						{
-							laserPool[num3].gameObject.SetActive(true);
+							laserPool[spokeIndex].gameObject.SetActive(true);
 						}
 					}
 				}
@@ -313,7 +312,7 @@ public class turretBehaviour : MonoBehaviour
 					{
 						if (fireRateValue <= 0f)
 						{
-							bool flag = false;
+							bool playShotSound = false;
 							fireRateValue += fireRate;
 							fireAngle += fireTurnRate;
 							bulletSkipCount++;
@@ -331,7 +330,7 @@ public class turretBehaviour : MonoBehaviour
 							{
 								bulletSkipCount = 0;
 								fireAngle += bulletSkipTurn;
-								flag = true;
+								playShotSound = true;
 							}
 							if (fireAngle > 360f)
 							{
@@ -341,31 +340,31 @@ public class turretBehaviour : MonoBehaviour
 							{
 								fireAngle += 360f;
 							}
-							Vector3 vector5 = default(Vector3);
+							Vector3 direction = default(Vector3);
 							Vector3 position = default(Vector3);
 							if (fireEffect == 0)
 							{
-								vector5.x = Mathf.Sin(fireAngle * ((float)Math.PI / 180f));
-								vector5.z = Mathf.Cos(fireAngle * ((float)Math.PI / 180f));
-								weaponParticles.particleEmitter.Emit(bulletSpawnPoint.position + vector5 * 0.3f, vector5 * bulletSpeed, 0.12f, 6f, Color.white);
-								weaponFlashParticles.particleEmitter.Emit(bulletSpawnPoint.position + vector5 * 0.3f, vector5 * -0.1f, 0.2f, 0.25f, Color.white);
-								position = bulletSpawnPoint.position + vector5 * 0.5f;
+								direction.x = Mathf.Sin(fireAngle * ((float)Math.PI / 180f));
+								direction.z = Mathf.Cos(fireAngle * ((float)Math.PI / 180f));
+								weaponParticles.particleEmitter.Emit(bulletSpawnPoint.position + direction * 0.3f, direction * bulletSpeed, 0.12f, 6f, Color.white);
+								weaponFlashParticles.particleEmitter.Emit(bulletSpawnPoint.position + direction * 0.3f, direction * -0.1f, 0.2f, 0.25f, Color.white);
+								position = bulletSpawnPoint.position + direction * 0.5f;
 							}
 							else if (fireEffect > 0)
 							{
-								float num7 = 360f / (float)fireEffect;
-								num3 = 0;
-								while (num3 < fireEffect)
+								float spokeAngle = 360f / (float)fireEffect;
+								spokeIndex = 0;
+								while (spokeIndex < fireEffect)
 								{
-									vector5.x = Mathf.Sin((fireAngle + num7 * (float)num3) * ((float)Math.PI / 180f));
-									vector5.z = Mathf.Cos((fireAngle + num7 * (float)num3) * ((float)Math.PI / 180f));
-									weaponParticles.particleEmitter.Emit(bulletSpawnPoint.position + vector5 * 0.3f, vector5 * bulletSpeed, 0.12f, 6f, Color.white);
-									weaponFlashParticles.particleEmitter.Emit(bulletSpawnPoint.position + vector5 * 0.3f, vector5 * -0.1f, 0.2f, UnityEngine.Random.Range(0.2f, 0.3f), Color.white);
-									num3++;
+									direction.x = Mathf.Sin((fireAngle + spokeAngle * (float)spokeIndex) * ((float)Math.PI / 180f));
+									direction.z = Mathf.Cos((fireAngle + spokeAngle * (float)spokeIndex) * ((float)Math.PI / 180f));
+									weaponParticles.particleEmitter.Emit(bulletSpawnPoint.position + direction * 0.3f, direction * bulletSpeed, 0.12f, 6f, Color.white);
+									weaponFlashParticles.particleEmitter.Emit(bulletSpawnPoint.position + direction * 0.3f, direction * -0.1f, 0.2f, UnityEngine.Random.Range(0.2f, 0.3f), Color.white);
+									spokeIndex++;
 								}
 								position = bulletSpawnPoint.position;
 							}
-							if (flag)
+							if (playShotSound)
 							{
 								AudioController.Play("EnemyShotTurret", position, null);
 							}
@@ -422,9 +421,8 @@ public class turretBehaviour : MonoBehaviour
 
 	public virtual void setSpawnType(int value)
 	{
-		turretBehaviour turretBehaviour = this;
 		spawnType = value;
-		turretBehaviour.spawnSetup();
+		spawnSetup();
 	}
 
 	public virtual void knockBack(Vector3 movement)
