@@ -20,16 +20,16 @@ public class pathBehaviour : MonoBehaviour
 
     public virtual void RefreshPaths()
     {
-        GameObject[] array =
+        GameObject[] pathObjects =
             GameObject.FindGameObjectsWithTag("path");
-        m_paths = new pathType[array.Length];
-        for (int i = 0; i < array.Length; i++)
+        m_paths = new pathType[pathObjects.Length];
+        for (int i = 0; i < pathObjects.Length; i++)
         {
             m_paths[i] = new pathType();
         }
-        for (int j = 0; j < array.Length; j++)
+        for (int j = 0; j < pathObjects.Length; j++)
         {
-            m_paths[j].position = array[j].transform.position;
+            m_paths[j].position = pathObjects[j].transform.position;
         }
         m_nextPathCheck = 0;
         for (int k = 0; k < m_paths.Length; k++)
@@ -48,8 +48,8 @@ public class pathBehaviour : MonoBehaviour
 
     public virtual void calculateLOS()
     {
-        float num2 = float.PositiveInfinity;
-        float num3 = default(float);
+        float closestSqrDistance = float.PositiveInfinity;
+        float sqrDistance = default(float);
         int layerMask = 3584;
         RaycastHit hit = new RaycastHit();
         m_paths[m_nextPathCheck].los = false;
@@ -65,11 +65,11 @@ public class pathBehaviour : MonoBehaviour
             {
                 m_paths[m_nextPathCheck].los = true;
                 m_paths[m_nextPathCheck].losLevel = 0;
-                num3 = (m_playerTargets[i].transform.position - 
+                sqrDistance = (m_playerTargets[i].transform.position - 
                          m_paths[m_nextPathCheck].position).sqrMagnitude;
-                if (num3 < num2)
+                if (sqrDistance < closestSqrDistance)
                 {
-                    num2 = num3;
+                    closestSqrDistance = sqrDistance;
                 }
             }
         }
@@ -87,24 +87,24 @@ public class pathBehaviour : MonoBehaviour
                         out hit,
                         layerMask))
                 {
-                    num3 = (m_paths[j].position - 
+                    sqrDistance = (m_paths[j].position - 
                             m_paths[m_nextPathCheck].position).sqrMagnitude;
                     if (m_paths[j].losLevel == m_paths[m_nextPathCheck].losLevel - 1)
                     {
-                        if (num3 < num2)
+                        if (sqrDistance < closestSqrDistance)
                         {
-                            num2 = num3;
+                            closestSqrDistance = sqrDistance;
                         }
                     }
                     else
                     {
                         m_paths[m_nextPathCheck].losLevel = m_paths[j].losLevel + 1;
-                        num2 = num3;
+                        closestSqrDistance = sqrDistance;
                     }
                 }
             }
         }
-        m_paths[m_nextPathCheck].sqrDistance = num2;
+        m_paths[m_nextPathCheck].sqrDistance = closestSqrDistance;
         sortPaths();
         m_nextPathCheck++;
         if (m_nextPathCheck >= 
@@ -116,36 +116,36 @@ public class pathBehaviour : MonoBehaviour
 
     public virtual void sortPaths()
     {
-        pathType pathType = null;
-        int num = default(int);
-        int num2 = default(int);
-        bool flag = default(bool);
-        num = 1;
-        while (num < m_paths.Length)
+        pathType insertPath = null;
+        int insertIndex = default(int);
+        int j = default(int);
+        bool placed = default(bool);
+        insertIndex = 1;
+        while (insertIndex < m_paths.Length)
         {
-            pathType = m_paths[num];
-            num2 = num - 1;
-            flag = false;
-            while (!flag)
+            insertPath = m_paths[insertIndex];
+            j = insertIndex - 1;
+            placed = false;
+            while (!placed)
             {
-                if (m_paths[num2].losLevel > pathType.losLevel ||
-                    (m_paths[num2].losLevel == pathType.losLevel && 
-                    m_paths[num2].sqrDistance > pathType.sqrDistance))
+                if (m_paths[j].losLevel > insertPath.losLevel ||
+                    (m_paths[j].losLevel == insertPath.losLevel && 
+                    m_paths[j].sqrDistance > insertPath.sqrDistance))
                 {
-                    m_paths[num2 + 1] = m_paths[num2];
-                    num2--;
-                    if (num2 < 0)
+                    m_paths[j + 1] = m_paths[j];
+                    j--;
+                    if (j < 0)
                     {
-                        flag = true;
+                        placed = true;
                     }
                 }
                 else
                 {
-                    flag = true;
+                    placed = true;
                 }
             }
-            m_paths[num2 + 1] = pathType;
-            num++;
+            m_paths[j + 1] = insertPath;
+            insertIndex++;
         }
     }
 
