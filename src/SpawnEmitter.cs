@@ -27,19 +27,19 @@ public class CEmitter
 		}
 		else
 		{
-			bool flag = false;
-			CEnemyType[] array = enemyTypeList;
+			bool valid = false;
+			CEnemyType[] enemyTypes = enemyTypeList;
 
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < enemyTypes.Length; i++)
 			{
-				CEnemyType cEnemyType = array[i];
+				CEnemyType cEnemyType = enemyTypes[i];
 				if (cEnemyType.enemyType == enemyType)
 				{
-					flag = true;
+					valid = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!valid)
 			{
 				result = false;
 			}
@@ -47,20 +47,20 @@ public class CEmitter
 			{
 				if (visibilityType != visibilityTypes.none)
 				{
-					Vector3 vector = Camera.main.camera.WorldToViewportPoint(emitterTransform.position);
+					Vector3 viewportPosition = Camera.main.camera.WorldToViewportPoint(emitterTransform.position);
 					if (visibilityType == visibilityTypes.spawnVisible)
 					{
-						if (vector.x < 0.1f || vector.x > 0.9f || vector.y < 0.1f || vector.y > 0.9f)
+						if (viewportPosition.x < 0.1f || viewportPosition.x > 0.9f || viewportPosition.y < 0.1f || viewportPosition.y > 0.9f)
 						{
-							flag = false;
+							valid = false;
 						}
 					}
-					else if (visibilityType == visibilityTypes.spawnInvisible && vector.x > -0.1f && vector.x < 1.1f && vector.y > -0.1f && vector.y < 1.1f)
+					else if (visibilityType == visibilityTypes.spawnInvisible && viewportPosition.x > -0.1f && viewportPosition.x < 1.1f && viewportPosition.y > -0.1f && viewportPosition.y < 1.1f)
 					{
-						flag = false;
+						valid = false;
 					}
 				}
-				result = flag;
+				result = valid;
 			}
 		}
 
@@ -69,43 +69,43 @@ public class CEmitter
 
 	public virtual int checkSpawnValidity(Transform enemyType, float minDist, float maxDist)
 	{
-		int result = -1;
+		int typeIndex = -1;
 
 		for (int i = 0; i < enemyTypeList.Length; i++)
 		{
 			if (enemyTypeList[i].enemyType == enemyType)
 			{
-				result = i;
+				typeIndex = i;
 				break;
 			}
 		}
-		int result2;
-		if (result < 0)
+		int result;
+		if (typeIndex < 0)
 		{
-			result2 = -1;
+			result = -1;
 		}
-		else if (maxDist >= enemyTypeList[result].minSpawnDistance && minDist <= enemyTypeList[result].maxSpawnDistance)
+		else if (maxDist >= enemyTypeList[typeIndex].minSpawnDistance && minDist <= enemyTypeList[typeIndex].maxSpawnDistance)
 		{
 			if (visibilityType != visibilityTypes.none)
 			{
-				Vector3 vector = Camera.main.camera.WorldToViewportPoint(emitterTransform.position);
+				Vector3 viewportPosition = Camera.main.camera.WorldToViewportPoint(emitterTransform.position);
 				if (visibilityType == visibilityTypes.spawnVisible)
 				{
-					if (vector.x < 0.1f || vector.x > 0.9f || vector.y < 0.1f || vector.y > 0.9f)
+					if (viewportPosition.x < 0.1f || viewportPosition.x > 0.9f || viewportPosition.y < 0.1f || viewportPosition.y > 0.9f)
 					{
-						result2 = -1;
-						return result2;
+						result = -1;
+						return result;
 					}
 				}
-				else if (visibilityType == visibilityTypes.spawnInvisible && vector.x > -0.1f && vector.x < 1.1f && vector.y > -0.1f && vector.y < 1.1f)
+				else if (visibilityType == visibilityTypes.spawnInvisible && viewportPosition.x > -0.1f && viewportPosition.x < 1.1f && viewportPosition.y > -0.1f && viewportPosition.y < 1.1f)
 				{
-					result2 = -1;
-					return result2;
+					result = -1;
+					return result;
 				}
 			}
 			if (raytraceType != raytraceTypes.none)
 			{
-				bool flag = false;
+				bool playerInSight = false;
 				LayerMask mask = default(LayerMask);
                 if (raytraceType == raytraceTypes.lineOfSight)
                 {
@@ -115,32 +115,31 @@ public class CEmitter
                 {
                     mask = 3584;
                 }
-				GameObject[] array = GameObject.FindGameObjectsWithTag("player");
-				GameObject[] array2 = array;
+				GameObject[] players = GameObject.FindGameObjectsWithTag("player");
 
-				for (int j = 0; j < array2.Length; j++)
+				for (int j = 0; j < players.Length; j++)
 				{
-					GameObject gameObject = array2[j];
-					if (!Physics.Linecast(emitterTransform.position + new Vector3(0f, 0.5f, 0f), gameObject.transform.position + new Vector3(0f, 0.5f, 0f), mask))
+					GameObject player = players[j];
+					if (!Physics.Linecast(emitterTransform.position + new Vector3(0f, 0.5f, 0f), player.transform.position + new Vector3(0f, 0.5f, 0f), mask))
 					{
-						flag = true;
+						playerInSight = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!playerInSight)
 				{
-					result2 = -1;
-					return result2;
+					result = -1;
+					return result;
 				}
 			}
-			result2 = (int)spawnMethod;
+			result = (int)spawnMethod;
 		}
 		else
 		{
-			result2 = -1;
+			result = -1;
 		}
 
-		return result2;
+		return result;
 	}
 
 	public virtual void setEmitter(Transform emitter)
@@ -158,20 +157,20 @@ public class SpawnEmitter : MonoBehaviour
 	public virtual void OnDrawGizmos()
 	{
 		string iconName = null;
-		int num = iconStyle;
-		if (num != 0)
+		int style = iconStyle;
+		if (style != 0)
 		{
-			if (num != 1)
+			if (style != 1)
 			{
-				if (num != 2)
+				if (style != 2)
 				{
-					if (num != 3)
+					if (style != 3)
 					{
-						if (num != 4)
+						if (style != 4)
 						{
-							if (num != 5)
+							if (style != 5)
 							{
-								if (num == 6)
+								if (style == 6)
 								{
 									iconName = "turretIcon.tif";
 								}
@@ -215,12 +214,11 @@ public class SpawnEmitter : MonoBehaviour
 		Gizmos.DrawLine(transform.TransformPoint(new Vector3(0f, 0f, 0.25f)), transform.TransformPoint(new Vector3(0f, 0f, -0.25f)));
 		Gizmos.DrawLine(transform.TransformPoint(new Vector3(0f, 0f, 0.25f)), transform.TransformPoint(new Vector3(0.1f, 0f, 0.15f)));
 		Gizmos.DrawLine(transform.TransformPoint(new Vector3(0f, 0f, 0.25f)), transform.TransformPoint(new Vector3(-0.1f, 0f, 0.15f)));
-		CEnemyType[] array = sw.enemyTypeList;
-		CEnemyType[] array2 = array;
+		CEnemyType[] enemyTypes = sw.enemyTypeList;
 
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < enemyTypes.Length; i++)
 		{
-			CEnemyType cEnemyType = array2[i];
+			CEnemyType cEnemyType = enemyTypes[i];
 			Gizmos.color = Color.white;
 			Gizmos.DrawWireSphere(transform.position, cEnemyType.maxSpawnDistance);
 			Gizmos.color = Color.gray;
