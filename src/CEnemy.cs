@@ -20,8 +20,8 @@ public class CEnemy {
 		}
 		var objMgr = ((LevelManager)(GameObject.Find("LevelManager").GetComponent(typeof(LevelManager))));// LevelManager
 		if(!singleSpawn) {
-			float tempNum = numInPool*GameManager.GetEnemyFactor();
-			numInPool = Mathf.RoundToInt(tempNum);	
+			float scaledPoolSize = numInPool*GameManager.GetEnemyFactor();
+			numInPool = Mathf.RoundToInt(scaledPoolSize);	
 		}				
 		spareIndex = numInPool;
 		for(var count=0;count<=numInPool;count++) {
@@ -30,14 +30,14 @@ public class CEnemy {
 			enemyList.Add(instance);
 		}
 		if(!singleSpawn) {		
-			float num = totalToSpawn*GameManager.GetEnemyFactor();
-			totalToSpawn = Mathf.RoundToInt(num);
+			float scaledTotal = totalToSpawn*GameManager.GetEnemyFactor();
+			totalToSpawn = Mathf.RoundToInt(scaledTotal);
 
-			float num2 = groupSize*GameManager.GetEnemyFactor();
-			groupSize = Mathf.RoundToInt(num2);
+			float scaledGroupSize = groupSize*GameManager.GetEnemyFactor();
+			groupSize = Mathf.RoundToInt(scaledGroupSize);
 			if(groupSize>numInPool) groupSize = numInPool;
 		}
-		if(((Transform)enemyType).gameObject.name == "enemyWasp") swarmEnemy = true;
+		if(enemyType.gameObject.name == "enemyWasp") swarmEnemy = true;
 	}
 	
 	public virtual void  reset() {
@@ -58,12 +58,12 @@ public class CEnemy {
 	}
 	
 	public virtual int  getGroupSize() {
-		var num = groupSize;
-		if((totalToSpawn - actualSpawned)<num)
-			num = totalToSpawn - actualSpawned;
-		if(num<1) num = 1;
+		var size = groupSize;
+		if((totalToSpawn - actualSpawned)<size)
+			size = totalToSpawn - actualSpawned;
+		if(size<1) size = 1;
 		
-		return num;
+		return size;
 	}
 	
 	public virtual bool  getSwarmStatus() {
@@ -72,9 +72,9 @@ public class CEnemy {
 	
 	public virtual bool  checkAvailableEnemies(bool empty) {
 		var poolFree = 0;
-		var num = groupSize;
-		if((totalToSpawn - actualSpawned)<num)
-			num = totalToSpawn - actualSpawned;
+		var needed = groupSize;
+		if((totalToSpawn - actualSpawned)<needed)
+			needed = totalToSpawn - actualSpawned;
 		
 		for(var count = 0;count<enemyList.length;count++) {
 			var enemyInList = enemyList[count] as GameObject;
@@ -84,7 +84,7 @@ public class CEnemy {
 				}
 			}
 		}
-		return (empty && poolFree > 0 || poolFree >= num) ? true : false;
+		return (empty && poolFree > 0 || poolFree >= needed) ? true : false;
 	}
 	
 	public virtual Transform getEnemy(bool empty) {

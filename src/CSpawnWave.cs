@@ -27,11 +27,11 @@ public class CSpawnWave {
 		refreshPlayerTargets();
 		spawnEmitterList = GameObject.FindGameObjectsWithTag("spawnemitter");
 
-		float num=minEnemyCount*GameManager.GetEnemyFactor();
-		minEnemyCount= Mathf.RoundToInt(num);
+		float scaledMinCount=minEnemyCount*GameManager.GetEnemyFactor();
+		minEnemyCount= Mathf.RoundToInt(scaledMinCount);
 
-		float num2=maxEnemyCount*GameManager.GetEnemyFactor();
-		maxEnemyCount= Mathf.RoundToInt(num2);
+		float scaledMaxCount=maxEnemyCount*GameManager.GetEnemyFactor();
+		maxEnemyCount= Mathf.RoundToInt(scaledMaxCount);
 
 		spawnTargetID = -1;
 	}
@@ -143,50 +143,50 @@ public class CSpawnWave {
 		GameObject emitter=null;
 		var enemies = GameObject.FindGameObjectsWithTag("enemy");
 		GameObject player=null;
-		var showOnScreen = false;
+		var occupied = false;
 		var distance=0.0f;
-		var distMax=Mathf.Infinity;
-		var distCurrent=0.0f;
+		var minDistance=Mathf.Infinity;
+		var maxDistance=0.0f;
 		
 		foreach(var em in spawnEmitterList) {
-			emitter = em as GameObject;
+			emitter = em;
 			if(!((SpawnEmitter)emitter.GetComponent(typeof(SpawnEmitter))).sw.checkInitialValidity(spawnList[spawnTargetID].enemyType)) {
 				continue;
 			}
 		
-			showOnScreen = false;	
+			occupied = false;	
 			foreach(var ene in enemies) {
 				if(!spawnList[spawnTargetID].getSwarmStatus()){
 					if((new Vector2(ene.transform.position.x,ene.transform.position.z) - new Vector2(emitter.transform.position.x,emitter.transform.position.z)).sqrMagnitude<1) {
-						showOnScreen = true;	
+						occupied = true;	
 						break;
 					}
 				}
 				else if((ene.transform.position-emitter.transform.position).sqrMagnitude<(0.3f)){
-						showOnScreen = true;	
+						occupied = true;	
 						break;	
 				}
 			}
 			
-			if(showOnScreen) {		
+			if(occupied) {		
 				continue;
 			}
 			
-			distMax = Mathf.Infinity;
-			distCurrent = 0;
+			minDistance = Mathf.Infinity;
+			maxDistance = 0;
 			
 			foreach(var pl in playerTargets) {
-				player = pl as GameObject;
+				player = pl;
 				distance = Vector3.Distance(player.transform.position , emitter.transform.position);				
-				if(distance<distMax){
-					distMax = distance;
+				if(distance<minDistance){
+					minDistance = distance;
 				}
-				if(distance>distCurrent) {
-					distCurrent = distance;
+				if(distance>maxDistance) {
+					maxDistance = distance;
 				}
 			}			
 			
-			spawnType = ((SpawnEmitter)emitter.GetComponent(typeof(SpawnEmitter))).sw.checkSpawnValidity(spawnList[spawnTargetID].enemyType,distMax,distCurrent);
+			spawnType = ((SpawnEmitter)emitter.GetComponent(typeof(SpawnEmitter))).sw.checkSpawnValidity(spawnList[spawnTargetID].enemyType,minDistance,maxDistance);
 			
 					
 			if(spawnType >=0){
@@ -226,11 +226,11 @@ public class CSpawnWave {
 					
 		for(count=0;count<spawnEmitterList.Length;count++) {
 			sortDistances[count] = Mathf.Infinity;
-			float abc;
+			float sqrDistance;
 			foreach(var player in playerTargets) {
-				abc=(player.transform.position - spawnEmitterList[count].transform.position).sqrMagnitude;
-				if( abc < sortDistances[count])
-					sortDistances[count] = abc;
+				sqrDistance=(player.transform.position - spawnEmitterList[count].transform.position).sqrMagnitude;
+				if( sqrDistance < sortDistances[count])
+					sortDistances[count] = sqrDistance;
 			}
 		}
 		
