@@ -31,9 +31,9 @@ public class enemyBomberBehaviour : enemyMoveBehaviour
 		m_attackDelayValue = 0;
 		if (m_spawnType == spawnMethodType.drop)
 		{
-			Vector3 __angles__ = transform.eulerAngles;
-			__angles__.y = m_wantedAngle;
-			transform.eulerAngles = __angles__;
+			Vector3 angles = transform.eulerAngles;
+			angles.y = m_wantedAngle;
+			transform.eulerAngles = angles;
 			animation.Play("spawn_drop");
 			AudioController.Play(m_audioSpawn, m_shadowBone);
 		}
@@ -73,42 +73,42 @@ public class enemyBomberBehaviour : enemyMoveBehaviour
 	
 	public override void UpdateDefault()
 	{
-		var __navVelocity__ = ((transform.position - m_lastUpdatePosition) / Time.deltaTime);
+		var navVelocity = ((transform.position - m_lastUpdatePosition) / Time.deltaTime);
 		m_lastUpdatePosition = transform.position;
-		Transform __target__ = null;
-		var __best_i__ = -1;
-		var __smallestDistance__ = Mathf.Infinity;
-		var __distance__ = 0.0f;
-		var __layerMask__ = 2560;
-		RaycastHit __hitTarget__ = new RaycastHit();
+		Transform target = null;
+		var closestIndex = -1;
+		var smallestDistance = Mathf.Infinity;
+		var distance = 0.0f;
+		var layerMask = 2560;
+		RaycastHit hitTarget = new RaycastHit();
 		
 		for (var i = 0; i < s_playerTargets.Length; ++i)
 		{
-			var __playerTarget__ = s_playerTargets[i].GetComponent<cactus_behaviour>();
-			if (__playerTarget__.getCharacterTargetable() && !Physics.Linecast(transform.position + (new Vector3(0, 0.5f, 0)), s_playerTargets[i].transform.position + (new Vector3(0, 0.5f, 0)), out __hitTarget__, __layerMask__))
+			var playerTarget = s_playerTargets[i].GetComponent<cactus_behaviour>();
+			if (playerTarget.getCharacterTargetable() && !Physics.Linecast(transform.position + (new Vector3(0, 0.5f, 0)), s_playerTargets[i].transform.position + (new Vector3(0, 0.5f, 0)), out hitTarget, layerMask))
 			{
-				__distance__ = (s_playerTargets[i].transform.position - transform.position).sqrMagnitude;
-				if (__distance__ < __smallestDistance__)
+				distance = (s_playerTargets[i].transform.position - transform.position).sqrMagnitude;
+				if (distance < smallestDistance)
 				{
-					__best_i__ = i;
-					__smallestDistance__ = __distance__;
+					closestIndex = i;
+					smallestDistance = distance;
 				}
 			}
 		}
 		
-		if (__best_i__ != -1)
+		if (closestIndex != -1)
 		{
-			__target__ = s_playerTargets[__best_i__].transform;
-			m_wantedAngle = (Mathf.Atan2(__target__.position.x - transform.position.x, __target__.position.z - transform.position.z) * Mathf.Rad2Deg);
+			target = s_playerTargets[closestIndex].transform;
+			m_wantedAngle = (Mathf.Atan2(target.position.x - transform.position.x, target.position.z - transform.position.z) * Mathf.Rad2Deg);
 		}
 		
-		Vector3 __newVelocity__ = Vector3.zero;
+		Vector3 newVelocity = Vector3.zero;
 		if (!animation.IsPlaying("load") && !animation.IsPlaying("launch"))
 		{
-			if (__target__ != null)
+			if (target != null)
 			{
-				if (__smallestDistance__ > 2.5f)
-					__newVelocity__ = transform.TransformDirection(Vector3.forward) * m_moveSpeed;
+				if (smallestDistance > 2.5f)
+					newVelocity = transform.TransformDirection(Vector3.forward) * m_moveSpeed;
 				if (m_attackDelayValue <= 0)
 				{
 					if (m_mineLeft != -1 && m_mineRight != -1)
@@ -124,23 +124,23 @@ public class enemyBomberBehaviour : enemyMoveBehaviour
 			}
 			else
 			{
-				Vector3 __target__2 = new Vector3();
+				Vector3 pathGoal = new Vector3();
 				if (s_pathScript != null)
-					__target__2 = s_pathScript.GetGoal(transform.position);
+					pathGoal = s_pathScript.GetGoal(transform.position);
 				else
-					__target__2 = new Vector3(0, -1, 0);
+					pathGoal = new Vector3(0, -1, 0);
 		
-				if (__target__2.y >= 0)
+				if (pathGoal.y >= 0)
 				{
-					m_wantedAngle = (Mathf.Atan2(__target__2.x - transform.position.x, __target__2.z - transform.position.z) * Mathf.Rad2Deg);
-					__newVelocity__ = transform.TransformDirection(Vector3.forward) * m_moveSpeed;
+					m_wantedAngle = (Mathf.Atan2(pathGoal.x - transform.position.x, pathGoal.z - transform.position.z) * Mathf.Rad2Deg);
+					newVelocity = transform.TransformDirection(Vector3.forward) * m_moveSpeed;
 				}
 			}
 
 			if (!animation.IsPlaying("load") && !animation.IsPlaying("launch"))
 			{
-				var __localNavVelocity__ = transform.InverseTransformDirection(__navVelocity__).z;
-				if (__localNavVelocity__ > 0.1f)
+				var localNavVelocity = transform.InverseTransformDirection(navVelocity).z;
+				if (localNavVelocity > 0.1f)
 				animation.CrossFade("walk");
 				else
 					if (Mathf.DeltaAngle(transform.eulerAngles.y, m_wantedAngle) > 10)
@@ -159,19 +159,19 @@ public class enemyBomberBehaviour : enemyMoveBehaviour
 			}
 		}
 		
-		var __newAngle__ = Mathf.MoveTowardsAngle(transform.eulerAngles.y, m_wantedAngle, m_turnAccel * Time.deltaTime);
-		Vector3 __angles__ = transform.eulerAngles;
-		__angles__.y = __newAngle__;
-		transform.eulerAngles = __angles__;
+		var newAngle = Mathf.MoveTowardsAngle(transform.eulerAngles.y, m_wantedAngle, m_turnAccel * Time.deltaTime);
+		Vector3 angles = transform.eulerAngles;
+		angles.y = newAngle;
+		transform.eulerAngles = angles;
 		if (m_knockbackForce > 0)
 		{
-			rigidbody.velocity = Vector3.Lerp(__newVelocity__, m_knockbackVelocity, m_knockbackForce * 0.5f);
+			rigidbody.velocity = Vector3.Lerp(newVelocity, m_knockbackVelocity, m_knockbackForce * 0.5f);
 			m_knockbackForce -= Time.deltaTime;
 			if (m_knockbackForce < 0)
 				m_knockbackForce = 0;
 		}
 		else
-			rigidbody.velocity = __newVelocity__;
+			rigidbody.velocity = newVelocity;
 	}
 	
 	public override void UpdateStunAnimation()
@@ -200,23 +200,23 @@ public class enemyBomberBehaviour : enemyMoveBehaviour
 				m_mineLeft = -1;
 			}
 			var i = 0;
-			var p = -1;
-			var l = -1;
-			for (;i < m_minePool.Length && (p == -1 || l == -1);i++)
+			var leftMine = -1;
+			var rightMine = -1;
+			for (;i < m_minePool.Length && (leftMine == -1 || rightMine == -1);i++)
 				if (!m_minePool[i].gameObject.activeInHierarchy)
-				if (p == -1)
-					p = i;
+				if (leftMine == -1)
+					leftMine = i;
 				else
-					l = i;
-			if (p == -1 || l == -1)
+					rightMine = i;
+			if (leftMine == -1 || rightMine == -1)
 				yield break;
 			animation.CrossFade("load");
 			yield return new WaitForSeconds(0.5f);
 			if (m_state == EnemyState.DEFAULT && animation.IsPlaying("load"))
 			{
-				m_mineRight = l;
-				Transform __socket__ = transform.Find("bomberBip/bomberBip Pelvis/bomberBip Spine/bomberBip Spine1/bomberBip R Clavicle/bomberBip R UpperArm/bomberBip R Forearm/bomberBip R Bomb");
-				m_minePool[m_mineRight].parent = __socket__;
+				m_mineRight = rightMine;
+				Transform rightSocket = transform.Find("bomberBip/bomberBip Pelvis/bomberBip Spine/bomberBip Spine1/bomberBip R Clavicle/bomberBip R UpperArm/bomberBip R Forearm/bomberBip R Bomb");
+				m_minePool[m_mineRight].parent = rightSocket;
 				m_minePool[m_mineRight].localPosition = Vector3.zero;
 				m_minePool[m_mineRight].localRotation = Quaternion.identity;
 				m_minePool[m_mineRight].gameObject.SetActive(true);
@@ -225,9 +225,9 @@ public class enemyBomberBehaviour : enemyMoveBehaviour
 			}
 			if (m_state == EnemyState.DEFAULT && animation.IsPlaying("load"))
 			{
-				m_mineLeft = p;
-				Transform __socket2__ = transform.Find("bomberBip/bomberBip Pelvis/bomberBip Spine/bomberBip Spine1/bomberBip L Clavicle/bomberBip L UpperArm/bomberBip L Forearm/bomberBip L Bomb");
-				m_minePool[m_mineLeft].parent = __socket2__;
+				m_mineLeft = leftMine;
+				Transform leftSocket = transform.Find("bomberBip/bomberBip Pelvis/bomberBip Spine/bomberBip Spine1/bomberBip L Clavicle/bomberBip L UpperArm/bomberBip L Forearm/bomberBip L Bomb");
+				m_minePool[m_mineLeft].parent = leftSocket;
 				m_minePool[m_mineLeft].localPosition = Vector3.zero;
 				m_minePool[m_mineLeft].localRotation = Quaternion.identity;
 				m_minePool[m_mineLeft].gameObject.SetActive(true);
@@ -272,11 +272,11 @@ public class enemyBomberBehaviour : enemyMoveBehaviour
 		m_mineLeft = -1;
 		m_mineRight = -1;
 		if (m_minePool != null)
-		foreach (Transform a in m_minePool)
-			if (a.parent != null)
+		foreach (Transform mine in m_minePool)
+			if (mine.parent != null)
 		{
-			a.parent = null;
-			a.gameObject.SetActive(false);
+			mine.parent = null;
+			mine.gameObject.SetActive(false);
 		}
 		base.Die(_player);
 	}
