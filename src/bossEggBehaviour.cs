@@ -202,9 +202,9 @@ public class bossEggBehaviour : MonoBehaviour {
 		animation.Play("spawn");
 		jetParticle.emit = true;
 		AudioController.Play(m_audioSpawn, shadowBone);
-		LevelManager lev = (LevelManager)GameObject.FindWithTag("levelmanager").GetComponent(typeof(LevelManager));
-			lev.registerBoss(gameObject);
-			lev.dialogueAddParticipant(gameObject);
+		LevelManager levelManager = (LevelManager)GameObject.FindWithTag("levelmanager").GetComponent(typeof(LevelManager));
+			levelManager.registerBoss(gameObject);
+			levelManager.dialogueAddParticipant(gameObject);
 		itemManager.setDispenseDisabled(true);
 	}
 	
@@ -232,7 +232,7 @@ public class bossEggBehaviour : MonoBehaviour {
 	
 	// Update is called once per frame
 	public virtual void Update () {
-		Vector3 UD_moveFullvector = Vector3.zero;
+		Vector3 moveVelocity = Vector3.zero;
 		Vector3 currentVelocity = (transform.position - lastUpdatePosition) / Time.deltaTime;
 		lastUpdatePosition = transform.position;
 		if (characterState == 1){ //Spawn until done
@@ -251,29 +251,29 @@ public class bossEggBehaviour : MonoBehaviour {
 				m_usedVoiceThisPhase = phaseState + phaseLoop*3;
 				VoiceBark(m_voicePhase[m_usedVoiceThisPhase]);
 			}
-			Transform nearCandidate = null;
+			Transform nearestPlayer = null;
 			bool targetVisible = false;
-			int IdCandidate = -1;
-			float distanceCandidate = float.PositiveInfinity;
-			float distanceTemp;
+			int closestIndex = -1;
+			float closestSqrDistance = float.PositiveInfinity;
+			float sqrDistance;
 			RaycastHit visRayhit;
 			int raycastMask = 512 | 2048; //Level, Player
 			for (int i = 0; i < playerTargets.Length; i++){
 				if (((cactus_behaviour)playerTargets[i].GetComponent(typeof(cactus_behaviour))).getCharacterTargetable()){
 				if (!Physics.Linecast(transform.position + new Vector3(0, 0.5f, 0), playerTargets[i].transform.position + new Vector3(0, 0.5f, 0), out visRayhit, raycastMask)){
-					distanceTemp = (playerTargets[i].transform.position - transform.position).sqrMagnitude;
-					if (distanceTemp < distanceCandidate){
-						IdCandidate = i;
-						distanceCandidate = distanceTemp;
+					sqrDistance = (playerTargets[i].transform.position - transform.position).sqrMagnitude;
+					if (sqrDistance < closestSqrDistance){
+						closestIndex = i;
+						closestSqrDistance = sqrDistance;
 					}
 				}
 				}
 			}
-			if (IdCandidate != -1){
+			if (closestIndex != -1){
 				targetVisible = true;
-				nearCandidate = playerTargets[IdCandidate].transform;
+				nearestPlayer = playerTargets[closestIndex].transform;
 				if (!stateDamage && !stateJump && !animation.IsPlaying("thump")){
-					if ((nearCandidate.transform.position - transform.position).magnitude < 0.8f){
+					if ((nearestPlayer.transform.position - transform.position).magnitude < 0.8f){
 						animation.CrossFade("thump");
 						stateThump = true;
 						bulletCatcher.enable(false);
@@ -284,9 +284,9 @@ public class bossEggBehaviour : MonoBehaviour {
 					}
 				}
 			}else{
-				nearCandidate = closestAvatar();
+				nearestPlayer = closestAvatar();
 			}
-			if (!m_chosenTarget || phaseState != 0 || firePauseValue > 0) m_chosenTarget = nearCandidate;
+			if (!m_chosenTarget || phaseState != 0 || firePauseValue > 0) m_chosenTarget = nearestPlayer;
 			if (stateDamage){
 				if (animation["damage"].time >= animation["damage"].length){
 					stateDamage = false;
@@ -295,7 +295,7 @@ public class bossEggBehaviour : MonoBehaviour {
 					JumpRelocate(phaseState);
 				}
 			}else if (stateJump){
-				wantedAngle = Mathf.Atan2(nearCandidate.position.x - transform.position.x, nearCandidate.position.z - transform.position.z) * Mathf.Rad2Deg;
+				wantedAngle = Mathf.Atan2(nearestPlayer.position.x - transform.position.x, nearestPlayer.position.z - transform.position.z) * Mathf.Rad2Deg;
 				Vector3 jumpAngles = transform.eulerAngles;
 				jumpAngles.y = Mathf.LerpAngle(transform.eulerAngles.y, wantedAngle, turnAccel * Time.deltaTime);
 				transform.eulerAngles = jumpAngles;
@@ -307,7 +307,7 @@ public class bossEggBehaviour : MonoBehaviour {
 				}
 			}else if (stateThump){
 				m_timePassed = m_timePassed + Time.deltaTime;
-				wantedAngle = Mathf.Atan2(nearCandidate.position.x - transform.position.x, nearCandidate.position.z - transform.position.z) * Mathf.Rad2Deg;
+				wantedAngle = Mathf.Atan2(nearestPlayer.position.x - transform.position.x, nearestPlayer.position.z - transform.position.z) * Mathf.Rad2Deg;
 				Vector3 thumpAngles = transform.eulerAngles;
 				thumpAngles.y = Mathf.LerpAngle(transform.eulerAngles.y, wantedAngle, turnAccel * 2 * Time.deltaTime);
 				transform.eulerAngles = thumpAngles;
@@ -355,7 +355,7 @@ public class bossEggBehaviour : MonoBehaviour {
 							moveDirection.Normalize();
 						}
 						moveDirectionEase = Vector3.MoveTowards(moveDirectionEase, moveDirection, Time.deltaTime*4);
-						UD_moveFullvector = moveDirectionEase*(phaseLoop+1+Mathf.InverseLerp(4,5.5f,dist2D));
+						moveVelocity = moveDirectionEase*(phaseLoop+1+Mathf.InverseLerp(4,5.5f,dist2D));
 						if (firePauseValue > 0){
 							firePauseValue -= Time.deltaTime;
 							if (!targetVisible) firePauseValue = Mathf.Max(firePauseValue,0.5f);
@@ -399,7 +399,7 @@ public class bossEggBehaviour : MonoBehaviour {
 								moveDirection = (Quaternion.AngleAxis(-135,Vector3.up) * transform.position).normalized;
 							}
 							moveDirectionEase = Vector3.MoveTowards(moveDirectionEase, moveDirection, Time.deltaTime*4);
-							UD_moveFullvector = moveDirectionEase;
+							moveVelocity = moveDirectionEase;
 						}
 						bulletPatternTimer -= Time.deltaTime;
 						bulletPatternType bulletSettings = null;
@@ -409,28 +409,28 @@ public class bossEggBehaviour : MonoBehaviour {
 							fireAngle += bulletSettings.rotation;
 							if (fireAngle > 360) fireAngle -= 360;
 							else if (fireAngle < 0) fireAngle += 360;
-							Vector3 Up_encapsulate1 = new Vector3();
-							Vector3 Up_encapsulate2 = new Vector3();
-							float Up_angleDelta = 360.0f / bulletSettings.shots;
-							int Up_skip = bulletSettings.skipStep;
-							int Up_skipCount = bulletSettings.skipCount;
-							for (int Up_B = 0; Up_B < bulletSettings.shots; Up_B++){
-									if (bulletSettings.skipStep != 0 && Up_skip == 0){
-										if (Up_skipCount == 0){
-											Up_skip = bulletSettings.skipStep;
-											Up_skipCount = bulletSettings.skipCount;
+							Vector3 direction = new Vector3();
+							Vector3 sideDirection = new Vector3();
+							float shotAngle = 360.0f / bulletSettings.shots;
+							int skip = bulletSettings.skipStep;
+							int skipCount = bulletSettings.skipCount;
+							for (int shot = 0; shot < bulletSettings.shots; shot++){
+									if (bulletSettings.skipStep != 0 && skip == 0){
+										if (skipCount == 0){
+											skip = bulletSettings.skipStep;
+											skipCount = bulletSettings.skipCount;
 										}else{
-											Up_skipCount -=1;
+											skipCount -=1;
 										}
 									}else{
-										if (bulletSettings.skipStep != 0) Up_skip -= 1;
-										Up_encapsulate1.x = Mathf.Sin((fireAngle + Up_angleDelta*Up_B) * Mathf.Deg2Rad);
-										Up_encapsulate1.z = Mathf.Cos((fireAngle + Up_angleDelta*Up_B) * Mathf.Deg2Rad);
+										if (bulletSettings.skipStep != 0) skip -= 1;
+										direction.x = Mathf.Sin((fireAngle + shotAngle*shot) * Mathf.Deg2Rad);
+										direction.z = Mathf.Cos((fireAngle + shotAngle*shot) * Mathf.Deg2Rad);
 										
-										Up_encapsulate2.x = Mathf.Sin((fireAngle + Up_angleDelta*Up_B + 90) * Mathf.Deg2Rad);
-										Up_encapsulate2.z = Mathf.Cos((fireAngle + Up_angleDelta*Up_B + 90) * Mathf.Deg2Rad);
-										m_weaponParticles.particleEmitter.Emit(transform.position + new Vector3(0, 0.5f, 0) + Up_encapsulate1 * 0.9f, Up_encapsulate1 * bulletSettings.speed + Up_encapsulate2 * bulletSettings.skew, 0.15f, 6, Color.white);
-										weaponFlashParticles.particleEmitter.Emit(transform.position + new Vector3(0, 0.5f, 0) + Up_encapsulate1 * 0.9f, Up_encapsulate1 * -0.1f, 0.3f, Random.Range(0.1f,0.2f), Color.white);
+										sideDirection.x = Mathf.Sin((fireAngle + shotAngle*shot + 90) * Mathf.Deg2Rad);
+										sideDirection.z = Mathf.Cos((fireAngle + shotAngle*shot + 90) * Mathf.Deg2Rad);
+										m_weaponParticles.particleEmitter.Emit(transform.position + new Vector3(0, 0.5f, 0) + direction * 0.9f, direction * bulletSettings.speed + sideDirection * bulletSettings.skew, 0.15f, 6, Color.white);
+										weaponFlashParticles.particleEmitter.Emit(transform.position + new Vector3(0, 0.5f, 0) + direction * 0.9f, direction * -0.1f, 0.3f, Random.Range(0.1f,0.2f), Color.white);
 									}
 							}
 							AudioController.Play("EnemyShotTurret", shadowBone.position);
@@ -452,19 +452,19 @@ public class bossEggBehaviour : MonoBehaviour {
 					case 2:
 						//Chase projector (Missile swap)
 						if(!animation.IsPlaying("missile")) animation.CrossFade("missile", 0.5f);
-						wantedAngle = Mathf.Atan2(nearCandidate.position.x - transform.position.x, nearCandidate.position.z - transform.position.z) * Mathf.Rad2Deg;
+						wantedAngle = Mathf.Atan2(nearestPlayer.position.x - transform.position.x, nearestPlayer.position.z - transform.position.z) * Mathf.Rad2Deg;
 						Vector3 oldMissileArrayPosition = missileArray[missileID].position;
 						Vector3 missileAngles = transform.eulerAngles;
 						missileAngles.y = Mathf.LerpAngle(transform.eulerAngles.y, wantedAngle, turnAccel * 0.5f * Time.deltaTime);
 						transform.eulerAngles = missileAngles;
 						oldMissileArrayPosition -= missileArray[missileID].position;
-						UD_moveFullvector = (transform.TransformDirection(new Vector3(0,0,-1)) - transform.position * 0.15f).normalized * moveSpeed * 0.5f * (phaseLoop+1);
+						moveVelocity = (transform.TransformDirection(new Vector3(0,0,-1)) - transform.position * 0.15f).normalized * moveSpeed * 0.5f * (phaseLoop+1);
 						if (targetVisible) missileTimeCount += Time.deltaTime * (phaseLoop + 1);
 						if (missileTimeCount > missileTime){
 							missileTimeCount-=missileTime;
 							Transform lockMissile = (Transform)Instantiate(missilePrefab, missileArray[missileID].position, missileArray[missileID].rotation);
 							lockMissile.rigidbody.velocity = -oldMissileArrayPosition/Time.deltaTime + rigidbody.velocity;
-							iTween.MoveFrom(((Component)missileArray[missileID]).gameObject, new Hash{ { "position", missileArray[missileID].localPosition - new Vector3(-0.11767f,0.2856221f,0.0416125f)}, { "time", missileTime*5/(phaseLoop + 1)},{"islocal", true},{"easetype", "easeInOutExpo"}});
+							iTween.MoveFrom(missileArray[missileID].gameObject, new Hash{ { "position", missileArray[missileID].localPosition - new Vector3(-0.11767f,0.2856221f,0.0416125f)}, { "time", missileTime*5/(phaseLoop + 1)},{"islocal", true},{"easetype", "easeInOutExpo"}});
 							missileID++;
 							if (missileID >= missileArray.Length){
 								missileID = 0;
@@ -476,28 +476,28 @@ public class bossEggBehaviour : MonoBehaviour {
 								fireAngle += missileBulletPatterns[bulletPatternID].rotation;
 								if (fireAngle > 360) fireAngle -= 360;
 								else if (fireAngle < 0) fireAngle += 360;
-								Vector3 Up_encapsulate1 = new Vector3();
-								Vector3 Up_encapsulate2 = new Vector3();
-								float Up_angleDelta = 360.0f / missileBulletPatterns[bulletPatternID].shots;
-								int Up_skip = missileBulletPatterns[bulletPatternID].skipStep;
-								int Up_skipCount = missileBulletPatterns[bulletPatternID].skipCount;
-								for (int Up_B = 0; Up_B < missileBulletPatterns[bulletPatternID].shots; Up_B++){
-									if (missileBulletPatterns[bulletPatternID].skipStep != 0 && Up_skip == 0){
-										if (Up_skipCount == 0){
-											Up_skip = missileBulletPatterns[bulletPatternID].skipStep;
-											Up_skipCount = missileBulletPatterns[bulletPatternID].skipCount;
+								Vector3 direction = new Vector3();
+								Vector3 sideDirection = new Vector3();
+								float shotAngle = 360.0f / missileBulletPatterns[bulletPatternID].shots;
+								int skip = missileBulletPatterns[bulletPatternID].skipStep;
+								int skipCount = missileBulletPatterns[bulletPatternID].skipCount;
+								for (int shot = 0; shot < missileBulletPatterns[bulletPatternID].shots; shot++){
+									if (missileBulletPatterns[bulletPatternID].skipStep != 0 && skip == 0){
+										if (skipCount == 0){
+											skip = missileBulletPatterns[bulletPatternID].skipStep;
+											skipCount = missileBulletPatterns[bulletPatternID].skipCount;
 										}else{
-											Up_skipCount -=1;
+											skipCount -=1;
 										}
 									}else{
-										if (missileBulletPatterns[bulletPatternID].skipStep != 0) Up_skip -= 1;
-										Up_encapsulate1.x = Mathf.Sin((fireAngle + Up_angleDelta*Up_B) * Mathf.Deg2Rad);
-										Up_encapsulate1.z = Mathf.Cos((fireAngle + Up_angleDelta*Up_B) * Mathf.Deg2Rad);
+										if (missileBulletPatterns[bulletPatternID].skipStep != 0) skip -= 1;
+										direction.x = Mathf.Sin((fireAngle + shotAngle*shot) * Mathf.Deg2Rad);
+										direction.z = Mathf.Cos((fireAngle + shotAngle*shot) * Mathf.Deg2Rad);
 										
-										Up_encapsulate2.x = Mathf.Sin((fireAngle + Up_angleDelta*Up_B + 90) * Mathf.Deg2Rad);
-										Up_encapsulate2.z = Mathf.Cos((fireAngle + Up_angleDelta*Up_B + 90) * Mathf.Deg2Rad);
-										m_weaponParticles.particleEmitter.Emit(transform.position + new Vector3(0, 0.5f, 0) + Up_encapsulate1 * 0.6f, Up_encapsulate1*missileBulletPatterns[bulletPatternID].speed + Up_encapsulate2 * missileBulletPatterns[bulletPatternID].skew, 0.15f, 6, Color.white);
-										weaponFlashParticles.particleEmitter.Emit(transform.position + new Vector3(0, 0.5f, 0) + Up_encapsulate1 * 0.6f, Up_encapsulate1 * -0.1f, 0.2f, Random.Range(0.2f, 0.3f), Color.white);
+										sideDirection.x = Mathf.Sin((fireAngle + shotAngle*shot + 90) * Mathf.Deg2Rad);
+										sideDirection.z = Mathf.Cos((fireAngle + shotAngle*shot + 90) * Mathf.Deg2Rad);
+										m_weaponParticles.particleEmitter.Emit(transform.position + new Vector3(0, 0.5f, 0) + direction * 0.6f, direction*missileBulletPatterns[bulletPatternID].speed + sideDirection * missileBulletPatterns[bulletPatternID].skew, 0.15f, 6, Color.white);
+										weaponFlashParticles.particleEmitter.Emit(transform.position + new Vector3(0, 0.5f, 0) + direction * 0.6f, direction * -0.1f, 0.2f, Random.Range(0.2f, 0.3f), Color.white);
 									}
 								}
 								AudioController.Play("EnemyShotTriple", shadowBone.position);
@@ -518,13 +518,13 @@ public class bossEggBehaviour : MonoBehaviour {
 				
 			//Notify players of gained lives
 			
-			int Beach_LivingPlayerCount = 0;
+			int livingPlayerCount = 0;
 			foreach (GameObject player in playerTargets){
-				if (((cactus_behaviour)player.GetComponent(typeof(cactus_behaviour))).getCharacterTargetable()) Beach_LivingPlayerCount ++;
+				if (((cactus_behaviour)player.GetComponent(typeof(cactus_behaviour))).getCharacterTargetable()) livingPlayerCount ++;
 			}
 			
-			if (Beach_LivingPlayerCount < m_livingPlayerCount) this.VoiceBark(m_voiceSuccess, voiceType.lowPriority);
-			m_livingPlayerCount = Beach_LivingPlayerCount;
+			if (livingPlayerCount < m_livingPlayerCount) this.VoiceBark(m_voiceSuccess, voiceType.lowPriority);
+			m_livingPlayerCount = livingPlayerCount;
 			
 			
 			} //End of character state
@@ -573,11 +573,11 @@ public class bossEggBehaviour : MonoBehaviour {
 				}
 				if (m_dialogueFacingPercent == 1) dialogueAnimate (m_dialogueSpeaking);
 			}
-			UD_moveFullvector = Vector3.zero;
+			moveVelocity = Vector3.zero;
 		}
 		
 		
-		if (!rigidbody.isKinematic) rigidbody.velocity = UD_moveFullvector;
+		if (!rigidbody.isKinematic) rigidbody.velocity = moveVelocity;
 		
 		
 		//Damage event
@@ -587,16 +587,16 @@ public class bossEggBehaviour : MonoBehaviour {
 			DamageCount += m_damageBuffer;
 			if (hitPoints <= 0){
 				//Increment player count of kills
-				int pageID = 0;
+				int playerID = 0;
 				float pointsTotal = GetPoints();
 				int damageTotal = sumDamageRatios();
 				foreach ( int i in m_damageRatios){
-					if (i > 0 && pageID < 4){
+					if (i > 0 && playerID < 4){
 						float damageShare = i;
 						damageShare /= damageTotal;
-						((LevelManager)GameObject.FindWithTag("levelmanager").GetComponent(typeof(LevelManager))).addPlayerKill(pageID, (int)(damageShare * pointsTotal), 5.0f);
+						((LevelManager)GameObject.FindWithTag("levelmanager").GetComponent(typeof(LevelManager))).addPlayerKill(playerID, (int)(damageShare * pointsTotal), 5.0f);
 					}
-					pageID++;
+					playerID++;
 				}
 				
 				StartCoroutine(Die());
@@ -650,11 +650,11 @@ public class bossEggBehaviour : MonoBehaviour {
 			});
 			StartCoroutine(SetMoveDirection(1.8f, -90));
 		}else{ //Irregular distance center jump
-			Vector3 tempVect = Vector3.zero;
-			foreach (GameObject player in playerTargets) tempVect += player.transform.position;
-			tempVect = tempVect/playerTargets.Length;
-			float distTemp = tempVect.magnitude;
-			Vector3 chargeSpot = tempVect.normalized*(distTemp*-0.2f + 1)*-5;
+			Vector3 averagePosition = Vector3.zero;
+			foreach (GameObject player in playerTargets) averagePosition += player.transform.position;
+			averagePosition = averagePosition/playerTargets.Length;
+			float averageDistance = averagePosition.magnitude;
+			Vector3 chargeSpot = averagePosition.normalized*(averageDistance*-0.2f + 1)*-5;
 			iTween.MoveTo(gameObject, new Hash{
 				{"x", chargeSpot.x},
 				{"z", chargeSpot.z},
@@ -723,26 +723,26 @@ public class bossEggBehaviour : MonoBehaviour {
 	}
 	
 	public virtual int StunDamage(int _damage){
-		int flux = _damage;
+		int damage = _damage;
 		if (stunTime > 0) stunDamageBucket += _damage * 0.5f;
 		while (stunDamageBucket >= 1){ //Extra stun damage for stunned enemies
-			flux += 1;
+			damage += 1;
 			stunDamageBucket--;
 		}
-		return flux;
+		return damage;
 	}
 	
 	public virtual int GetStunHitPoints(){
-		float HSFloat;
-		if (stunTime == 0) HSFloat = hitPoints;
-		else 			   HSFloat = Mathf.Ceil(hitPoints/1.5f);
-		return (int)HSFloat;
+		float hitPointsLeft;
+		if (stunTime == 0) hitPointsLeft = hitPoints;
+		else 			   hitPointsLeft = Mathf.Ceil(hitPoints/1.5f);
+		return (int)hitPointsLeft;
 	}
 	
 	public virtual int GetPoints(){
-		float HSFloat = enemyPoints;
-		HSFloat *= Mathf.Lerp(1, 1.5f, Mathf.InverseLerp(10,5,m_timePassed));
-		return (int)HSFloat;
+		float points = enemyPoints;
+		points *= Mathf.Lerp(1, 1.5f, Mathf.InverseLerp(10,5,m_timePassed));
+		return (int)points;
 	}
 	
 	//Damage
@@ -756,12 +756,12 @@ public class bossEggBehaviour : MonoBehaviour {
 		bossHealthCalc /= 6;
 		hudScript.SetBossHealth(bossHealthCalc);
 		//Drop items calculations
-		int DamageDropCount = 0;
+		int damageDropCount = 0;
 		while (DamageCount >= DamageThreshold){
 			DamageCount -= DamageThreshold;
-			DamageDropCount += dropCount;
+			damageDropCount += dropCount;
 		}
-		if (DamageDropCount != 0) itemManager.spawnItem(transform.position, DamageDropCount);
+		if (damageDropCount != 0) itemManager.spawnItem(transform.position, damageDropCount);
 		//flash or queue
 		if (!damageFlash && m_damageFlashQueue == 0 && m_damageFlashTimer == 0){
 			damageFlash = true;
@@ -773,9 +773,9 @@ public class bossEggBehaviour : MonoBehaviour {
 		}
 	}
 	public virtual int sumDamageRatios(){
-		int content = 0;
-		foreach (int i in m_damageRatios) content += i;
-		return content;
+		int sum = 0;
+		foreach (int i in m_damageRatios) sum += i;
+		return sum;
 	}
 	
 	public virtual void clearDamageRatios(){
@@ -887,14 +887,14 @@ public class bossEggBehaviour : MonoBehaviour {
 		m_weaponAccelParticles.particleEmitter.ClearParticles();
 		//combine particles
 		Particle[] transferParticles = new Particle[shotParticles.Length + accelParticles.Length];
-		int INT_I = 0;
+		int index = 0;
 		foreach (Particle p in shotParticles){
-			transferParticles[INT_I] = p;
-			INT_I++;
+			transferParticles[index] = p;
+			index++;
 		}
 		foreach (Particle p in accelParticles){
-			transferParticles[INT_I] = p;
-			INT_I++;
+			transferParticles[index] = p;
+			index++;
 		}
 		//Set all to base velocity
 		for (int i = 0; i < transferParticles.Length; i++){
@@ -904,8 +904,8 @@ public class bossEggBehaviour : MonoBehaviour {
 		}
 		fadeParticles.particles = transferParticles;
 		//Convert missiles into particles, destroy
-		GameObject[] missileGetter = GameObject.FindGameObjectsWithTag("missile");
-		foreach (GameObject missile in missileGetter){
+		GameObject[] missiles = GameObject.FindGameObjectsWithTag("missile");
+		foreach (GameObject missile in missiles){
 			fadeParticles.Emit(missile.transform.TransformPoint(Vector3.forward*0.4f), missile.rigidbody.velocity*0.1f, 0.2f, 1.0f, Color.white);
 			Destroy(missile);
 		}
@@ -923,24 +923,24 @@ public class bossEggBehaviour : MonoBehaviour {
 	//Attribute mods
 	public virtual void setInvulnerable(bool value) {invulnerable = value;}
 	public virtual Transform closestAvatar(){
-		int IdCandidate = -1;
-		float distanceCandidate = Mathf.Infinity;
-		float distanceTemp;
+		int closestIndex = -1;
+		float closestSqrDistance = Mathf.Infinity;
+		float sqrDistance;
 		for (int i = 0; i < playerTargets.Length; i++){
-			distanceTemp = (playerTargets[i].transform.position - transform.position).sqrMagnitude;
-			if (distanceTemp < distanceCandidate){
-				IdCandidate = i;
-				distanceCandidate = distanceTemp;
+			sqrDistance = (playerTargets[i].transform.position - transform.position).sqrMagnitude;
+			if (sqrDistance < closestSqrDistance){
+				closestIndex = i;
+				closestSqrDistance = sqrDistance;
 			}
 		}
-		return playerTargets[IdCandidate].transform;
+		return playerTargets[closestIndex].transform;
 	}
 	
 	//Barrage audio control
 	private void BarrageStop(){
 		if (m_audioBarrageRef != null){
-			AudioObject barr = m_audioBarrageRef.Get();
-			if (barr != null) barr.Stop();
+			AudioObject barrage = m_audioBarrageRef.Get();
+			if (barrage != null) barrage.Stop();
 			m_audioBarrageRef = null;
 		}
 	}
