@@ -88,8 +88,8 @@ public class enemyKegBehaviour : enemyMoveBehaviour {
 			m_audio.playOnAwake = false;
 			m_audio.priority = 230; //Same magic number as guns
 			m_audio.minDistance = m_audioMinDistance;
-			volumeSet temp = m_shadowBone.gameObject.AddComponent<volumeSet>();
-			temp.m_volumeType = volumeType.sfx;
+			volumeSet volume = m_shadowBone.gameObject.AddComponent<volumeSet>();
+			volume.m_volumeType = volumeType.sfx;
 		}
 	}
 	
@@ -102,9 +102,9 @@ public class enemyKegBehaviour : enemyMoveBehaviour {
 		if (m_spawnType == spawnMethodType.drop)
 		{
 			//Facing the player when dropping
-			Vector3 temp = transform.eulerAngles;
-			temp.y = m_wantedAngle;
-			transform.eulerAngles = temp;
+			Vector3 facingAngles = transform.eulerAngles;
+			facingAngles.y = m_wantedAngle;
+			transform.eulerAngles = facingAngles;
 			if (m_spawnAnimDrop.Length > 0)
 			{
 				int startAnimation = Random.Range(0, m_spawnAnimDrop.Length);
@@ -121,11 +121,11 @@ public class enemyKegBehaviour : enemyMoveBehaviour {
 		{
 			if (m_spawnAnimRise.Length > 0)
 			{
-				int startAnimation2 = Random.Range(0, m_spawnAnimRise.Length);
-				if (startAnimation2 == s_spawnAnimRise)
-					startAnimation2 = (startAnimation2 + 1) % m_spawnAnimRise.Length;
-				m_spawnAnim = m_spawnAnimRise[startAnimation2];
-				s_spawnAnimRise = startAnimation2;
+				int startAnimation = Random.Range(0, m_spawnAnimRise.Length);
+				if (startAnimation == s_spawnAnimRise)
+					startAnimation = (startAnimation + 1) % m_spawnAnimRise.Length;
+				m_spawnAnim = m_spawnAnimRise[startAnimation];
+				s_spawnAnimRise = startAnimation;
 			}
 			animation.Play(m_spawnAnim);
 			
@@ -305,16 +305,16 @@ public class enemyKegBehaviour : enemyMoveBehaviour {
 		if (m_firing || animation.IsPlaying("attack"))
 		{
 			//Stand still and rotate if about to fire, or doing a melee attack
-			float tempf = Mathf.LerpAngle(transform.eulerAngles.y, m_wantedAngle, Time.deltaTime * m_turnAccel * 10);
-			Vector3 temp = transform.eulerAngles;
-			temp.y = tempf;
-			transform.eulerAngles = temp;
+			float turnedAngle = Mathf.LerpAngle(transform.eulerAngles.y, m_wantedAngle, Time.deltaTime * m_turnAccel * 10);
+			Vector3 turnedAngles = transform.eulerAngles;
+			turnedAngles.y = turnedAngle;
+			transform.eulerAngles = turnedAngles;
 			
 			if (m_firing && Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, m_wantedAngle)) < 5)
 			{
-				Vector3 temp2 = transform.eulerAngles;
-				temp2.y = m_wantedAngle;
-				transform.eulerAngles = temp2;
+				Vector3 facingAngles = transform.eulerAngles;
+				facingAngles.y = m_wantedAngle;
+				transform.eulerAngles = facingAngles;
 				m_firing = false;
 				animation.Play("fire");
 				m_fireRateValue = 0;
@@ -326,9 +326,9 @@ public class enemyKegBehaviour : enemyMoveBehaviour {
 		else if (!animation.IsPlaying("fire"))
 		{
 			//Rotate and move as normal if not firing
-			Vector3 temp3 = transform.eulerAngles;
-			temp3.y = Mathf.LerpAngle(transform.eulerAngles.y, m_wantedAngle, Time.deltaTime * m_turnAccel);
-			transform.eulerAngles = temp3;
+			Vector3 turnedAngles = transform.eulerAngles;
+			turnedAngles.y = Mathf.LerpAngle(transform.eulerAngles.y, m_wantedAngle, Time.deltaTime * m_turnAccel);
+			transform.eulerAngles = turnedAngles;
 		}
 		
 		angleDelta = Mathf.DeltaAngle(transform.eulerAngles.y, angleDelta);

@@ -76,9 +76,9 @@ public class enemyMoveBehaviour:enemyBaseBehaviour {
 			bulletCatcherEnable(true);
 			
 			//Facing the player when enabled (Not turning)
-			Vector3 temp = transform.eulerAngles;
-			temp.y = m_wantedAngle;
-			transform.eulerAngles = temp;
+			Vector3 facingAngles = transform.eulerAngles;
+			facingAngles.y = m_wantedAngle;
+			transform.eulerAngles = facingAngles;
 		}
 		else
 		{
