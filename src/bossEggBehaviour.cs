@@ -196,7 +196,7 @@ public class bossEggBehaviour : MonoBehaviour {
 		moveDirection = new Vector3(0, 0, -1);
 		moveDirectionEase = Vector3.zero;
 		characterState = 1;
-		indicatorScript.setFadeState(1);
+		indicatorScript.setFadeState((int)FadeState.SPAWNING);
 		collider.isTrigger = true;
 		bulletCatcher.enable(false);
 		animation.Play("spawn");
@@ -867,7 +867,7 @@ public class bossEggBehaviour : MonoBehaviour {
 			//Emit death cutscene effects
 			damageParticles.SendMessage("DeathBoss", shadowBone.position);
 			bodyMesh.renderer.materials[0].SetColor("_Indicator",Color.clear);
-			indicatorScript.setFadeState(2);
+			indicatorScript.setFadeState((int)FadeState.DEAD);
 			//Drop items
 			itemManager.spawnItem(transform.position, dropCount);
 			itemManager.setDispenseDisabled(false);
@@ -875,7 +875,7 @@ public class bossEggBehaviour : MonoBehaviour {
 			if (GameObject.FindWithTag("spawnmanager")) GameObject.FindWithTag("spawnmanager").BroadcastMessage("smEnemyDeath", 1);
 			yield return new WaitForSeconds(2);
 			m_pushAway.gameObject.SetActive(true);
-			if (characterState == 2) indicatorScript.setFadeState(3);
+			if (characterState == 2) indicatorScript.setFadeState((int)FadeState.SPAWNOUT);
 		}
 	}
 	

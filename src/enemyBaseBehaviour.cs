@@ -107,13 +107,13 @@ public class enemyBaseBehaviour : MonoBehaviour {
 		
 		if(m_spawnType == spawnMethodType.instant) {
 			m_state = EnemyState.DEFAULT;
-			m_indicatorScript.setFadeState(0);
+			m_indicatorScript.setFadeState((int)FadeState.DEFAULT);
 			collider.enabled = true;
 			bulletCatcherEnable(true);
 		}
 		else {
 			m_state = EnemyState.SPAWNING;
-			m_indicatorScript.setFadeState(1);
+			m_indicatorScript.setFadeState((int)FadeState.SPAWNING);
 			collider.enabled = false;
 			bulletCatcherEnable(false);//We disable the bulletCatcher on spawn since enemies are sometimes spawned inside the player(inside the collider) so they become invulnerable until they move out
 		}

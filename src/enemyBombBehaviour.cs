@@ -70,11 +70,11 @@ public class enemyBombBehaviour : enemyBaseBehaviour
 			if (target != null)
 				rigidbody.AddForce((target.position + new Vector3(0, 0.5f, 0) - transform.position).normalized*4, ForceMode.VelocityChange);
 			
-			m_indicatorScript.setFadeState(0);
+			m_indicatorScript.setFadeState((int)FadeState.DEFAULT);
 		}
 		else
 		{
-			m_indicatorScript.setFadeState(1);	
+			m_indicatorScript.setFadeState((int)FadeState.SPAWNING);	
 		}
 		
 		collider.isTrigger = false;// process collisions
@@ -297,7 +297,7 @@ public class enemyBombBehaviour : enemyBaseBehaviour
 		rigidbody.isKinematic = false;
 		
 		m_indicatorScript.enabled = true;
-		m_indicatorScript.setFadeState(1);
+		m_indicatorScript.setFadeState((int)FadeState.SPAWNING);
 		
 		//start flash
 		if (!m_enemyMode)

@@ -70,7 +70,7 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 		
 		if (m_spawnType == spawnMethodType.instant) {
 			m_state = EnemyState.DEFAULT;
-			m_indicatorScript.setFadeState(0);
+			m_indicatorScript.setFadeState((int)FadeState.DEFAULT);
 			collider.enabled = true;
 			bulletCatcherEnable(true);
 			Vector3 __angles = transform.eulerAngles;
@@ -79,7 +79,7 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 		}
 		else {
 			m_state = EnemyState.SPAWNING;
-			m_indicatorScript.setFadeState(1);
+			m_indicatorScript.setFadeState((int)FadeState.SPAWNING);
 			collider.enabled = false;
 			bulletCatcherEnable(false);
 			animation.Play("spawn");

@@ -513,7 +513,7 @@ public class enemyBossQueenBehaviour : enemyBossBehaviour {
 					m_originalMat.color = m_tintNormal;
 					m_originalMat.SetColor("_Indicator", UnityEngine.Color.clear);
 				}
-				m_indicatorScript.setFadeState(2);
+				m_indicatorScript.setFadeState((int)FadeState.DEAD);
 				if (UnityEngine.GameObject.FindWithTag("spawnmanager")) UnityEngine.GameObject.FindWithTag("spawnmanager").BroadcastMessage("smEnemyDeath", 1);
 			}
 		}

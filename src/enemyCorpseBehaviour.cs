@@ -26,7 +26,7 @@ public class enemyCorpseBehaviour : MonoBehaviour
     }
     public virtual void Setup(Transform _parent, Color _tint, float _indicatorAlpha) {
         m_indicatorScript = (indicatorBehaviour)(GetComponent("indicatorBehaviour"));
-        m_indicatorScript.setFadeState(3);
+        m_indicatorScript.setFadeState((int)FadeState.SPAWNOUT);
         m_indicatorScript.setColor(new Color(1.0f, 0.1f, 0.1f, 1.0f));
         m_indicatorScript.setOffscreenAlpha(_indicatorAlpha);
         m_material = m_bodyMesh.renderer.material;

@@ -71,7 +71,7 @@ public class enemyMoveBehaviour:enemyBaseBehaviour {
 		if (m_spawnType == spawnMethodType.instant)
 		{
 			m_state = EnemyState.DEFAULT;
-		    m_indicatorScript.setFadeState(0);
+		    m_indicatorScript.setFadeState((int)FadeState.DEFAULT);
 		    collider.enabled = true;
 			bulletCatcherEnable(true);
 			
@@ -83,7 +83,7 @@ public class enemyMoveBehaviour:enemyBaseBehaviour {
 		else
 		{
 			m_state = EnemyState.SPAWNING;
-			m_indicatorScript.setFadeState(1);
+			m_indicatorScript.setFadeState((int)FadeState.SPAWNING);
 			collider.enabled = false;
 			bulletCatcherEnable(false);
 		}

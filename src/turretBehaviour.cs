@@ -158,7 +158,7 @@ public class turretBehaviour : MonoBehaviour
 		if (spawnType != 0)
 		{
 			characterState = 1;
-			indicatorScript.setFadeState(1);
+			indicatorScript.setFadeState((int)FadeState.SPAWNING);
 			collider.isTrigger = true;
 			bulletCatcher.enable(false);
 			if (spawnType == 1)
@@ -173,7 +173,7 @@ public class turretBehaviour : MonoBehaviour
 		else
 		{
 			characterState = 0;
-			indicatorScript.setFadeState(0);
+			indicatorScript.setFadeState((int)FadeState.DEFAULT);
 			collider.isTrigger = false;
 			bulletCatcher.enable(true);
 			animation["spawn_drop"].time = animation["spawn_drop"].length;
@@ -555,7 +555,7 @@ public class turretBehaviour : MonoBehaviour
 		AudioController.Play(m_audioDeath, shadowBone.position, null);
 		damageParticles.SendMessage("Death", shadowBone.position);
 		originalMat.SetColor("_Indicator", Color.clear);
-		indicatorScript.setFadeState(2);
+		indicatorScript.setFadeState((int)FadeState.DEAD);
 		int layerMask = 2560;
 		RaycastHit hit = default(RaycastHit);
 		if (Physics.Raycast(transform.position + new Vector3(0f, 0.1f, 0f), -Vector3.up, out hit, 5f, layerMask))
@@ -569,7 +569,7 @@ public class turretBehaviour : MonoBehaviour
 		yield return new WaitForSeconds(1f);
 		if (characterState == 2)
 		{
-			indicatorScript.setFadeState(3);
+			indicatorScript.setFadeState((int)FadeState.SPAWNOUT);
 			characterState = 3;
 		}
 	}

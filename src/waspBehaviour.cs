@@ -18,7 +18,7 @@ public class waspBehaviour : MonoBehaviour {
 	public virtual void OnEnable (){
 		playerTargets = GameObject.FindGameObjectsWithTag("player");
 		indicatorScript.enabled = true;
-		indicatorScript.setFadeState(1);
+		indicatorScript.setFadeState((int)FadeState.SPAWNING);
 		if (bulletCatcher != null)
 			bulletCatcher.enable(true);
 		indicatorScript.setColor(new Color(0.1f, 0.5f, 1.0f, 1.0f));
@@ -378,7 +378,7 @@ public class waspBehaviour : MonoBehaviour {
 			damageParticles.SendMessage("DeathSmallAir", transform.position);
 		}
 		AudioController.Play(m_audioDeath, transform.position, null);		
-		indicatorScript.setFadeState(3);
+		indicatorScript.setFadeState((int)FadeState.SPAWNOUT);
 		characterState = 3;
 	}
 	
@@ -398,7 +398,7 @@ public class waspBehaviour : MonoBehaviour {
 			lockdown.animation.Play("lockdownFadeOut");
 
 		AudioController.Play(m_audioDeath, transform.position, null);		
-		indicatorScript.setFadeState(3);
+		indicatorScript.setFadeState((int)FadeState.SPAWNOUT);
 		characterState = 3;
 	}
 	public virtual void cannonballHit (cannonballBehaviour _cannonballScript){
