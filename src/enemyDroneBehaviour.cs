@@ -53,10 +53,9 @@ public class enemyDroneBehaviour : enemyMoveBehaviour
 	protected override void spawnSetup()
 	{
 		base.spawnSetup();
-		float m = base.m_wantedAngle;
-		Vector3 v = base.transform.eulerAngles;
-		v.y = m;
-		base.transform.eulerAngles = v;
+		Vector3 angles = base.transform.eulerAngles;
+		angles.y = base.m_wantedAngle;
+		base.transform.eulerAngles = angles;
 		m_shotsToFireCount = 0;
 		m_shotPauseValue = 0f;
 		if (m_spawnType == spawnMethodType.instant)
@@ -180,10 +179,9 @@ public class enemyDroneBehaviour : enemyMoveBehaviour
 				{
 					m_shotsToFireCount = m_shotsToFire;
 					m_shotPauseValue = 0f;
-					float m = m_wantedAngle;
-					Vector3 v = base.transform.eulerAngles;
-					v.y = m;
-					base.transform.eulerAngles = v;
+					Vector3 angles = base.transform.eulerAngles;
+					angles.y = m_wantedAngle;
+					base.transform.eulerAngles = angles;
 				}
 			}
 			if (m_shotsToFireCount > 0)
@@ -261,10 +259,10 @@ public class enemyDroneBehaviour : enemyMoveBehaviour
 		{
 			m_strafe = Mathf.MoveTowards(m_strafe, strafeTarget, 2f * Time.deltaTime);
 			direction = base.transform.TransformDirection(new Vector3(m_strafe * 1.5f, 0f, m_wantedSpeed)) * m_moveSpeed;
-			float m = Mathf.MoveTowardsAngle(base.transform.eulerAngles.y, m_wantedAngle, m_turnAccel * Time.deltaTime);
-			Vector3 v = base.transform.eulerAngles;
-			v.y = m;
-			base.transform.eulerAngles = v;
+			float newAngle = Mathf.MoveTowardsAngle(base.transform.eulerAngles.y, m_wantedAngle, m_turnAccel * Time.deltaTime);
+			Vector3 angles = base.transform.eulerAngles;
+			angles.y = newAngle;
+			base.transform.eulerAngles = angles;
 		}
 		base.animation["turn"].time = Mathf.MoveTowards(base.animation["turn"].time, Mathf.DeltaAngle(base.transform.eulerAngles.y, m_wantedAngle) * 0.04f + 0.5f, Time.deltaTime);
 		if (!(m_knockbackForce <= 0f))

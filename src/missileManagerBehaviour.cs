@@ -44,13 +44,13 @@ public class missileManagerBehaviour : MonoBehaviour {
 			((cactus_behaviour)(playerTargets[nextPlayerTarget].GetComponent(typeof(cactus_behaviour)))).getAverageVelocity() *
 			advanceFrames;
 	
-		int allButPlyaers = ~(1 << 12) ;
+		int allButPlayers = ~(1 << 12) ;
 		RaycastHit hit ;
 		if(Physics.Raycast (
 			playerTargets[nextPlayerTarget].transform.position + new Vector3(0.0F,0.5F,0.0F), 
 			alignTarget-(playerTargets[nextPlayerTarget].transform.position + new Vector3(0.0F,0.5F,0.0F)), out hit,
 			(alignTarget-(playerTargets[nextPlayerTarget].transform.position + new Vector3(0.0F,0.5F,0.0F))).magnitude + 0.5F,
-			allButPlyaers
+			allButPlayers
 		))	{
 			alignTarget = hit.point + hit.normal * 0.5F;
 		}

@@ -54,7 +54,7 @@ public class plateManagerScript : MonoBehaviour
 
 	    int i=0;
 		foreach ( GameObject p in GameObject.FindGameObjectsWithTag( "player" ) )
-			m_playerPositions[i++] = (Transform) p.transform; // this array is not altered from now, could statically declare as a single value instead of an array.
+			m_playerPositions[i++] = p.transform; // this array is not altered from now, could statically declare as a single value instead of an array.
 	
 		m_timeBetweenBurns = m_timeBetweenBurnsOne;
 		sortBlocks();
@@ -260,18 +260,18 @@ public class plateManagerScript : MonoBehaviour
 		{
 			key = m_plateList[i];
 			int j = i -1;
-			bool flag = false;
-			while(flag == false)
+			bool placed = false;
+			while(placed == false)
 			{
 				if(m_plateList[j].transform.position.x + (m_plateList[j].transform.position.z*20) > key.transform.position.x + (key.transform.position.z*20))
 				{
 					m_plateList[j+1] = m_plateList[j];
 					j--;
 					if(j<0)
-						flag = true;
+						placed = true;
 				}
 				else
-					flag = true;
+					placed = true;
 			}
 			m_plateList[j+1] = key;
 		}

@@ -34,7 +34,7 @@ public class travelScript : MonoBehaviour
 
 	void Update()
 	{
-		bool SPWANM_REFRESH_STATE = false;
+		bool refreshSpawnEmitters = false;
 		//this function should prevent the playspace from being populated by the spawners unseen. it will disable the spawners attached
 		//it will not stop this from being necessary, as a fail safe, spawner nodes are also enabled and diabled, waiting for the objects to
 		//be quixkly instantiated before the mesh if properly set up, will streach it out. though this may be less efective if spawned instant pre prefabed objects are used.
@@ -49,7 +49,7 @@ public class travelScript : MonoBehaviour
 						if((spawn.transform.position - m_cameraMover.position).magnitude >= m_deactivateDistance)
 						{
 							spawn.SetActive(false);
-							SPWANM_REFRESH_STATE = true;
+							refreshSpawnEmitters = true;
 						}
 						//if the magnitude is less, do nothing
 					}
@@ -64,7 +64,7 @@ public class travelScript : MonoBehaviour
 						if((spawn1.transform.position - m_cameraMover.position).magnitude >= m_deactivateDistance)
 						{
 							spawn1.SetActive(false);
-							SPWANM_REFRESH_STATE = true;
+							refreshSpawnEmitters = true;
 						}
 						//if the magnitude is less, do nothing
 					}
@@ -79,7 +79,7 @@ public class travelScript : MonoBehaviour
 						if((spawn2.transform.position - m_cameraMover.position).magnitude >= m_deactivateDistance)
 						{
 							spawn2.SetActive(false);
-							SPWANM_REFRESH_STATE = true;
+							refreshSpawnEmitters = true;
 						}
 						//if the magnitude is less, do nothing
 					}
@@ -88,7 +88,7 @@ public class travelScript : MonoBehaviour
 		}
 
 		//save processing by only refreshing spawnnodes when something changes.
-		if(SPWANM_REFRESH_STATE)
+		if(refreshSpawnEmitters)
 		{
 			EnemySpawnManager SpawnManager = GameObject.FindWithTag("spawnmanager").GetComponent<EnemySpawnManager>();
 			SpawnManager.refreshSpawnEmitterList();
