@@ -10,9 +10,9 @@ public class LoopPhase
 
 	public Transform[] m_loopPieces;
 
-	private System.Int32 m_currentIndex;
+	private int m_currentIndex;
 
-	private System.Boolean m_looping;
+	private bool m_looping;
 
 	public LoopPhase()
 	{

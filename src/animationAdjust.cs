@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class animationAdjust : UnityEngine.MonoBehaviour 
+public class animationAdjust : MonoBehaviour 
 {
 	public float m_speed;
 	public float m_startPercent;

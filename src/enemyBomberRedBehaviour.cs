@@ -202,7 +202,7 @@ public class enemyBomberRedBehaviour : enemyMoveBehaviour
         {
             //find a shockwave target to turn towards
             Transform bestTarget = null;
-            float bestValue = System.Single.PositiveInfinity;
+            float bestValue = float.PositiveInfinity;
             float compareValue = 0;
             foreach (GameObject potentialTarget in s_playerTargets)
             {

@@ -28,20 +28,20 @@ public class fireVentBehaviour : MonoBehaviour
 	public virtual void Update()
 	{
 		this.fireLight.light.spotAngle = this.fireLightAngle + UnityEngine.Random.Range(0f, 6f);
-		this.fireLight.light.color = UnityEngine.Color.Lerp(new UnityEngine.Color(1f, 0, 0, 1f), new UnityEngine.Color(0.9f, 0, 0, 1f), UnityEngine.Random.value);
-		this.audio.pitch = (Mathf.Abs(this.animation["whitebox_fire_turn"].speed) * UnityEngine.Time.timeScale);
-		this.audio.volume = UnityEngine.Mathf.Clamp(Mathf.Abs(this.animation["whitebox_fire_turn"].speed) * 0.25f, 0.1f, 0.5f);
-		this.fireSound.pitch = UnityEngine.Time.timeScale;
+		this.fireLight.light.color = Color.Lerp(new Color(1f, 0, 0, 1f), new Color(0.9f, 0, 0, 1f), UnityEngine.Random.value);
+		this.audio.pitch = (Mathf.Abs(this.animation["whitebox_fire_turn"].speed) * Time.timeScale);
+		this.audio.volume = Mathf.Clamp(Mathf.Abs(this.animation["whitebox_fire_turn"].speed) * 0.25f, 0.1f, 0.5f);
+		this.fireSound.pitch = Time.timeScale;
 	}
 
-	public virtual void advanceState(System.Int32 value)
+	public virtual void advanceState(int value)
 	{
 		this.currentState++;
-		System.Int32 stateVar0 = this.currentState;
+		int stateVar0 = this.currentState;
 		if (stateVar0 == 1)
 		{
 			iTween.Stop(this.gameObject);
-			UnityEngine.GameObject gameObjectVar0 = this.gameObject;
+			GameObject gameObjectVar0 = this.gameObject;
 			Hash hashVar0 = new Hash();
 			hashVar0.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar0.Add("to", -1.5f);
@@ -53,7 +53,7 @@ public class fireVentBehaviour : MonoBehaviour
 		else if (stateVar0 == 2)
 		{
 			iTween.Stop(this.gameObject);
-			UnityEngine.GameObject gameObjectVar1 = this.gameObject;
+			GameObject gameObjectVar1 = this.gameObject;
 			Hash hashVar1 = new Hash();
 			hashVar1.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar1.Add("to", 1f);
@@ -66,7 +66,7 @@ public class fireVentBehaviour : MonoBehaviour
 		else if (stateVar0 == 3)
 		{
 			iTween.Stop(this.gameObject);
-			UnityEngine.GameObject gameObjectVar2 = this.gameObject;
+			GameObject gameObjectVar2 = this.gameObject;
 			Hash hashVar2 = new Hash();
 			hashVar2.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar2.Add("to", 8f);
@@ -78,7 +78,7 @@ public class fireVentBehaviour : MonoBehaviour
 		else if (stateVar0 == 4)
 		{
 			iTween.Stop(this.gameObject);
-			UnityEngine.GameObject gameObjectVar3 = this.gameObject;
+			GameObject gameObjectVar3 = this.gameObject;
 			Hash hashVar3 = new Hash();
 			hashVar3.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar3.Add("to", -1.25f);
@@ -91,7 +91,7 @@ public class fireVentBehaviour : MonoBehaviour
 		else if (stateVar0 == 5)
 		{
 			iTween.Stop(this.gameObject);
-			UnityEngine.GameObject gameObjectVar4 = this.gameObject;
+			GameObject gameObjectVar4 = this.gameObject;
 			Hash hashVar4 = new Hash();
 			hashVar4.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar4.Add("to", 2f);
@@ -104,7 +104,7 @@ public class fireVentBehaviour : MonoBehaviour
 		else if (stateVar0 == 6)
 		{
 			iTween.Stop(this.gameObject);
-			UnityEngine.GameObject gameObjectVar5 = this.gameObject;
+			GameObject gameObjectVar5 = this.gameObject;
 			Hash hashVar5 = new Hash();
 			hashVar5.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar5.Add("to", 0f);
@@ -115,18 +115,18 @@ public class fireVentBehaviour : MonoBehaviour
 		}
 	}
 
-	public virtual void animationSpeedChange(System.Single value)
+	public virtual void animationSpeedChange(float value)
 	{
 		this.animation["whitebox_fire_turn"].speed = value;
-		System.Single rotation = value * (-8f);
-		UnityEngine.Vector3 localEuler = this.lightHolder.localEulerAngles;
+		float rotation = value * (-8f);
+		Vector3 localEuler = this.lightHolder.localEulerAngles;
 		localEuler.y = rotation;
 		this.lightHolder.localEulerAngles = localEuler;
 	}
 
 	public virtual void animationBounce()
 	{
-		UnityEngine.GameObject gameObjectVar0 = this.gameObject;
+		GameObject gameObjectVar0 = this.gameObject;
 		Hash hashVar0 = new Hash();
 		hashVar0.Add("from", this.animation["whitebox_fire_turn"].speed);
 		hashVar0.Add("to", -this.animation["whitebox_fire_turn"].speed);

@@ -16,8 +16,8 @@ public class infinity : MonoBehaviour
 
 	public virtual void Update()
 	{
-		System.Boolean changed = false;
-		for (System.Int32 i = 0; i < zones.Length; i++)
+		bool changed = false;
+		for (int i = 0; i < zones.Length; i++)
 		{
 			if (!(this.zones[i].position.x - this.cameraMover.position.x >= (-11.25f)))
 			{

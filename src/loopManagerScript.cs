@@ -11,11 +11,11 @@ public class loopManagerScript : MonoBehaviour
 
 	public LoopPhase[] m_loopPhases;
 
-	private System.Int32 m_currentPhase;
+	private int m_currentPhase;
 
 	private Transform[] m_currentPieces = new Transform[5];
 
-	private System.Single m_nextPosition = (-11);
+	private float m_nextPosition = (-11);
 
 	private Transform[] m_players;
 
@@ -51,12 +51,12 @@ public class loopManagerScript : MonoBehaviour
 	// Update is called once per frame
 	public virtual void Update()
 	{
-		System.Boolean changePieces = false;
+		bool changePieces = false;
 		if (this.m_currentPieces[2] != null)
 		{
 			if (this.m_cameraMover.position.z > this.m_currentPieces[2].position.z + 3)
 			{
-				System.Boolean clear = false;
+				bool clear = false;
 				foreach (Transform tr in m_players)
 				{
 					if (tr.position.z < this.m_currentPieces[2].position.z + 1)

@@ -39,7 +39,7 @@ public class loopPieceScript : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		System.Boolean changed = false;
+		bool changed = false;
 		foreach (Transform child in this.m_spawnRoot)
 		{
 			if (child.gameObject.activeInHierarchy)
