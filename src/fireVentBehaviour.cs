@@ -37,23 +37,21 @@ public class fireVentBehaviour : MonoBehaviour
 	public virtual void advanceState(int value)
 	{
 		this.currentState++;
-		int stateVar0 = this.currentState;
-		if (stateVar0 == 1)
+		int state = this.currentState;
+		if (state == 1)
 		{
 			iTween.Stop(this.gameObject);
-			GameObject gameObjectVar0 = this.gameObject;
 			Hash hashVar0 = new Hash();
 			hashVar0.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar0.Add("to", -1.5f);
 			hashVar0.Add("time", 1f);
 			hashVar0.Add("easetype", "easeInOutCubic");
 			hashVar0.Add("onupdate", "animationSpeedChange");
-			iTween.ValueTo(gameObjectVar0, hashVar0);
+			iTween.ValueTo(this.gameObject, hashVar0);
 		}
-		else if (stateVar0 == 2)
+		else if (state == 2)
 		{
 			iTween.Stop(this.gameObject);
-			GameObject gameObjectVar1 = this.gameObject;
 			Hash hashVar1 = new Hash();
 			hashVar1.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar1.Add("to", 1f);
@@ -61,24 +59,22 @@ public class fireVentBehaviour : MonoBehaviour
 			hashVar1.Add("easetype", "easeInOutCubic");
 			hashVar1.Add("onupdate", "animationSpeedChange");
 			hashVar1.Add("oncomplete", "animationBounce");
-			iTween.ValueTo(gameObjectVar1, hashVar1);
+			iTween.ValueTo(this.gameObject, hashVar1);
 		}
-		else if (stateVar0 == 3)
+		else if (state == 3)
 		{
 			iTween.Stop(this.gameObject);
-			GameObject gameObjectVar2 = this.gameObject;
 			Hash hashVar2 = new Hash();
 			hashVar2.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar2.Add("to", 8f);
 			hashVar2.Add("time", 1f);
 			hashVar2.Add("easetype", "easeInOutCubic");
 			hashVar2.Add("onupdate", "animationSpeedChange");
-			iTween.ValueTo(gameObjectVar2, hashVar2);
+			iTween.ValueTo(this.gameObject, hashVar2);
 		}
-		else if (stateVar0 == 4)
+		else if (state == 4)
 		{
 			iTween.Stop(this.gameObject);
-			GameObject gameObjectVar3 = this.gameObject;
 			Hash hashVar3 = new Hash();
 			hashVar3.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar3.Add("to", -1.25f);
@@ -86,12 +82,11 @@ public class fireVentBehaviour : MonoBehaviour
 			hashVar3.Add("easetype", "easeInOutCubic");
 			hashVar3.Add("onupdate", "animationSpeedChange");
 			hashVar3.Add("oncomplete", "animationBounce");
-			iTween.ValueTo(gameObjectVar3, hashVar3);
+			iTween.ValueTo(this.gameObject, hashVar3);
 		}
-		else if (stateVar0 == 5)
+		else if (state == 5)
 		{
 			iTween.Stop(this.gameObject);
-			GameObject gameObjectVar4 = this.gameObject;
 			Hash hashVar4 = new Hash();
 			hashVar4.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar4.Add("to", 2f);
@@ -99,19 +94,18 @@ public class fireVentBehaviour : MonoBehaviour
 			hashVar4.Add("easetype", "easeInOutCubic");
 			hashVar4.Add("onupdate", "animationSpeedChange");
 			hashVar4.Add("oncomplete", "animationBounce");
-			iTween.ValueTo(gameObjectVar4, hashVar4);
+			iTween.ValueTo(this.gameObject, hashVar4);
 		}
-		else if (stateVar0 == 6)
+		else if (state == 6)
 		{
 			iTween.Stop(this.gameObject);
-			GameObject gameObjectVar5 = this.gameObject;
 			Hash hashVar5 = new Hash();
 			hashVar5.Add("from", this.animation["whitebox_fire_turn"].speed);
 			hashVar5.Add("to", 0f);
 			hashVar5.Add("time", 2f);
 			hashVar5.Add("easetype", "easeInOutCubic");
 			hashVar5.Add("onupdate", "animationSpeedChange");
-			iTween.ValueTo(gameObjectVar5, hashVar5);
+			iTween.ValueTo(this.gameObject, hashVar5);
 		}
 	}
 
@@ -126,7 +120,6 @@ public class fireVentBehaviour : MonoBehaviour
 
 	public virtual void animationBounce()
 	{
-		GameObject gameObjectVar0 = this.gameObject;
 		Hash hashVar0 = new Hash();
 		hashVar0.Add("from", this.animation["whitebox_fire_turn"].speed);
 		hashVar0.Add("to", -this.animation["whitebox_fire_turn"].speed);
@@ -135,6 +128,6 @@ public class fireVentBehaviour : MonoBehaviour
 		hashVar0.Add("easetype", "easeInOutCubic");
 		hashVar0.Add("onupdate", "animationSpeedChange");
 		hashVar0.Add("oncomplete", "animationBounce");
-		iTween.ValueTo(gameObjectVar0, hashVar0);
+		iTween.ValueTo(this.gameObject, hashVar0);
 	}
 }
