@@ -50,10 +50,10 @@ public class enemyCorpseBombBehaviour : enemyCorpseBehaviour
 
         //- emit particle bursts
         int i = 0;
-        float inc = 6.2831855f / m_explosionSize;
+        float angleStep = 6.2831855f / m_explosionSize;
         Vector3 dir = new Vector3();
         for (i = 0; i < m_explosionSize; i++) {
-            float angle = i * inc;
+            float angle = i * angleStep;
             dir = new Vector3(Mathf.Sin(angle), 0.0f, Mathf.Cos(angle));
             m_explodeParticles.particleEmitter.Emit(transform.position, dir * 9f,  UnityEngine.Random.Range(0.05f, 0.3f), power, Color.white);
             m_explodeParticles.particleEmitter.Emit(transform.position, dir * 7f,  UnityEngine.Random.Range(0.05f, 0.3f), power, Color.white);
@@ -70,13 +70,13 @@ public class enemyCorpseBombBehaviour : enemyCorpseBehaviour
 
         LayerMask terrainLayers = (1 << 8) + (1 << 12) + (1 << 20);
 
-        Collider[] cs = Physics.OverlapSphere(transform.position, m_damageRadius, terrainLayers);
-        foreach (Collider c in cs) {
+        Collider[] colliders = Physics.OverlapSphere(transform.position, m_damageRadius, terrainLayers);
+        foreach (Collider c in colliders) {
             if (c.gameObject.activeInHierarchy == false || c.isTrigger) continue;
             if (Physics.Linecast(transform.position, c.transform.position + new Vector3(0.0f, 0.5f, 0.0f), 1 << 9) == true) continue;
 
-            Vector3 velp = ((Rigidbody)(c.GetComponent("Rigidbody"))).velocity * 0.125f;
-            float dist = Vector3.Distance(c.transform.position + new Vector3(0.0f, 0.5f, 0.0f) + velp, transform.position);
+            Vector3 velocityLead = ((Rigidbody)(c.GetComponent("Rigidbody"))).velocity * 0.125f;
+            float dist = Vector3.Distance(c.transform.position + new Vector3(0.0f, 0.5f, 0.0f) + velocityLead, transform.position);
             if (dist >= m_damageRadius) continue;
 
             float damage = 0.0f;

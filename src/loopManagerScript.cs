@@ -22,7 +22,7 @@ public class loopManagerScript : MonoBehaviour
 	// Use this for initialization
 	public virtual void Start()
 	{
-		Int32 i = default(Int32);
+		int i = default(int);
 		GameObject[] go = GameObject.FindGameObjectsWithTag("player");
 		m_players = new Transform[go.Length];
 		for (i = 0; i < go.Length; i++)
@@ -114,7 +114,7 @@ public class loopManagerScript : MonoBehaviour
 			{
 				this.m_currentPieces[m_currentPieces.Length - 1].SendMessage("Open");
 			}
-			for (Int32 i = 1; i < m_currentPieces.Length; i++)
+			for (int i = 1; i < m_currentPieces.Length; i++)
 			{
 				this.m_currentPieces[i - 1] = this.m_currentPieces[i];
 			}
@@ -134,7 +134,7 @@ public class loopManagerScript : MonoBehaviour
 		}
 	}
 
-	public virtual void advanceState(Int32 _waveID)
+	public virtual void advanceState(int _waveID)
 	{
 		if (_waveID != 0)
 		{

@@ -76,11 +76,11 @@ public class missileBehaviour : MonoBehaviour {
 				
 				damageParticlesScript.Shockwave(weaponPos);
 				
-				GameObject scorchParticles = (GameObject)GameObject.FindWithTag("scorchparticles");
+				GameObject scorchParticles = GameObject.FindWithTag("scorchparticles");
 				if(scorchParticles)  {
-					Vector3 pos2 = weaponPos;
-					pos2.y = 0.0F;
-					scorchParticles.particleEmitter.Emit(pos2, Vector3.zero,
+					Vector3 scorchPosition = weaponPos;
+					scorchPosition.y = 0.0F;
+					scorchParticles.particleEmitter.Emit(scorchPosition, Vector3.zero,
 						Random.Range(1.2F,2.0F),
 						Random.Range(2.5F,4.0F),
 						new Color(1.0F,1.0F,1.0F,Random.Range(0.4F, 0.7F)),Random.Range(-180.0F,180.0F) , 0.0F);
