@@ -54,19 +54,19 @@ public class blockManager : MonoBehaviour
 
     public void sortScripts()
     {
-        blockBehaviour temp;
+        blockBehaviour block;
         int index;
         bool finished;
 
         for (int i = 1; i < blockScripts.Length; i++)
         {
-            temp = blockScripts[i];
+            block = blockScripts[i];
             index = i - 1;
             finished = false;
 
             while (!finished)
             {
-                if (blockScripts[index].checkBlock() < temp.checkBlock())
+                if (blockScripts[index].checkBlock() < block.checkBlock())
                 {
                     blockScripts[index+1] = blockScripts[index];
                     index--;
@@ -76,7 +76,7 @@ public class blockManager : MonoBehaviour
                 else
                     finished = true;
             }
-            blockScripts[index+1] = temp;
+            blockScripts[index+1] = block;
         }
     }
 

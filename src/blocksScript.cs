@@ -904,28 +904,28 @@ public class blocksScript : MonoBehaviour {
 
 	public virtual void sortBlocks(){
 		m_blockList=new GameObject[m_blockPieces.childCount];
-		GameObject temp=null;
+		GameObject current=null;
 		int m_count=0;
 		foreach(Transform block in m_blockPieces){
 			m_blockList[m_count]=block.gameObject;
 			m_count++;
 		}
 		for (int i = 1; i < m_blockList.Length; i++){
-			temp = m_blockList[i];
-			int key = i-1;
+			current = m_blockList[i];
+			int j = i-1;
 			bool exit = false;
 			while(exit==false){
-				if (m_blockList[key].transform.position.x+m_blockList[key].transform.position.z*20 > temp.transform.position.x+temp.transform.position.z*20) {
-					m_blockList[key+1]=m_blockList[key];
-					key--;
-					if (key<0){
+				if (m_blockList[j].transform.position.x+m_blockList[j].transform.position.z*20 > current.transform.position.x+current.transform.position.z*20) {
+					m_blockList[j+1]=m_blockList[j];
+					j--;
+					if (j<0){
 						exit=true;
 					}
 				}else{
 					exit=true;
 				}
 			}
-			m_blockList[key+1]=temp;
+			m_blockList[j+1]=current;
 		} 
 	}
 }

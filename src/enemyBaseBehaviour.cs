@@ -260,10 +260,10 @@ public class enemyBaseBehaviour : MonoBehaviour {
 	public virtual	void cannonballHit (cannonballBehaviour _cannonballScript) {//Called from bulletCatcher when getting hit from cannonball
 		if(sumDamageRatios() < m_hitPoints) {
 			var playerID = _cannonballScript.getPlayerID();
-			var tempPoint = _cannonballScript.evaulateDamage(GetStunHitPoints(), m_enemyPoints, transform.position);
+			var damage = _cannonballScript.evaulateDamage(GetStunHitPoints(), m_enemyPoints, transform.position);
 			
 			//Damage:
-			m_damageRatios[playerID] += StunDamage(tempPoint);
+			m_damageRatios[playerID] += StunDamage(damage);
 			
 			//Death:
 			if(sumDamageRatios() >= m_hitPoints)
@@ -282,8 +282,8 @@ public class enemyBaseBehaviour : MonoBehaviour {
 	public virtual	int GetStunHitPoints () {
 		if(m_stunTime == 0)
 			return m_hitPoints - sumDamageRatios();
-		float tempHealth = m_hitPoints - sumDamageRatios();
-		return Mathf.CeilToInt(tempHealth * 0.5f);
+		float healthLeft = m_hitPoints - sumDamageRatios();
+		return Mathf.CeilToInt(healthLeft * 0.5f);
 	}
 	
 	public virtual	int GetPoints () {
