@@ -48,18 +48,18 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	protected override void spawnSetup() {
  		((cameraMoverBehaviour)GameObject.Find("Main Camera Mover").GetComponent(typeof(cameraMoverBehaviour))).addTarget(gameObject);
 		if (m_bossNamePanel != null) m_hudScript.attachBossName((Transform)Instantiate(m_bossNamePanel));
-		int __charIndex = -1;
-		float __maxDist = Mathf.Infinity;
-		float __dist;
-		for (int __index = 0; __index < s_playerTargets.Length; __index++) {
-			__dist = (s_playerTargets[__index].transform.position - transform.position).sqrMagnitude;
-			if (__dist < __maxDist) {
-				__charIndex = __index;
-				__maxDist = __dist;
+		int closestIndex = -1;
+		float closestDist = Mathf.Infinity;
+		float distance;
+		for (int index = 0; index < s_playerTargets.Length; index++) {
+			distance = (s_playerTargets[index].transform.position - transform.position).sqrMagnitude;
+			if (distance < closestDist) {
+				closestIndex = index;
+				closestDist = distance;
 			}
 		}
 		
-		if (__charIndex != -1) m_wantedAngle = Mathf.Atan2(s_playerTargets[__charIndex].transform.position.x - transform.position.x, s_playerTargets[__charIndex].transform.position.z - transform.position.z) * 57.29578f;	//Angle towards the player.
+		if (closestIndex != -1) m_wantedAngle = Mathf.Atan2(s_playerTargets[closestIndex].transform.position.x - transform.position.x, s_playerTargets[closestIndex].transform.position.z - transform.position.z) * 57.29578f;	//Angle towards the player.
 		
 		
 		m_attackDelayValue = m_attackDelay;
@@ -73,9 +73,9 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 			m_indicatorScript.setFadeState((int)FadeState.DEFAULT);
 			collider.enabled = true;
 			bulletCatcherEnable(true);
-			Vector3 __angles = transform.eulerAngles;
-			__angles.y = m_wantedAngle;
-			transform.eulerAngles = __angles;
+			Vector3 angles = transform.eulerAngles;
+			angles.y = m_wantedAngle;
+			transform.eulerAngles = angles;
 		}
 		else {
 			m_state = EnemyState.SPAWNING;
@@ -94,12 +94,12 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	//	Outputs: n/a //
 	/////////////////////////////////////////
 	public override void Damage() {
-		float __health = sumDamageRatios();		//Sum the damage taken.
-		__health /= m_hitPoints;	//Normalize.
-		float __currentHealth = CurrentPhase() + (1 - __health);		//Normalize and combine with phase info.
-		__currentHealth /= 6;	//6 phases.
+		float damageTaken = sumDamageRatios();		//Sum the damage taken.
+		damageTaken /= m_hitPoints;	//Normalize.
+		float currentHealth = CurrentPhase() + (1 - damageTaken);		//Normalize and combine with phase info.
+		currentHealth /= 6;	//6 phases.
 		
-		m_hudScript.SetBossHealth(__currentHealth);
+		m_hudScript.SetBossHealth(currentHealth);
 		
 		base.Damage();
 	}
@@ -114,10 +114,10 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 		if (m_invulnerable) return;
 		if (_player < 4) ((LevelManager)GameObject.FindWithTag("levelmanager").GetComponent(typeof(LevelManager))).addPlayerKill(_player, GetPoints());
 		//Add kill points to players that contributed damage.
-		int __index = 0;
-		foreach (int __ratio in m_damageRatios) {
-			if (_player != __index && __ratio > 0 && __index < 4) ((LevelManager)GameObject.FindWithTag("levelmanager").GetComponent(typeof(LevelManager))).addPlayerKill(__index, 0);
-			__index++;
+		int index = 0;
+		foreach (int ratio in m_damageRatios) {
+			if (_player != index && ratio > 0 && index < 4) ((LevelManager)GameObject.FindWithTag("levelmanager").GetComponent(typeof(LevelManager))).addPlayerKill(index, 0);
+			index++;
 		}
 		
 		if (GameObject.FindWithTag("spawnmanager")) GameObject.FindWithTag("spawnmanager").BroadcastMessage("smEnemyDeath", 1);
@@ -188,15 +188,15 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	//	Outputs: Int value for damage. //
 	/////////////////////////////////////////
 	public override int StunDamage(int _damage) {
-		int __damage = _damage;
+		int damage = _damage;
 		
 		//Half of damage passes on as stun damage plus normal damage.
 		if (m_stunTime > 0) {
 			m_stunDamageBucket += (_damage * 0.5f);
-			for(;m_stunDamageBucket >= 1;m_stunDamageBucket--) __damage++;
+			for(;m_stunDamageBucket >= 1;m_stunDamageBucket--) damage++;
 		}
 		
-		return __damage;
+		return damage;
 	}
 	
 	//////////////////// Enemy Core ///////////////////
@@ -205,14 +205,14 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	//	Outputs: Int value for hit points. //
 	/////////////////////////////////////////
 	public override int GetStunHitPoints() {
-		int __hitPoints;
-		if (m_stunTime == 0) __hitPoints = m_hitPoints - sumDamageRatios();
+		int hitPoints;
+		if (m_stunTime == 0) hitPoints = m_hitPoints - sumDamageRatios();
 		else {
 			//When in stun, we don't take as much damage to kill.
-			float __damage = m_hitPoints - sumDamageRatios();
-			__hitPoints = Mathf.CeilToInt(__damage / 1.5f);
+			float healthLeft = m_hitPoints - sumDamageRatios();
+			hitPoints = Mathf.CeilToInt(healthLeft / 1.5f);
 		}
-		return __hitPoints;
+		return hitPoints;
 	}
 	
 	//////////////////// Enemy Core ///////////////////
@@ -224,7 +224,7 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 		//Shake the camera and create the burst object, add in all the rings for dramatic sake.
 		s_damageParticles.SendMessage("CameraShake", 0.5f);
 		Instantiate(m_spawnBurst, transform.position, Quaternion.identity);
-		for (int __index = 0; __index < 3; __index++) {
+		for (int index = 0; index < 3; index++) {
 			s_damageParticles.SendMessage("ShockwaveLarge", m_shadowBone.position);
 			yield return new WaitForSeconds(0.2f);
 		}
@@ -238,18 +238,18 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	//	Outputs: Transform of the target player. //
 	/////////////////////////////////////////
 	public virtual Transform ClosestAvatar(bool _alive) {
-		int __charIndex = -1;
-		float __maxDist = Mathf.Infinity;
-		float __dist;
-		for (int __index = 0; __index < s_playerTargets.Length; __index++) {
-			if (_alive == true && ((cactus_behaviour)s_playerTargets[__index].GetComponent(typeof(cactus_behaviour))).getCharacterTargetable() == false) continue;
-			__dist = (s_playerTargets[__index].transform.position - transform.position).sqrMagnitude;
-			if (__dist < __maxDist) {
-				__charIndex = __index;
-				__maxDist = __dist;
+		int closestIndex = -1;
+		float closestDist = Mathf.Infinity;
+		float distance;
+		for (int index = 0; index < s_playerTargets.Length; index++) {
+			if (_alive == true && ((cactus_behaviour)s_playerTargets[index].GetComponent(typeof(cactus_behaviour))).getCharacterTargetable() == false) continue;
+			distance = (s_playerTargets[index].transform.position - transform.position).sqrMagnitude;
+			if (distance < closestDist) {
+				closestIndex = index;
+				closestDist = distance;
 			}
 		}
-		return (__charIndex > -1 ? s_playerTargets[__charIndex].transform : null);
+		return (closestIndex > -1 ? s_playerTargets[closestIndex].transform : null);
 	}
 	
 	//////////////////// Enemy Boss ///////////////////
@@ -268,31 +268,31 @@ public class enemyBossBehaviour : enemyBaseBehaviour {
 	/////////////////////////////////////////
 	public virtual void FadeBullets() {
 		//Get the initial particles.
-		Particle[] __pointParticle = enemyBaseBehaviour.s_weaponParticles.particleEmitter.particles;
+		Particle[] pointParticles = enemyBaseBehaviour.s_weaponParticles.particleEmitter.particles;
 		enemyBaseBehaviour.s_weaponParticles.particleEmitter.ClearParticles();
-		Particle[] __homingParticle = enemyBaseBehaviour.s_weaponAccelParticles.particleEmitter.particles;
+		Particle[] homingParticles = enemyBaseBehaviour.s_weaponAccelParticles.particleEmitter.particles;
 		enemyBaseBehaviour.s_weaponAccelParticles.particleEmitter.ClearParticles();
 		
 		//Get the point and homing particles.
-		Particle[] __particles = new Particle[__pointParticle.Length + __homingParticle.Length];
-		int __index = 0;
-		foreach (Particle __point in __pointParticle) {
-			__particles[__index] = __point;
-			__index++;
+		Particle[] particles = new Particle[pointParticles.Length + homingParticles.Length];
+		int index = 0;
+		foreach (Particle point in pointParticles) {
+			particles[index] = point;
+			index++;
 		}
-		foreach (Particle __homing in __homingParticle) {
-			__particles[__index] = __homing;
-			__index++;
+		foreach (Particle homing in homingParticles) {
+			particles[index] = homing;
+			index++;
 		}
 		
 		//Fade particles.
-		for (__index = 0; __index < __particles.Length; __index++) {
-			__particles[__index].velocity = __particles[__index].velocity * 0.1f;
-			__particles[__index].startEnergy = 1;
-			__particles[__index].energy = 1;
+		for (index = 0; index < particles.Length; index++) {
+			particles[index].velocity = particles[index].velocity * 0.1f;
+			particles[index].startEnergy = 1;
+			particles[index].energy = 1;
 		}
 		
 		//Activate the fading particles.
-		m_fadeParticles.particles = __particles;
+		m_fadeParticles.particles = particles;
 	}
 }
