@@ -155,13 +155,13 @@ public class turretBehaviour : MonoBehaviour
 	private void spawnSetup()
 	{
 		fireSkipCount = 0;
-		if (spawnType != 0)
+		if (spawnType != (int)spawnMethodType.instant)
 		{
 			characterState = 1;
 			indicatorScript.setFadeState((int)FadeState.SPAWNING);
 			collider.isTrigger = true;
 			bulletCatcher.enable(false);
-			if (spawnType == 1)
+			if (spawnType == (int)spawnMethodType.drop)
 			{
 				int spawnAngle = UnityEngine.Random.Range(0, 360);
 				Vector3 eulerAngles = transform.eulerAngles;
