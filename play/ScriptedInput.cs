@@ -19,7 +19,7 @@
 // What a line holds is pressed on its first frame (unless the line before held it too: leave a frame between two
 // presses of a key) and released after its last frame; a line with only a number waits. "repeat <n>" ... "end"
 // plays the lines between n times. Names with spaces go in double quotes. The key, axis and button names the game
-// reads are in InputManager's tables (src/CharacterSelect/Scripts/InputManager.cs).
+// reads are in InputManager's tables (src/InputManager.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
