@@ -235,7 +235,7 @@ public class HUDBehaviour : MonoBehaviour {
 				m_stageClearHighscoreNew = true;
 			}
 		
-			var tempoRank = m_stageClearScoreRank;
+			var previousRank = m_stageClearScoreRank;
 			m_stageClearScoreRank = Mathf.Lerp(0,m_stageClearScoreRankTarget,percent);
 			if(m_stageClearScoreRank==5){
 				m_stageClearRing.fillAmount = 1f;
@@ -243,7 +243,7 @@ public class HUDBehaviour : MonoBehaviour {
 				m_stageClearRing.fillAmount = Mathf.Repeat(m_stageClearScoreRank,1f);
 			}
 			
-			if(Mathf.FloorToInt(m_stageClearScoreRank)>Mathf.FloorToInt(tempoRank)){
+			if(Mathf.FloorToInt(m_stageClearScoreRank)>Mathf.FloorToInt(previousRank)){
 				
 				if(iTween.Count(m_stageClearRankHolder)!=0){
 					iTween.Stop(m_stageClearRankHolder);
@@ -304,18 +304,18 @@ public class HUDBehaviour : MonoBehaviour {
 		}
 		
 		if(m_addScoreBucket!=0){
-			Transform temp;
-			temp = (Transform)Object.Instantiate(addScorePrefab);
+			Transform addScoreText;
+			addScoreText = (Transform)Object.Instantiate(addScorePrefab);
 			
-			((TextMesh)temp.GetComponent(typeof(TextMesh))).text = m_addScoreBucket.ToString("n0");
+			((TextMesh)addScoreText.GetComponent(typeof(TextMesh))).text = m_addScoreBucket.ToString("n0");
 			m_addScoreBucket = 0;
 		}
 		
 		if(m_subScoreBucket!=0){
-			Transform temp2;
-			temp2 = (Transform)Object.Instantiate(subScorePrefab);
+			Transform subScoreText;
+			subScoreText = (Transform)Object.Instantiate(subScorePrefab);
 			
-			((TextMesh)temp2.GetComponent(typeof(TextMesh))).text = m_subScoreBucket.ToString("n0");
+			((TextMesh)subScoreText.GetComponent(typeof(TextMesh))).text = m_subScoreBucket.ToString("n0");
 			m_subScoreBucket = 0;
 		}
 		
@@ -418,9 +418,9 @@ public class HUDBehaviour : MonoBehaviour {
 		statusFrame.animation.Stop();
 		
 		var tempColor = statusColour[0];
-		float tempValue = value;
-		tempValue = 1.1f - (tempValue*0.1f);
-		tempColor.a *= tempValue;
+		float alphaFactor = value;
+		alphaFactor = 1.1f - (alphaFactor*0.1f);
+		tempColor.a *= alphaFactor;
 		statusFrame.renderer.material.SetColor("_TintColor",tempColor);
 		statusFrame.animation.Play("hudStatusPulseOut");
 	}
@@ -627,9 +627,9 @@ public class HUDBehaviour : MonoBehaviour {
 		
 		var iconPosition = Mathf.Lerp(m_stageClearIconsLower,m_stageClearIconsUpper,Mathf.InverseLerp(1f,4f,scoreSeperateValue.Length));
 		foreach(Transform icon in m_stageClearIcons){
-			var temp = icon.localPosition;
-			temp.y = iconPosition;
-			icon.localPosition = temp;
+			var iconLocalPosition = icon.localPosition;
+			iconLocalPosition.y = iconPosition;
+			icon.localPosition = iconLocalPosition;
 		}
 		
 		
@@ -765,15 +765,15 @@ public class HUDBehaviour : MonoBehaviour {
 	
 	public virtual void DialogueSetup(int _side, string _name, int _color){
 		
-		var xValue = m_dialogueNodePos*_side;
-		var tempv3 = m_dialogueNode.transform.localPosition;
-		tempv3.x = xValue;
-		m_dialogueNode.transform.localPosition = tempv3;
+		var nodeX = m_dialogueNodePos*_side;
+		var nodePosition = m_dialogueNode.transform.localPosition;
+		nodePosition.x = nodeX;
+		m_dialogueNode.transform.localPosition = nodePosition;
 	
-		var xValue2 = m_dialogueNodeNamePos*_side;
-		var tempv4 = m_dialogueNodeName.transform.localPosition;
-		tempv4.x = xValue2;
-		m_dialogueNodeName.transform.localPosition = tempv4;
+		var nameX = m_dialogueNodeNamePos*_side;
+		var namePosition = m_dialogueNodeName.transform.localPosition;
+		namePosition.x = nameX;
+		m_dialogueNodeName.transform.localPosition = namePosition;
 		
 		foreach(UISprite i in m_dialoguePanels) i.color = m_dialogueColor[_color];
 		
@@ -787,25 +787,25 @@ public class HUDBehaviour : MonoBehaviour {
 		
 		var length = _name.Length;
 		if(length==9){
-			var scaleValue2 = 26;
-			var tempv32 = m_dialogueTextName.transform.localScale;
-			tempv32.x = scaleValue2;
-			m_dialogueTextName.transform.localScale = tempv32;
+			var scaleX = 26;
+			var nameScale = m_dialogueTextName.transform.localScale;
+			nameScale.x = scaleX;
+			m_dialogueTextName.transform.localScale = nameScale;
 		}else if(length==8){
-			var scaleValue = 30;
-			var tempv35 = m_dialogueTextName.transform.localScale;
-			tempv35.x = scaleValue;
-			m_dialogueTextName.transform.localScale = tempv35;
+			var scaleX = 30;
+			var nameScale = m_dialogueTextName.transform.localScale;
+			nameScale.x = scaleX;
+			m_dialogueTextName.transform.localScale = nameScale;
 		}else if(length==7){
-			var scaleValue3 = 33;
-			var tempv33 = m_dialogueTextName.transform.localScale;
-			tempv33.x = scaleValue3;
-			m_dialogueTextName.transform.localScale = tempv33;
+			var scaleX = 33;
+			var nameScale = m_dialogueTextName.transform.localScale;
+			nameScale.x = scaleX;
+			m_dialogueTextName.transform.localScale = nameScale;
 		}else{
-			var scaleValue4 = 38;
-			var tempv34 = m_dialogueTextName.transform.localScale;
-			tempv34.x = scaleValue4;
-			m_dialogueTextName.transform.localScale = tempv34;
+			var scaleX = 38;
+			var nameScale = m_dialogueTextName.transform.localScale;
+			nameScale.x = scaleX;
+			m_dialogueTextName.transform.localScale = nameScale;
 		}
 		
 		if(_name!="") m_dialogueNodeName.SetActive(true); else m_dialogueNodeName.SetActive(false);
@@ -858,10 +858,10 @@ public class HUDBehaviour : MonoBehaviour {
 			
 			Time.timeScale = 0;
 			iTween.Pause(cameraNode.gameObject);
-			var tempVect = cameraNode.position.z-0.8f;
-			var tempVector = cameraNode.position;
-			tempVector.z = tempVect;
-			cameraNode.position = tempVector;
+			var pausedZ = cameraNode.position.z-0.8f;
+			var cameraPosition = cameraNode.position;
+			cameraPosition.z = pausedZ;
+			cameraNode.position = cameraPosition;
 			
 			pauseBackground.pixelInset = new Rect(0, 0, Screen.width, Screen.height);
 			
@@ -887,10 +887,10 @@ public class HUDBehaviour : MonoBehaviour {
 			
 			Time.timeScale = m_pauseMenuWasPaused ? 0 : 1f;
 			iTween.Resume(cameraNode.gameObject);
-			var tempVect2 = cameraNode.position.z+0.8f;
-			var tempVector2 = cameraNode.position;
-			tempVector2.z = tempVect2;
-			cameraNode.position = tempVector2;
+			var resumedZ = cameraNode.position.z+0.8f;
+			var cameraPosition = cameraNode.position;
+			cameraPosition.z = resumedZ;
+			cameraNode.position = cameraPosition;
 			
 			if(m_mouseAimActive) m_mouseAimMesh.enabled = true;
 			
