@@ -8,7 +8,7 @@ public class LevelSelectManager : MonoBehaviour
 	{
 		public const int NONE = -1;
 	}
-	private int LS_GUI_CURRENTSTATE = -1;
+	private int LS_GUI_CURRENTSTATE = guiStateEnum.NONE;
 	private int LS_GUI_STATE_LEVELSELECT;
 	private int LS_GUI_STATE_WEAPONSELECT = 1;
 	private bool joypadBackButton;
@@ -41,12 +41,11 @@ public class LevelSelectManager : MonoBehaviour
 		joypadBackButton = Input.GetKeyDown(KeyCode.JoystickButton1);
 		if (joypadBackButton && !Camera.main.animation.isPlaying)
 		{
-			int lS_GUI_CURRENTSTATE = this.LS_GUI_CURRENTSTATE;
-			if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
+			if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
 			{
 				((select3DWeapons)GameObject.Find("textLevelSelect").GetComponent(typeof(select3DWeapons))).Ready();
 			}
-			else if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
+			else if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
 			{
 				returnToMainMenu();
 			}
@@ -65,13 +64,12 @@ public class LevelSelectManager : MonoBehaviour
 	public void setInitialGuiState(object state)
 	{
 		LS_GUI_CURRENTSTATE = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(state);
-		int lS_GUI_CURRENTSTATE = this.LS_GUI_CURRENTSTATE;
-		if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
+		if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
 		{
 			Camera.main.animation.Play("weaponToLevelSelect");
 			Camera.main.animation["weaponToLevelSelect"].normalizedTime = 1f;
 		}
-		else if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
+		else if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
 		{
 			Camera.main.animation.Play("levelToWeaponSelect");
 			Camera.main.animation["levelToWeaponSelect"].normalizedTime = 1f;
@@ -80,12 +78,11 @@ public class LevelSelectManager : MonoBehaviour
 
 	public void switchGuiState()
 	{
-		int lS_GUI_CURRENTSTATE = this.LS_GUI_CURRENTSTATE;
-		if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
+		if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
 		{
 			setGuiState(LS_GUI_STATE_WEAPONSELECT);
 		}
-		else if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
+		else if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
 		{
 			setGuiState(LS_GUI_STATE_LEVELSELECT);
 		}
@@ -94,32 +91,29 @@ public class LevelSelectManager : MonoBehaviour
 	public void setGuiState(object state)
 	{
 		LS_GUI_CURRENTSTATE = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(state);
-		int lS_GUI_CURRENTSTATE = this.LS_GUI_CURRENTSTATE;
-		if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
+		if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
 		{
 			Camera.main.animation.Play("weaponToLevelSelect");
-			Transform[] array = characterSetupList;
 
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < characterSetupList.Length; i++)
 			{
-				Transform transform = array[i];
-				if (transform.gameObject.activeInHierarchy)
+				Transform characterSetup = characterSetupList[i];
+				if (characterSetup.gameObject.activeInHierarchy)
 				{
-					transform.gameObject.SendMessage("collapse", null);
+					characterSetup.gameObject.SendMessage("collapse", null);
 				}
 			}
 		}
-		else if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
+		else if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
 		{
 			Camera.main.animation.Play("levelToWeaponSelect");
-			Transform[] array2 = characterSetupList;
 
-			for (int j = 0; j < array2.Length; j++)
+			for (int j = 0; j < characterSetupList.Length; j++)
 			{
-				Transform transform2 = array2[j];
-				if (transform2.gameObject.activeInHierarchy)
+				Transform characterSetup = characterSetupList[j];
+				if (characterSetup.gameObject.activeInHierarchy)
 				{
-					transform2.gameObject.SendMessage("open", Camera.main.animation["levelToWeaponSelect"].clip.length - 0.25f);
+					characterSetup.gameObject.SendMessage("open", Camera.main.animation["levelToWeaponSelect"].clip.length - 0.25f);
 				}
 			}
 		}
@@ -132,21 +126,20 @@ public class LevelSelectManager : MonoBehaviour
 
 	public void setupCharacters()
 	{
-		int num = PlayerPrefs.GetInt("playerCount");
+		int playerCount = PlayerPrefs.GetInt("playerCount");
 		for (int i = 0; i < characterSetupList.Length; i++)
 		{
-			if (i <= num)
+			if (i <= playerCount)
 			{
 				if (!characterSetupList[i].gameObject.activeInHierarchy)
 				{
 					characterSetupList[i].gameObject.SetActive(true);
 				}
-				int lS_GUI_CURRENTSTATE = this.LS_GUI_CURRENTSTATE;
-				if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
+				if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_LEVELSELECT)
 				{
 					characterSetupList[i].gameObject.SendMessage("collapse", null);
 				}
-				else if (lS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
+				else if (LS_GUI_CURRENTSTATE == LS_GUI_STATE_WEAPONSELECT)
 				{
 					characterSetupList[i].gameObject.SendMessage("open", (object)0);
 				}

@@ -11,8 +11,7 @@ public class MusicManagerScript : MonoBehaviour
 
 	public virtual void Setup(float _volume, bool _debug)
 	{
-		MusicLayer[] array = m_layers;
-		foreach (MusicLayer musicLayer in array)
+		foreach (MusicLayer musicLayer in m_layers)
 		{
 			musicLayer.CreateSource(_volume * m_globalVolume);
 		}
@@ -23,8 +22,7 @@ public class MusicManagerScript : MonoBehaviour
 	{
 		if (m_active)
 		{
-			MusicLayer[] array = m_layers;
-			foreach (MusicLayer musicLayer in array)
+			foreach (MusicLayer musicLayer in m_layers)
 			{
 				musicLayer.SetValue(_intensity, _volume * m_globalVolume);
 			}
@@ -35,8 +33,7 @@ public class MusicManagerScript : MonoBehaviour
 	{
 		if (m_active)
 		{
-			MusicLayer[] array = m_layers;
-			foreach (MusicLayer musicLayer in array)
+			foreach (MusicLayer musicLayer in m_layers)
 			{
 				musicLayer.SetPitch(_pitch);
 			}
@@ -47,8 +44,7 @@ public class MusicManagerScript : MonoBehaviour
 	{
 		if (m_active)
 		{
-			MusicLayer[] array = m_layers;
-			foreach (MusicLayer musicLayer in array)
+			foreach (MusicLayer musicLayer in m_layers)
 			{
 				musicLayer.AdvanceTrack();
 			}
@@ -59,8 +55,7 @@ public class MusicManagerScript : MonoBehaviour
 	{
 		if (m_active)
 		{
-			MusicLayer[] array = m_layers;
-			foreach (MusicLayer musicLayer in array)
+			foreach (MusicLayer musicLayer in m_layers)
 			{
 				musicLayer.ResetTrack();
 			}

@@ -28,21 +28,20 @@ public class cameraIndicatorSet : MonoBehaviour
 		{
 			m_fade = Mathf.MoveTowards(m_fade, 1f, Time.deltaTime * 2f);
 		}
-		float num = Mathf.Sin(Time.time * 20f) * 0.5f;
+		float pulse = Mathf.Sin(Time.time * 20f) * 0.5f;
 		Particle[] particles = offscreenIndicatorParticles.particles;
-		Particle[] array = particles;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < particles.Length; i++)
 		{
-			array[i].startEnergy = 16f;
-			if (array[i].energy < 1.5f)
+			particles[i].startEnergy = 16f;
+			if (particles[i].energy < 1.5f)
 			{
-				array[i].size *= 1f + num;
-				array[i].color *= 1.5f + num;
+				particles[i].size *= 1f + pulse;
+				particles[i].color *= 1.5f + pulse;
 			}
-			else if (array[i].energy > 4.5f)
+			else if (particles[i].energy > 4.5f)
 			{
-				array[i].size *= 1f + num * m_fade;
-				array[i].color *= 1f + (0.5f + num) * m_fade;
+				particles[i].size *= 1f + pulse * m_fade;
+				particles[i].color *= 1f + (0.5f + pulse) * m_fade;
 			}
 		}
 		offscreenIndicatorParticles.particles = particles;
