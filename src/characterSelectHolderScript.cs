@@ -61,10 +61,10 @@ public class characterSelectHolderScript : MonoBehaviour
 	    {
 		    m_joypadAdvance.gameObject.SetActive(false);
 		    m_joypadBack.gameObject.SetActive(false);
-		    float nX = m_menuAdvance.localPosition.x * -1;
-		    Vector3 nV = m_menuBack.localPosition;
-		    nV.x = nX;
-		    m_menuBack.localPosition = nV;
+		    float mirroredX = m_menuAdvance.localPosition.x * -1;
+		    Vector3 backPosition = m_menuBack.localPosition;
+		    backPosition.x = mirroredX;
+		    m_menuBack.localPosition = backPosition;
 	    }
 	    if (!m_leader)
 	    {
@@ -105,39 +105,39 @@ public class characterSelectHolderScript : MonoBehaviour
 	    {
 		    Destroy(m_avatarPreview.gameObject);
 	    }
-	    Transform iTransform = iWeaponList.getSelect(m_avatarPreviewIndex);
-	    if (iTransform)
+	    Transform previewPrefab = iWeaponList.getSelect(m_avatarPreviewIndex);
+	    if (previewPrefab)
 	    {
-		    m_avatarPreview = (Transform)Instantiate(iTransform, m_characterAttach.position, m_characterAttach.rotation);
+		    m_avatarPreview = (Transform)Instantiate(previewPrefab, m_characterAttach.position, m_characterAttach.rotation);
 		    m_avatarPreview.parent = m_characterAttach;
 	    }
-	    string nName = iWeaponList.getAvatarName(m_avatarPreviewIndex).ToUpper();
-	    m_nameLabel.text = nName;
-	    float nFloat = 120;
-	    int nInt = nName.Length;
-	    if (nInt == 5)
+	    string avatarName = iWeaponList.getAvatarName(m_avatarPreviewIndex).ToUpper();
+	    m_nameLabel.text = avatarName;
+	    float nameScaleX = 120;
+	    int nameLength = avatarName.Length;
+	    if (nameLength == 5)
 	    {
-		    nFloat = 145;
+		    nameScaleX = 145;
 	    }
-	    else if (nInt == 8)
+	    else if (nameLength == 8)
 	    {
-		    nFloat = 89;
+		    nameScaleX = 89;
 	    }
-	    else if (nInt == 9)
+	    else if (nameLength == 9)
 	    {
-		    nFloat = 79;
+		    nameScaleX = 79;
 	    }
-	    Vector3 nV1 = m_nameLabel.transform.localScale;
-	    nV1.x = nFloat;
-	    m_nameLabel.transform.localScale = nV1;
+	    Vector3 nameScale = m_nameLabel.transform.localScale;
+	    nameScale.x = nameScaleX;
+	    m_nameLabel.transform.localScale = nameScale;
 	    if (iWeaponList.getWeaponBadgeTexture(m_avatarPreviewIndex, 0))
 		    m_weaponPrimary.renderer.material.SetTexture("_MainTex", (Texture)iWeaponList.getWeaponBadgeTexture(m_avatarPreviewIndex, 0));
 	    if (iWeaponList.getWeaponBadgeTexture(m_avatarPreviewIndex, 1))
 		    m_weaponSecondary.renderer.material.SetTexture("_MainTex", (Texture)iWeaponList.getWeaponBadgeTexture(m_avatarPreviewIndex, 1));
-	    float nX = m_characterAttach.localPosition.x * -1;
-	    Vector3 nV = m_characterAttach.localPosition;
-	    nV.x = nX;
-	    m_characterAttach.localPosition = nV;
+	    float mirroredX = m_characterAttach.localPosition.x * -1;
+	    Vector3 attachPosition = m_characterAttach.localPosition;
+	    attachPosition.x = mirroredX;
+	    m_characterAttach.localPosition = attachPosition;
 	    iTween.MoveTo(m_characterAttach.gameObject, iTween.Hash("x", (float)0, "islocal", true, "time", 0.1f, "easetype", "easeOutCubic"));
 	    if (m_ready && m_avatarPreview.animation["cs_idle_to_ready"])
 	    {
@@ -237,23 +237,23 @@ public class characterSelectHolderScript : MonoBehaviour
     {
 	    if (_snap)
 	    {
-		    Vector3 nV1 = transform.position;
-		    nV1.x = _position;
-		    transform.position = nV1;
-		    float nFloat = _depth;
-		    Vector3 nV = transform.position;
-		    nV.z = nFloat;
-		    transform.position = nV;
-		    float nYaw = _rotation;
-		    Quaternion nQuat = transform.rotation;
-		    Vector3 nEuler = nQuat.eulerAngles;
-		    nEuler.y = nYaw;
-		    nQuat.eulerAngles = nEuler;
-		    transform.rotation = nQuat;
-		    float nFloat1 = _scale;
-		    Vector3 nV2 = m_scaleNode.localScale;
-		    nV2.x = nFloat1;
-		    m_scaleNode.localScale = nV2;
+		    Vector3 xPosition = transform.position;
+		    xPosition.x = _position;
+		    transform.position = xPosition;
+		    float depth = _depth;
+		    Vector3 zPosition = transform.position;
+		    zPosition.z = depth;
+		    transform.position = zPosition;
+		    float yaw = _rotation;
+		    Quaternion snapRotation = transform.rotation;
+		    Vector3 euler = snapRotation.eulerAngles;
+		    euler.y = yaw;
+		    snapRotation.eulerAngles = euler;
+		    transform.rotation = snapRotation;
+		    float scaleX = _scale;
+		    Vector3 scale = m_scaleNode.localScale;
+		    scale.x = scaleX;
+		    m_scaleNode.localScale = scale;
             m_weaponScaleNode.localScale = new Vector3(_weaponScale, _weaponScale, _weaponScale);
 	    }
 	    else
@@ -270,13 +270,13 @@ public class characterSelectHolderScript : MonoBehaviour
         if (m_acceptInput)
         if (!m_ready)
         {
-            float iFloat = InputManager.RawAxis(m_input).x;
-            int nChange = 0;
-            if (iFloat > 0.4f)
+            float horizontal = InputManager.RawAxis(m_input).x;
+            int change = 0;
+            if (horizontal > 0.4f)
             {
                 if (m_lastChange != 1)
                 {
-                    nChange = 1;
+                    change = 1;
                     m_repeatTimer = m_repeatDelay;
                 }
                 else
@@ -284,17 +284,17 @@ public class characterSelectHolderScript : MonoBehaviour
                     m_repeatTimer -= Time.deltaTime;
                     if (m_repeatTimer <= 0)
                     {
-                        nChange = 1;
+                        change = 1;
                         m_repeatTimer += m_repeatRate;
                     }
                 }
                 m_lastChange = 1;
             }
-            else if (iFloat < -0.4f)
+            else if (horizontal < -0.4f)
             {
                 if (m_lastChange != -1)
                 {
-                    nChange = -1;
+                    change = -1;
                     m_repeatTimer = m_repeatDelay;
                 }
                 else
@@ -302,7 +302,7 @@ public class characterSelectHolderScript : MonoBehaviour
                     m_repeatTimer -= Time.deltaTime;
                     if (m_repeatTimer <= 0)
                     {
-                        nChange = -1;
+                        change = -1;
                         m_repeatTimer += m_repeatRate;
                     }
                 }
@@ -312,9 +312,9 @@ public class characterSelectHolderScript : MonoBehaviour
             {
                 m_lastChange = 0;
             }
-            if (nChange != 0)
+            if (change != 0)
             {
-                Change(nChange);
+                Change(change);
             }
             if (InputManager.ButtonDown(m_input,buttonType.advance))
             {
