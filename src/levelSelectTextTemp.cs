@@ -50,29 +50,29 @@ public class levelSelectTextTemp : MonoBehaviour
 	
 	public void OnEnable()
 	{
-		GameManager m_gameManager = (GameManager)GameObject.FindWithTag("gamemanager").GetComponent(typeof(GameManager));
+		GameManager gameManager = (GameManager)GameObject.FindWithTag("gamemanager").GetComponent(typeof(GameManager));
 		StartCoroutine(RecreateLevelSelectMenu());
 		
 		if(levelSelectBlocks != null)
 		{
-			inputType m_playerOneInputType = m_gameManager.getPlayerInput(0);
-			foreach(GameObject i in levelSelectBlocks)
+			inputType playerOneInputType = gameManager.getPlayerInput(0);
+			foreach(GameObject block in levelSelectBlocks)
 			{
-				Transform m_iconLevelTransform = i.transform.Find("icon_level");
-				if(m_iconLevelTransform)
+				Transform iconLevel = block.transform.Find("icon_level");
+				if(iconLevel)
 				{
-					if(m_playerOneInputType != inputType.key_and_joypad && m_playerOneInputType != inputType.keyboard)
+					if(playerOneInputType != inputType.key_and_joypad && playerOneInputType != inputType.keyboard)
 					{
 						//	Have colliders of icon_level objects in menu temporarily enabled to evaluate whether icon in child object needs changing
-						m_iconLevelTransform.collider.enabled = true;
-						m_iconLevelTransform.collider.enabled = false;
+						iconLevel.collider.enabled = true;
+						iconLevel.collider.enabled = false;
 					}
 				}
-				m_iconLevelTransform.SendMessage("evaulateRank");
+				iconLevel.SendMessage("evaulateRank");
 			}
 			//	If no actors are selected, set first button of the level select menu to Tutorial
 			//	Otherwise, deactivate the teseting ground button
-			if(m_gameManager.getActorCount() == 0)
+			if(gameManager.getActorCount() == 0)
 			{
 				levelSelectBlocks[0].BroadcastMessage("setLevelColor", new Color(0.2f,1,0.2f,1));
 				levelSelectBlocks[0].BroadcastMessage("setLevelScene", m_tutorialLevel);
@@ -83,8 +83,8 @@ public class levelSelectTextTemp : MonoBehaviour
 				levelSelectBlocks[0].BroadcastMessage("setLevelScene", string.Empty);
 			}
 		}
-		m_gameManager.evaluateCursor(0);
-		m_gameManager.setBossSkipMode(0);
+		gameManager.evaluateCursor(0);
+		gameManager.setBossSkipMode(0);
 		InputManager.SetGameplayPads();
 	}
 	
@@ -109,69 +109,69 @@ public class levelSelectTextTemp : MonoBehaviour
 	public void createLevelSelectMenu()
 	{	
 		//	Get player one input
-		inputType m_playerOneInputType = ((GameManager)GameObject.FindWithTag("gamemanager").GetComponent(typeof(GameManager))).getPlayerInput(0);
+		inputType playerOneInputType = ((GameManager)GameObject.FindWithTag("gamemanager").GetComponent(typeof(GameManager))).getPlayerInput(0);
 		
 		//	Get levels from game manager
-		levelEntry[] m_levels = ((levelList)GameObject.Find("GameManager(Clone)").GetComponent(typeof(levelList))).getMainLevels();
+		levelEntry[] levels = ((levelList)GameObject.Find("GameManager(Clone)").GetComponent(typeof(levelList))).getMainLevels();
 		
 		//	Initialize level select buttons as array the size of GameManager levels
-		levelSelectBlocks = new GameObject[m_levels.Length];
+		levelSelectBlocks = new GameObject[levels.Length];
 		
 		//	For each level from GameManager, create and initialize a level select button
-		int m_x = 0;
-		int m_y = 0;
-		for(int i=0; i<m_levels.Length; i++)
+		int column = 0;
+		int row = 0;
+		for(int i=0; i<levels.Length; i++)
 		{
-			Transform m_selectTextClone = (Transform)Instantiate(levelSelectTextPrefab, new Vector3(0.66f-(m_x*0.33f),1.1f-(m_y*0.12f),0.55f), Quaternion.Euler(0,0,0));
-			m_selectTextClone.parent = transform;
-			levelSelectBlocks[i] = m_selectTextClone.gameObject;
-			levelSelectBlocks[i].BroadcastMessage("setLevelScene", m_levels[i].m_scene);
-			levelSelectBlocks[i].BroadcastMessage("setLevelName", m_levels[i].m_name);
+			Transform selectTextClone = (Transform)Instantiate(levelSelectTextPrefab, new Vector3(0.66f-(column*0.33f),1.1f-(row*0.12f),0.55f), Quaternion.Euler(0,0,0));
+			selectTextClone.parent = transform;
+			levelSelectBlocks[i] = selectTextClone.gameObject;
+			levelSelectBlocks[i].BroadcastMessage("setLevelScene", levels[i].m_scene);
+			levelSelectBlocks[i].BroadcastMessage("setLevelName", levels[i].m_name);
 			//	Have collider in icon model parent enabled for mouse users
 			//	Have collider in icon model parent disabled for joystick users
-			levelSelectBlocks[i].transform.Find("icon_level").collider.enabled = (m_playerOneInputType == inputType.key_and_joypad || m_playerOneInputType == inputType.keyboard);
+			levelSelectBlocks[i].transform.Find("icon_level").collider.enabled = (playerOneInputType == inputType.key_and_joypad || playerOneInputType == inputType.keyboard);
 			//	Evaluate which rank icon, if any, should be displayed
 			levelSelectBlocks[i].transform.Find("icon_level").SendMessage("evaulateRank");
-			if(m_levels[i].m_type == levelType.boss) levelSelectBlocks[i].BroadcastMessage("setLevelColor", new Color(1,0.2f,0.2f,1));
-			else if(m_levels[i].m_type == levelType.whitebox) 
+			if(levels[i].m_type == levelType.boss) levelSelectBlocks[i].BroadcastMessage("setLevelColor", new Color(1,0.2f,0.2f,1));
+			else if(levels[i].m_type == levelType.whitebox) 
 			{
-				if(m_levels[i].m_scene != string.Empty) levelSelectBlocks[i].BroadcastMessage("setLevelColor", new Color(0.75f,0.75f,0.2f,1));
+				if(levels[i].m_scene != string.Empty) levelSelectBlocks[i].BroadcastMessage("setLevelColor", new Color(0.75f,0.75f,0.2f,1));
 				else levelSelectBlocks[i].BroadcastMessage("setLevelColor", new Color(0.3f,0.3f,0.3f,1));
 			}
-			if(m_levels[i].m_type == levelType.tutorial) 
+			if(levels[i].m_type == levelType.tutorial) 
 			{	
-				m_tutorialLevel = m_levels[i].m_scene;
+				m_tutorialLevel = levels[i].m_scene;
 				if(((GameManager)GameObject.FindWithTag("gamemanager").GetComponent(typeof(GameManager))).getActorCount() == 0) levelSelectBlocks[i].BroadcastMessage("setLevelColor", new Color(0.2f,1,0.2f,1));
 				else
 				{
 					levelSelectBlocks[i].BroadcastMessage("setLevelColor", new Color(0.3f,0.3f,0.3f,1));
 					levelSelectBlocks[i].BroadcastMessage("setLevelScene", string.Empty);
 				}
-				m_x = 0;
-				m_y++;
+				column = 0;
+				row++;
 			}
 			else
 			{
-				m_x++;
-				if(m_x > 4)
+				column++;
+				if(column > 4)
 				{
-					m_x = 0;
-					m_y++;
+					column = 0;
+					row++;
 				}
 			}
 		}
 		
 		//	Have joypad items disabled for keyboard users
-		m_joypadItems.gameObject.SetActive(m_playerOneInputType != inputType.keyboard);
+		m_joypadItems.gameObject.SetActive(playerOneInputType != inputType.keyboard);
 		//	Have collider on select text enabled for mouse users
-		m_selectText.collider.enabled = (m_playerOneInputType == inputType.key_and_joypad || m_playerOneInputType == inputType.keyboard);
+		m_selectText.collider.enabled = (playerOneInputType == inputType.key_and_joypad || playerOneInputType == inputType.keyboard);
 		
 		//	If player is using a keyboard, move select button to the center of the screen
-		if(m_playerOneInputType == inputType.keyboard)
+		if(playerOneInputType == inputType.keyboard)
 		{
-			Vector3 m_localPosition = m_selectText.localPosition;
-			m_localPosition.x = 0;
-			m_selectText.localPosition = m_localPosition;
+			Vector3 selectTextPosition = m_selectText.localPosition;
+			selectTextPosition.x = 0;
+			m_selectText.localPosition = selectTextPosition;
 		}
 	}
 	
@@ -182,14 +182,14 @@ public class levelSelectTextTemp : MonoBehaviour
 		{
   		GameObject key = levelSelectBlocks[i];
   		int j = i - 1;
-  		bool flag = false;
-  		while (! flag) if (! (levelSelectBlocks[j].transform.position.x + levelSelectBlocks[j].transform.position.y*0.4f >= key.transform.position.x + key.transform.position.y*0.4f)) 
+  		bool inPlace = false;
+  		while (! inPlace) if (! (levelSelectBlocks[j].transform.position.x + levelSelectBlocks[j].transform.position.y*0.4f >= key.transform.position.x + key.transform.position.y*0.4f)) 
 		{
     			levelSelectBlocks[j + 1] = levelSelectBlocks[j];
     			j--;
-    			if (j < 0) flag = true;
+    			if (j < 0) inPlace = true;
   		} 
-		else flag = true;
+		else inPlace = true;
   		levelSelectBlocks[j + 1] = key;
 		}
 	}
@@ -198,16 +198,16 @@ public class levelSelectTextTemp : MonoBehaviour
 	{
 		if(m_acceptInput)	//	Execute only if buttons have been enabled
 		{
-			inputType m_playerOneInput = ((GameManager)GameObject.FindWithTag("gamemanager").GetComponent(typeof(GameManager))).getPlayerInput(0);
-			Vector2 m_rawAxis = InputManager.RawAxis(m_playerOneInput);
+			inputType playerOneInput = ((GameManager)GameObject.FindWithTag("gamemanager").GetComponent(typeof(GameManager))).getPlayerInput(0);
+			Vector2 rawAxis = InputManager.RawAxis(playerOneInput);
 			
 			//	Evaluate left and right
-			int m_hOffset = 0;
-			if(m_rawAxis.x > 0.4f)
+			int hOffset = 0;
+			if(rawAxis.x > 0.4f)
 			{
 				if(m_lastHorizontal != 1)
 				{
-					m_hOffset = 1;
+					hOffset = 1;
 					m_repeatTimer = m_repeatDelay;
 				}
 				else
@@ -215,17 +215,17 @@ public class levelSelectTextTemp : MonoBehaviour
 					m_repeatTimer -= Time.deltaTime;
 					if(m_repeatTimer <= 0)
 					{
-						m_hOffset = 1;
+						hOffset = 1;
 						m_repeatTimer += m_repeatRate;
 					}
 				}
 				m_lastHorizontal = 1;
 			}
-			else if(m_rawAxis.x < -0.4f)
+			else if(rawAxis.x < -0.4f)
 			{
 				if(m_lastHorizontal != -1)
 				{
-					m_hOffset = -1;
+					hOffset = -1;
 					m_repeatTimer = m_repeatDelay;
 				}
 				else
@@ -233,7 +233,7 @@ public class levelSelectTextTemp : MonoBehaviour
 					m_repeatTimer -= Time.deltaTime;
 					if(m_repeatTimer <= 0)
 					{
-						m_hOffset = -1;
+						hOffset = -1;
 						m_repeatTimer += m_repeatRate;
 					}
 				}
@@ -245,13 +245,13 @@ public class levelSelectTextTemp : MonoBehaviour
 			}
 			
 			//	Evaluate up and down
-			int m_vOffset = 0;
-			if(m_rawAxis.y > 0.4f)
+			int vOffset = 0;
+			if(rawAxis.y > 0.4f)
 			{
 				if(m_lastVertical != 1)
 				{
-					if(selectedID == 1) m_vOffset = -1;
-					else m_vOffset = -5;
+					if(selectedID == 1) vOffset = -1;
+					else vOffset = -5;
 					m_repeatTimer = m_repeatDelay;
 				}
 				else
@@ -259,19 +259,19 @@ public class levelSelectTextTemp : MonoBehaviour
 					m_repeatTimer -= Time.deltaTime;
 					if(m_repeatTimer <= 0)
 					{
-						if(selectedID == 1) m_vOffset = -1;
-						else m_vOffset = -5;
+						if(selectedID == 1) vOffset = -1;
+						else vOffset = -5;
 						m_repeatTimer += m_repeatRate;
 					}
 				}
 				m_lastVertical = 1;
 			}
-			else if(m_rawAxis.y < -0.4f)
+			else if(rawAxis.y < -0.4f)
 			{
 				if(m_lastVertical != -1)
 				{
-					if(selectedID == -1 || selectedID == 0) m_vOffset = 1;
-					else m_vOffset = 5;
+					if(selectedID == -1 || selectedID == 0) vOffset = 1;
+					else vOffset = 5;
 					m_repeatTimer = m_repeatDelay;
 				}
 				else
@@ -279,8 +279,8 @@ public class levelSelectTextTemp : MonoBehaviour
 					m_repeatTimer -= Time.deltaTime;
 					if(m_repeatTimer <= 0)
 					{
-						if(selectedID == -1 || selectedID == 0) m_vOffset = 1;
-						else m_vOffset = 5;
+						if(selectedID == -1 || selectedID == 0) vOffset = 1;
+						else vOffset = 5;
 						m_repeatTimer += m_repeatRate;
 					}
 				}
@@ -292,20 +292,20 @@ public class levelSelectTextTemp : MonoBehaviour
 			}
 			
 			//	Set ID of block to select
-			if(m_hOffset != 0 || m_vOffset != 0)
+			if(hOffset != 0 || vOffset != 0)
 			{
-				int m_newBlockID = selectedID + (m_vOffset != 0 ? m_vOffset : m_hOffset);
-				if(m_newBlockID >= levelSelectBlocks.Length) m_newBlockID = 0;
-				else if(m_newBlockID < 0) m_newBlockID = levelSelectBlocks.Length - 1;
-				levelSelectBlocks[m_newBlockID].BroadcastMessage("OnMouseEnter");
+				int newBlockID = selectedID + (vOffset != 0 ? vOffset : hOffset);
+				if(newBlockID >= levelSelectBlocks.Length) newBlockID = 0;
+				else if(newBlockID < 0) newBlockID = levelSelectBlocks.Length - 1;
+				levelSelectBlocks[newBlockID].BroadcastMessage("OnMouseEnter");
 			}
 			
 			//	Select the currently selected block
-			if(InputManager.ButtonDown(m_playerOneInput,buttonType.advance) && selectedID != -1)
+			if(InputManager.ButtonDown(playerOneInput,buttonType.advance) && selectedID != -1)
 			{
 				levelSelectBlocks[selectedID].BroadcastMessage("OnMouseDown");
 			}
-			else if(InputManager.ButtonDown(m_playerOneInput,buttonType.back) || InputManager.ButtonDown(m_playerOneInput,buttonType.escape)) 
+			else if(InputManager.ButtonDown(playerOneInput,buttonType.back) || InputManager.ButtonDown(playerOneInput,buttonType.escape)) 
 			{
 				CharacterSelect();
 			}
