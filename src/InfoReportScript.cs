@@ -4,6 +4,6 @@ using UnityEngine;
 public class InfoReportScript : MonoBehaviour {
 
   public void Awake() {
-    (GetComponent(typeof(UnityEngine.GUIText)) as UnityEngine.GUIText).text = "fillrate : " + SystemInfo.graphicsPixelFillrate + " | thing : " + SystemInfo.supportedRenderTargetCount + " | current resolution : " + Screen.currentResolution.width + "x" + Screen.currentResolution.height + " at " + Screen.currentResolution.refreshRate + "hz";
+    (GetComponent(typeof(GUIText)) as GUIText).text = "fillrate : " + SystemInfo.graphicsPixelFillrate + " | thing : " + SystemInfo.supportedRenderTargetCount + " | current resolution : " + Screen.currentResolution.width + "x" + Screen.currentResolution.height + " at " + Screen.currentResolution.refreshRate + "hz";
   }
 }

@@ -1,22 +1,23 @@
 using System.Collections;
+using UnityEngine;
 
-public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
+public class cameraMoverBehaviour : MonoBehaviour {
 	private cameraModeType m_cameraMode;
-	public UnityEngine.Transform movedCamera;
-	private UnityEngine.GameObject[] targets;
-	private UnityEngine.GameObject[] players;
+	public Transform movedCamera;
+	private GameObject[] targets;
+	private GameObject[] players;
 	
 	private float m_targetSoften;
 	
 	private bool followAnimation;
-	private UnityEngine.Transform followPoint;
-	private UnityEngine.Transform followTarget;
+	private Transform followPoint;
+	private Transform followTarget;
 	
 	private float dollyValue;
 	
 	private float m_followFactor;
 	
-	private UnityEngine.Vector3 m_aimOffset;
+	private Vector3 m_aimOffset;
 	
 	private bool highCamera;
 	
@@ -37,9 +38,9 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 	}
 	
 	public virtual void  Start() {
-		targets = UnityEngine.GameObject.FindGameObjectsWithTag("player");
+		targets = GameObject.FindGameObjectsWithTag("player");
 		players = targets;
-		m_aimOffset = UnityEngine.Vector3.zero;
+		m_aimOffset = Vector3.zero;
 		
 		switch (m_cameraMode) {
 		case cameraModeType.normal:
@@ -52,7 +53,7 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 			
 			int layerMask = (1 << 9) | (1 << 11);
 			float angle = transform.eulerAngles.y;
-			if (UnityEngine.Physics.Linecast(transform.position + new UnityEngine.Vector3(0, 0.5f, 0), transform.position + new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angle  * UnityEngine.Mathf.Deg2Rad) * 2.5f, 0.5f, -UnityEngine.Mathf.Cos(angle  * UnityEngine.Mathf.Deg2Rad) * 2.5f), layerMask)) {
+			if (Physics.Linecast(transform.position + new Vector3(0, 0.5f, 0), transform.position + new Vector3(Mathf.Sin(angle  * Mathf.Deg2Rad) * 2.5f, 0.5f, -Mathf.Cos(angle  * Mathf.Deg2Rad) * 2.5f), layerMask)) {
 				highCamera = true;
 				movedCamera.animation.Play("stageStartHighCameraMove");
 			} else {
@@ -61,26 +62,26 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 			break;
 		case cameraModeType.isometric:
 			movedCamera.camera.orthographic = true;
-			UnityEngine.Vector3 isoCameraAngle = movedCamera.localEulerAngles;
+			Vector3 isoCameraAngle = movedCamera.localEulerAngles;
 			isoCameraAngle.x = 45f;
 			movedCamera.localEulerAngles = isoCameraAngle;
-			UnityEngine.Vector3 curIsoPosition = movedCamera.localPosition;
+			Vector3 curIsoPosition = movedCamera.localPosition;
 			curIsoPosition.z = -5f;
 			movedCamera.localPosition = curIsoPosition;
 			break;
 		case cameraModeType.closeIn:
-			UnityEngine.Vector3 closeInCameraAngle = movedCamera.localEulerAngles;
+			Vector3 closeInCameraAngle = movedCamera.localEulerAngles;
 			closeInCameraAngle.x = 45;
 			movedCamera.localEulerAngles = closeInCameraAngle;
 			movedCamera.camera.fieldOfView = 30f;
-			UnityEngine.Vector3 curCloseInPosition = movedCamera.localPosition;
+			Vector3 curCloseInPosition = movedCamera.localPosition;
 			curCloseInPosition.z = -5f;
 			movedCamera.localPosition = curCloseInPosition;
 			break;
 		}
 	}
 	
-	public virtual float EndStage(UnityEngine.Vector3 focusPosition) {
+	public virtual float EndStage(Vector3 focusPosition) {
 		int layerMask = (1 << 9) | (1 << 11);
 		float angle = transform.eulerAngles.y;
 		int turn = 0;
@@ -89,11 +90,11 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 		case cameraModeType.normal:
 		case cameraModeType.hudless:
 			while (!finishedTurn && turn < 24) {
-				if (!UnityEngine.Physics.Linecast(focusPosition + new UnityEngine.Vector3(0, 0.5f, 0), focusPosition + new UnityEngine.Vector3(UnityEngine.Mathf.Sin((angle + 10 + turn * 15) * UnityEngine.Mathf.Deg2Rad) * 1.3f, 0.5f, -UnityEngine.Mathf.Cos((angle + 10 + turn * 15) * UnityEngine.Mathf.Deg2Rad) * 1.3f), layerMask) && !UnityEngine.Physics.Linecast(focusPosition + new UnityEngine.Vector3(0, 0.5f, 0), focusPosition + new UnityEngine.Vector3(UnityEngine.Mathf.Sin((angle - 10 + turn * 15) * UnityEngine.Mathf.Deg2Rad) * 1.3f, 0.5f, -UnityEngine.Mathf.Cos((angle - 10 + turn * 15) * UnityEngine.Mathf.Deg2Rad) * 1.3f), layerMask)) {
+				if (!Physics.Linecast(focusPosition + new Vector3(0, 0.5f, 0), focusPosition + new Vector3(Mathf.Sin((angle + 10 + turn * 15) * Mathf.Deg2Rad) * 1.3f, 0.5f, -Mathf.Cos((angle + 10 + turn * 15) * Mathf.Deg2Rad) * 1.3f), layerMask) && !Physics.Linecast(focusPosition + new Vector3(0, 0.5f, 0), focusPosition + new Vector3(Mathf.Sin((angle - 10 + turn * 15) * Mathf.Deg2Rad) * 1.3f, 0.5f, -Mathf.Cos((angle - 10 + turn * 15) * Mathf.Deg2Rad) * 1.3f), layerMask)) {
 					finishedTurn = true;
 					turn *= -1;
 				}
-				else if (!UnityEngine.Physics.Linecast(focusPosition + new UnityEngine.Vector3(0, 0.5f, 0), focusPosition + new UnityEngine.Vector3(UnityEngine.Mathf.Sin((angle + 10 - turn * 15) * UnityEngine.Mathf.Deg2Rad) * 1.3f, 0.5f, -UnityEngine.Mathf.Cos((angle + 10 - turn * 15) * UnityEngine.Mathf.Deg2Rad) * 1.3f), layerMask) && !UnityEngine.Physics.Linecast(focusPosition + new UnityEngine.Vector3(0, 0.5f, 0), focusPosition + new UnityEngine.Vector3(UnityEngine.Mathf.Sin((angle - 10 - turn * 15) * UnityEngine.Mathf.Deg2Rad) * 1.3f, 0.5f, -UnityEngine.Mathf.Cos((angle - 10 - turn * 15) * UnityEngine.Mathf.Deg2Rad) * 1.3f), layerMask)) {
+				else if (!Physics.Linecast(focusPosition + new Vector3(0, 0.5f, 0), focusPosition + new Vector3(Mathf.Sin((angle + 10 - turn * 15) * Mathf.Deg2Rad) * 1.3f, 0.5f, -Mathf.Cos((angle + 10 - turn * 15) * Mathf.Deg2Rad) * 1.3f), layerMask) && !Physics.Linecast(focusPosition + new Vector3(0, 0.5f, 0), focusPosition + new Vector3(Mathf.Sin((angle - 10 - turn * 15) * Mathf.Deg2Rad) * 1.3f, 0.5f, -Mathf.Cos((angle - 10 - turn * 15) * Mathf.Deg2Rad) * 1.3f), layerMask)) {
 					finishedTurn = true;
 				} else {
 					turn++;
@@ -144,23 +145,23 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 		if (movedCamera.animation.IsPlaying("stageClearCameraMove") || movedCamera.animation.IsPlaying("timeOutCameraMove")) {
 			return;
 		}
-		UnityEngine.Vector3 targetFrustrum = UnityEngine.Vector3.zero;
-		float lowX = UnityEngine.Mathf.Infinity;
+		Vector3 targetFrustrum = Vector3.zero;
+		float lowX = Mathf.Infinity;
 		float highX = 0;
 		
-		float lowZ = UnityEngine.Mathf.Infinity;
+		float lowZ = Mathf.Infinity;
 		float highZ  = 0;
-		UnityEngine.Vector3 aimVector = new UnityEngine.Vector3();
-		foreach (UnityEngine.GameObject player in players) {
-			aimVector += transform.InverseTransformDirection(player.transform.TransformDirection(UnityEngine.Vector3.forward));
+		Vector3 aimVector = new Vector3();
+		foreach (GameObject player in players) {
+			aimVector += transform.InverseTransformDirection(player.transform.TransformDirection(Vector3.forward));
 		}
 		aimVector.Normalize();
-		m_aimOffset = UnityEngine.Vector3.Lerp(m_aimOffset, aimVector * m_followFactor, UnityEngine.Time.deltaTime * 0.5f);
+		m_aimOffset = Vector3.Lerp(m_aimOffset, aimVector * m_followFactor, Time.deltaTime * 0.5f);
 
 		if (targets.Length == 1) {
 			targetFrustrum = transform.InverseTransformPoint(targets[0].transform.position);
 		} else {		
-			foreach (UnityEngine.GameObject target in targets) {
+			foreach (GameObject target in targets) {
 				float zPos = transform.InverseTransformPoint(target.transform.position).z;
 				
 				if (zPos < lowZ) {
@@ -171,9 +172,9 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 				}
 			}
 			
-			foreach (UnityEngine.GameObject target in targets) {
-				UnityEngine.Vector3 posVec = transform.InverseTransformPoint(target.transform.position);
-				posVec.x = posVec.x * UnityEngine.Mathf.InverseLerp(lowZ + 18,lowZ,posVec.z);
+			foreach (GameObject target in targets) {
+				Vector3 posVec = transform.InverseTransformPoint(target.transform.position);
+				posVec.x = posVec.x * Mathf.InverseLerp(lowZ + 18,lowZ,posVec.z);
 				if (posVec.x < lowX) {
 					lowX = posVec.x;
 				}
@@ -187,29 +188,29 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 			
 			
 			if (m_cameraMode == cameraModeType.normal || m_cameraMode == cameraModeType.hudless) {
-				float dollyFactor = UnityEngine.Mathf.Max(
-					UnityEngine.Mathf.InverseLerp(4 * UnityEngine.Camera.main.camera.aspect,7 * UnityEngine.Camera.main.camera.aspect,highX-lowX), 
-					UnityEngine.Mathf.InverseLerp(4,7,highZ-lowZ));
+				float dollyFactor = Mathf.Max(
+					Mathf.InverseLerp(4 * Camera.main.camera.aspect,7 * Camera.main.camera.aspect,highX-lowX), 
+					Mathf.InverseLerp(4,7,highZ-lowZ));
 				
-				movedCamera.animation["dollyCameraMove"].time = UnityEngine.Mathf.Lerp(movedCamera.animation["dollyCameraMove"].time, dollyFactor, UnityEngine.Time.deltaTime * 5);
+				movedCamera.animation["dollyCameraMove"].time = Mathf.Lerp(movedCamera.animation["dollyCameraMove"].time, dollyFactor, Time.deltaTime * 5);
 				
 				if (m_linearFogSlide == true) {
-					UnityEngine.RenderSettings.fogStartDistance = UnityEngine.Mathf.Lerp(m_linearFogStartMin, m_linearFogStartMax, dollyFactor);
-					UnityEngine.RenderSettings.fogEndDistance = UnityEngine.Mathf.Lerp(m_linearFogEndMin, m_linearFogEndMax, dollyFactor);
+					RenderSettings.fogStartDistance = Mathf.Lerp(m_linearFogStartMin, m_linearFogStartMax, dollyFactor);
+					RenderSettings.fogEndDistance = Mathf.Lerp(m_linearFogEndMin, m_linearFogEndMax, dollyFactor);
 				}
 			}
 		}
 		targetFrustrum = (targetFrustrum+m_aimOffset * 0.75f) * m_followFactor;
 		
 		if (m_targetSoften != 0) {
-			m_targetSoften = UnityEngine.Mathf.Max(0, m_targetSoften - UnityEngine.Time.deltaTime);
+			m_targetSoften = Mathf.Max(0, m_targetSoften - Time.deltaTime);
 			targetFrustrum *= (1-m_targetSoften)*(1-m_targetSoften);
 		}
 
 		if (targets.Length == 1) {
 			transform.position = transform.TransformPoint(targetFrustrum);
 		} else {
-			transform.position = UnityEngine.Vector3.Lerp(transform.position,transform.TransformPoint(targetFrustrum),UnityEngine.Time.deltaTime * 5);
+			transform.position = Vector3.Lerp(transform.position,transform.TransformPoint(targetFrustrum),Time.deltaTime * 5);
 		}
 		
 		if (followAnimation) {
@@ -220,23 +221,23 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 		
 	}
 	
-	public virtual IEnumerator setFollowAnimation(UnityEngine.Transform folPoint, UnityEngine.Transform folTarget, float animTime) {
+	public virtual IEnumerator setFollowAnimation(Transform folPoint, Transform folTarget, float animTime) {
 		followAnimation = true;
 		followPoint = folPoint;
 		followTarget = folTarget;
-		yield return new UnityEngine.WaitForSeconds(animTime);
-		m_aimOffset = UnityEngine.Vector3.zero;
+		yield return new WaitForSeconds(animTime);
+		m_aimOffset = Vector3.zero;
 		followAnimation = false;
 	}
 	
-	public virtual void  addTarget(UnityEngine.GameObject newTarget) {
+	public virtual void  addTarget(GameObject newTarget) {
 		UnityScript.Lang.Array tmList = new UnityScript.Lang.Array(targets);
 		tmList.Add(newTarget);
-		targets = (( tmList.ToBuiltin(typeof(UnityEngine.GameObject))) as UnityEngine.GameObject[]);
+		targets = (( tmList.ToBuiltin(typeof(GameObject))) as GameObject[]);
 		m_targetSoften = 1;
 	}
 	
-	public virtual void removeTarget(UnityEngine.GameObject _target) {
+	public virtual void removeTarget(GameObject _target) {
 		UnityScript.Lang.Array tmList = new UnityScript.Lang.Array(targets);
 		for (int target = 0; target < tmList.length; target++) {
 			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(tmList[target], _target)) {
@@ -244,7 +245,7 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 				break;
 			}
 		}
-		targets = (( tmList.ToBuiltin(typeof(UnityEngine.GameObject))) as UnityEngine.GameObject[]);
+		targets = (( tmList.ToBuiltin(typeof(GameObject))) as GameObject[]);
 		m_targetSoften = 1;
 	}
 	
@@ -262,7 +263,7 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 	
 	public virtual void SetFrameOffset(float _offset) {
 		if (m_cameraMode == cameraModeType.closeIn) {
-			UnityEngine.Vector3 pos = movedCamera.localPosition;
+			Vector3 pos = movedCamera.localPosition;
 			pos.x = _offset;
 			movedCamera.localPosition = pos;
 		} 
@@ -270,7 +271,7 @@ public class cameraMoverBehaviour : UnityEngine.MonoBehaviour {
 	
 	public virtual void SetRotationOffset(float _offset) {
 		if (m_cameraMode == cameraModeType.isometric) {
-			transform.rotation = UnityEngine.Quaternion.Euler(0, _offset, 0);
+			transform.rotation = Quaternion.Euler(0, _offset, 0);
 		} 
 	}
 	

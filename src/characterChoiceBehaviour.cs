@@ -1,7 +1,8 @@
 using System.Collections;
+using UnityEngine;
 
-public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
-	public UnityEngine.Transform[] iconsCharacters;
+public class characterChoiceBehaviour : MonoBehaviour {
+	public Transform[] iconsCharacters;
 	private int selectionID;
 	private int playerID;
 	public int lastMenuSwitch;
@@ -31,14 +32,14 @@ public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
 		if (direction == -1) {
 			while (newID > 0) {
 				newID--;
-				if (Boo.Lang.Runtime.RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[newID].GetComponent("characterIconSelect"), "getAvaliable", new object[] {}, typeof(UnityEngine.MonoBehaviour)))) {
+				if (Boo.Lang.Runtime.RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[newID].GetComponent("characterIconSelect"), "getAvaliable", new object[] {}, typeof(MonoBehaviour)))) {
 					return newID;
 				}
 			}
 		} else if (direction == 1) {
 			while (newID < iconsCharacters.Length - 1) {
 				newID++;
-				if (Boo.Lang.Runtime.RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[newID].GetComponent("characterIconSelect"), "getAvaliable", new object[] {}, typeof(UnityEngine.MonoBehaviour)))) {
+				if (Boo.Lang.Runtime.RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[newID].GetComponent("characterIconSelect"), "getAvaliable", new object[] {}, typeof(MonoBehaviour)))) {
 					return newID;
 				}
 			}
@@ -54,18 +55,18 @@ public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
 		if (playerID != 0) {
 			joyId = "" + (playerID + 1);
 		}
-		checkInput += UnityEngine.Input.GetAxisRaw("Vertical Joy" + joyId);
-		if (UnityEngine.Mathf.Abs(checkInput) > 0.4f) {
+		checkInput += Input.GetAxisRaw("Vertical Joy" + joyId);
+		if (Mathf.Abs(checkInput) > 0.4f) {
 			if (checkInput > 0.4f && lastMenuSwitch != -1) {
 				selectionID = selectNextFree(selectionID, -1);
 				if (selectionID != -1)
-					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(UnityEngine.MonoBehaviour));
+					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(MonoBehaviour));
 				lastMenuSwitch = -1;
 			}
 			if (checkInput < -0.4f && lastMenuSwitch != 1) {
 				selectionID = selectNextFree(selectionID, 1);
 				if (selectionID != -1)
-					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(UnityEngine.MonoBehaviour));
+					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(MonoBehaviour));
 				lastMenuSwitch = 1;
 			}
 		} else {
@@ -73,24 +74,24 @@ public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
 		}
 		if (selectionID != -1) {
 			if (playerID == 0) {
-				if (UnityEngine.Input.GetKeyDown("joystick button 0")) {
-					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseDown", new object[] {}, typeof(UnityEngine.MonoBehaviour));
+				if (Input.GetKeyDown("joystick button 0")) {
+					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseDown", new object[] {}, typeof(MonoBehaviour));
 				}
 			} else {
-				if (UnityEngine.Input.GetKeyDown("joystick " + joyId + " button 0")) {
-					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseDown", new object[] {}, typeof(UnityEngine.MonoBehaviour));
+				if (Input.GetKeyDown("joystick " + joyId + " button 0")) {
+					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseDown", new object[] {}, typeof(MonoBehaviour));
 				}
 			}
 		}
 	}
 	
 	public virtual IEnumerator collapse() {
-		yield return new UnityEngine.WaitForFixedUpdate();
+		yield return new WaitForFixedUpdate();
 		for (int i = 0; i < iconsCharacters.Length; i++) {
-			UnityEngine.GameObject icon = iconsCharacters[i].gameObject;
+			GameObject icon = iconsCharacters[i].gameObject;
 			iTween.ScaleTo(icon, iTween.Hash("z", 0.0001f, "time", 0.25f, "transition", "easeOutExpo"));
 		}
-		yield return new UnityEngine.WaitForSeconds(0.25f);
+		yield return new WaitForSeconds(0.25f);
 		for (int i = 0; i < iconsCharacters.Length; i++) {
 			iconsCharacters[i].gameObject.SetActive(false);
 		}
@@ -98,11 +99,11 @@ public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
 	
 	public virtual IEnumerator hide() {
 		for (int i = 0; i < iconsCharacters.Length; i++) {
-			UnityEngine.Vector3 scale = iconsCharacters[i].transform.localScale;
+			Vector3 scale = iconsCharacters[i].transform.localScale;
 			scale.z = 0.0001f;
 			iconsCharacters[i].transform.localScale = scale;
 		}
-		yield return new UnityEngine.WaitForFixedUpdate();
+		yield return new WaitForFixedUpdate();
 		for (int i = 0; i < iconsCharacters.Length; i++) {
 			iconsCharacters[i].gameObject.SetActive(false);
 		}
@@ -115,7 +116,7 @@ public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
 		}
 		selectionID = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(previousID);
 		if (selectionID != -1) {
-			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(UnityEngine.MonoBehaviour));
+			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[selectionID].GetComponent("characterIconSelect"), "OnMouseEnter", new object[] {}, typeof(MonoBehaviour));
 		}
 	}
 	
@@ -129,15 +130,15 @@ public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
 		bool avaliable = true;
 		for (int id1 = 0; id1 < iconsCharacters.Length; id1++) {
 			avaliable = true;
-			for (i = 0; i <= UnityEngine.PlayerPrefs.GetInt("playerCount"); i++) {
-				if (id1 == UnityEngine.PlayerPrefs.GetInt(idString(i) + "Avatar")) {
+			for (i = 0; i <= PlayerPrefs.GetInt("playerCount"); i++) {
+				if (id1 == PlayerPrefs.GetInt(idString(i) + "Avatar")) {
 					avaliable = false;
 				}
 			}
-			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[id1].GetComponent("characterIconSelect"), "setAvaliable", new object[] {  avaliable }, typeof(UnityEngine.MonoBehaviour));
+			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[id1].GetComponent("characterIconSelect"), "setAvaliable", new object[] {  avaliable }, typeof(MonoBehaviour));
 			if (id1 == selectionID) {
 				if (avaliable) {
-					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[id1].GetComponent("characterIconSelect"), "setSelect", new object[] {}, typeof(UnityEngine.MonoBehaviour));
+					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[id1].GetComponent("characterIconSelect"), "setSelect", new object[] {}, typeof(MonoBehaviour));
 				} else {
 					selectionID = -1;
 				}
@@ -148,11 +149,11 @@ public class characterChoiceBehaviour : UnityEngine.MonoBehaviour {
 	public virtual void populateCharacters(weaponSelectSetup baseScript) {
 		int at;
 		at = 0;
-		weaponList weaponScript = (weaponList) (UnityEngine.GameObject.Find("GameManager(Clone)").GetComponent(typeof(weaponList)));
+		weaponList weaponScript = (weaponList) (GameObject.Find("GameManager(Clone)").GetComponent(typeof(weaponList)));
 		for (at = 0; at < iconsCharacters.Length; at++) {
 			iconsCharacters[at].gameObject.SetActive(true);
 			iTween.Stop(iconsCharacters[at].gameObject);
-			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[at].GetComponent("characterIconSelect"), "setItemInfo", new object[] {  weaponScript.getAvatarTexture(at), baseScript, this, weaponScript.getAvatarColor(at) }, typeof(UnityEngine.MonoBehaviour));
+			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[at].GetComponent("characterIconSelect"), "setItemInfo", new object[] {  weaponScript.getAvatarTexture(at), baseScript, this, weaponScript.getAvatarColor(at) }, typeof(MonoBehaviour));
 		}
 		updateAvaliable();
 	}

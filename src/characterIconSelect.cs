@@ -1,11 +1,13 @@
-public class characterIconSelect : UnityEngine.MonoBehaviour {
+using UnityEngine;
+
+public class characterIconSelect : MonoBehaviour {
 	public int iconIndex;
 	private bool avaliable;
 	
 	private weaponSelectSetup weaponScript;
 	private characterChoiceBehaviour characterChoiceScript;
 	
-	private UnityEngine.Color baseColor;
+	private Color baseColor;
 	
 	public characterIconSelect() {
 	}
@@ -23,7 +25,7 @@ public class characterIconSelect : UnityEngine.MonoBehaviour {
 	
 	public virtual void setSelect() {
 		if (avaliable) {
-			changeColour(new UnityEngine.Color(0.6f, 0.6f, 0.6f, 1f));
+			changeColour(new Color(0.6f, 0.6f, 0.6f, 1f));
 		}
 	}
 	
@@ -45,11 +47,11 @@ public class characterIconSelect : UnityEngine.MonoBehaviour {
 		}
 	}
 	
-	public virtual void changeColour(UnityEngine.Color colourSet) {
+	public virtual void changeColour(Color colourSet) {
 		renderer.materials[0].SetColor("_TintColor", colourSet);
 	}
 	
-	public virtual void setItemInfo(UnityEngine.Texture2D icon, weaponSelectSetup baseScript, characterChoiceBehaviour choiceScript, UnityEngine.Color backgroundColor) {
+	public virtual void setItemInfo(Texture2D icon, weaponSelectSetup baseScript, characterChoiceBehaviour choiceScript, Color backgroundColor) {
 		renderer.materials[1].mainTexture = icon;
 		weaponScript = baseScript;
 		characterChoiceScript = choiceScript;
@@ -66,7 +68,7 @@ public class characterIconSelect : UnityEngine.MonoBehaviour {
 		if (avaliable) {
 			changeColour(baseColor);
 		} else {
-			changeColour(new UnityEngine.Color(0.1f, 0.1f, 0.1f, 1f));
+			changeColour(new Color(0.1f, 0.1f, 0.1f, 1f));
 		}
 	}
 	

@@ -86,7 +86,7 @@ public class select3DLevels : MonoBehaviour
     public virtual void OnMouseDown()
     {
         if (this.levelToLoad != string.Empty && 
-            ((Component)this.transform).renderer.isVisible)
+            this.transform.renderer.isVisible)
         {
             ((LevelSelectManager)this.levelSelectManager.GetComponent(
                 typeof(LevelSelectManager))).setSelectedLevel(this.levelToLoad);
