@@ -239,9 +239,9 @@ public class cameraMoverBehaviour : MonoBehaviour {
 	
 	public virtual void removeTarget(GameObject _target) {
 		UnityScript.Lang.Array tmList = new UnityScript.Lang.Array(targets);
-		for (int target = 0; target < tmList.length; target++) {
-			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(tmList[target], _target)) {
-				tmList.RemoveAt(target);
+		for (int index = 0; index < tmList.length; index++) {
+			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(tmList[index], _target)) {
+				tmList.RemoveAt(index);
 				break;
 			}
 		}

@@ -128,17 +128,17 @@ public class characterChoiceBehaviour : MonoBehaviour {
 		int i;
 		i = 0;
 		bool avaliable = true;
-		for (int id1 = 0; id1 < iconsCharacters.Length; id1++) {
+		for (int avatarID = 0; avatarID < iconsCharacters.Length; avatarID++) {
 			avaliable = true;
 			for (i = 0; i <= PlayerPrefs.GetInt("playerCount"); i++) {
-				if (id1 == PlayerPrefs.GetInt(idString(i) + "Avatar")) {
+				if (avatarID == PlayerPrefs.GetInt(idString(i) + "Avatar")) {
 					avaliable = false;
 				}
 			}
-			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[id1].GetComponent("characterIconSelect"), "setAvaliable", new object[] {  avaliable }, typeof(MonoBehaviour));
-			if (id1 == selectionID) {
+			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[avatarID].GetComponent("characterIconSelect"), "setAvaliable", new object[] {  avaliable }, typeof(MonoBehaviour));
+			if (avatarID == selectionID) {
 				if (avaliable) {
-					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[id1].GetComponent("characterIconSelect"), "setSelect", new object[] {}, typeof(MonoBehaviour));
+					UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[avatarID].GetComponent("characterIconSelect"), "setSelect", new object[] {}, typeof(MonoBehaviour));
 				} else {
 					selectionID = -1;
 				}
@@ -147,13 +147,13 @@ public class characterChoiceBehaviour : MonoBehaviour {
 	}
 	
 	public virtual void populateCharacters(weaponSelectSetup baseScript) {
-		int at;
-		at = 0;
+		int avatarID;
+		avatarID = 0;
 		weaponList weaponScript = (weaponList) (GameObject.Find("GameManager(Clone)").GetComponent(typeof(weaponList)));
-		for (at = 0; at < iconsCharacters.Length; at++) {
-			iconsCharacters[at].gameObject.SetActive(true);
-			iTween.Stop(iconsCharacters[at].gameObject);
-			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[at].GetComponent("characterIconSelect"), "setItemInfo", new object[] {  weaponScript.getAvatarTexture(at), baseScript, this, weaponScript.getAvatarColor(at) }, typeof(MonoBehaviour));
+		for (avatarID = 0; avatarID < iconsCharacters.Length; avatarID++) {
+			iconsCharacters[avatarID].gameObject.SetActive(true);
+			iTween.Stop(iconsCharacters[avatarID].gameObject);
+			UnityScript.Lang.UnityRuntimeServices.Invoke(iconsCharacters[avatarID].GetComponent("characterIconSelect"), "setItemInfo", new object[] {  weaponScript.getAvatarTexture(avatarID), baseScript, this, weaponScript.getAvatarColor(avatarID) }, typeof(MonoBehaviour));
 		}
 		updateAvaliable();
 	}
