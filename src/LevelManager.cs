@@ -221,14 +221,14 @@ public class LevelManager : MonoBehaviour
 			bool _aiOnly = false;
 			
 			GameManager gsScript = (GameManager)GameObject.Find("GameManager(Clone)").GetComponent(typeof(GameManager));
-			int p = GameManager.Script().getPlayerCount();
-			if(p == -1)
+			int actorCount = GameManager.Script().getPlayerCount();
+			if(actorCount == -1)
 				gsScript.setPlayerAvatar(0, PlayerPrefs.GetInt("DebugAvatar", 0));
 
-			p = GameManager.Script().getActorCount();	// number of actors in a match
+			actorCount = GameManager.Script().getActorCount();	// number of actors in a match
 			Transform spawnSystem = GameObject.Find("Main Camera Mover").transform; // used to attach the camera
 
-			if(p == 0 || tutorialMode) {
+			if(actorCount == 0 || tutorialMode) {
 				// spawn player only
 				// AI Check
 				if(PlayerPrefs.GetInt("aiCount") > 0 || PlayerPrefs.GetInt("aiOnly", 0) == 1)
@@ -289,8 +289,8 @@ public class LevelManager : MonoBehaviour
 				// spawn multiple players
 				// circle
 				float offset = 0f;
-				float circleOffset = 360f / (p + 1);
-				switch(p) {
+				float circleOffset = 360f / (actorCount + 1);
+				switch(actorCount) {
 					case 1:
 					offset = -90f;
 					break;
@@ -301,13 +301,13 @@ public class LevelManager : MonoBehaviour
 					offset = -45f;
 					break;
 				}
-				for(int i = 0; i <= p; i++) {
+				for(int i = 0; i <= actorCount; i++) {
 					float singleOffset = 1f;
-					if(p == 3 && i > 1)
+					if(actorCount == 3 && i > 1)
 						singleOffset = 2.4f;
-					else if(p == 2 && i > 0)
+					else if(actorCount == 2 && i > 0)
 						singleOffset = 1.25f;
-					if(i > (p - PlayerPrefs.GetInt("aiCount")) || PlayerPrefs.GetInt("aiOnly", 0) == 1)
+					if(i > (actorCount - PlayerPrefs.GetInt("aiCount")) || PlayerPrefs.GetInt("aiOnly", 0) == 1)
 						_aiOnly = true;
 					else
 						_aiOnly = false;
@@ -346,7 +346,7 @@ public class LevelManager : MonoBehaviour
 				PlayerPrefs.SetInt("tutorialPlayed", 1);
 			}
 			else 
-				m_playerCount = p;
+				m_playerCount = actorCount;
 			
 			InputManager.SetGameplayPads();
 		}
@@ -796,11 +796,11 @@ public class LevelManager : MonoBehaviour
 		// update player highscore
 		if(enemyScore != 0) {
 			playerStats[playerID].score += Mathf.RoundToInt((enemyScore * _comboMulti) + _comboScore);
-			int combo = 0;
+			int _teamScore = 0;
 			foreach(playerStatsType pStat in playerStats)
-				combo += pStat.score;
+				_teamScore += pStat.score;
 			if(!tutorialMode)
-				hudScript.SetScore(combo);
+				hudScript.SetScore(_teamScore);
 			
 			// crown
 			if(m_playerCount > 0) if(crown == null) {
@@ -879,11 +879,11 @@ public class LevelManager : MonoBehaviour
 			int _scoreSubtract = (int)(playerStats[playerID].score * 0.1f);
 			playerStats[playerID].score -= _scoreSubtract;
 			
-			int _ts = 0;
+			int _teamScore = 0;
 			foreach(playerStatsType pStat in playerStats)
-				_ts += pStat.score;
+				_teamScore += pStat.score;
 			if(!tutorialMode)
-				hudScript.SetScore(_ts);
+				hudScript.SetScore(_teamScore);
 		}
 		
 		m_intensityKillBump *= 0.5f;
@@ -1008,8 +1008,8 @@ public class LevelManager : MonoBehaviour
 			_lastMark = 3f + Mathf.InverseLerp(_min_sss, 1f, _thisMark);	// 3 - 4
 		else {
 			// S++, need all perfects and >= 10 avg missed confirms
-			float _avM = Mathf.InverseLerp(10f * (1 + (m_playerCount * 0.5f)), 0f, (_teamKills - _teamChains));
-			_lastMark = 4f + _avM;
+			float _missedFactor = Mathf.InverseLerp(10f * (1 + (m_playerCount * 0.5f)), 0f, (_teamKills - _teamChains));
+			_lastMark = 4f + _missedFactor;
 		}
 		// prevent "S++" without clearing perfect OR having low kill ratio
 		if(!_totalPerfect)
@@ -1149,9 +1149,9 @@ public class LevelManager : MonoBehaviour
 				_track = Mathf.Min(2, m_musicLevels.Length - 1);
 				
 			if(_track != m_musicLevelsCurrent) {
-				float _t = AudioController.GetCurrentMusic().audioTime;
+				float _musicTime = AudioController.GetCurrentMusic().audioTime;
 				m_musicLevelsCurrent = _track;
-				AudioController.PlayMusic(m_musicLevels[m_musicLevelsCurrent], 1f, 0f, _t);
+				AudioController.PlayMusic(m_musicLevels[m_musicLevelsCurrent], 1f, 0f, _musicTime);
 			}
 		}
 	}
