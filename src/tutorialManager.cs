@@ -162,7 +162,7 @@ public class tutorialManager : MonoBehaviour
         case 3: //objectives 3 showed up
 
             //switch to secondary  
-            if ( ( ObjectiveState [0] < 2 ) && avatarScript.getCharacterState ( ) == 1 )
+            if ( ( ObjectiveState [0] < 2 ) && avatarScript.getCharacterState ( ) == (int)avatarState.weaponChange )
                 ObjectiveState [0] = 2;
 
             //use secondary weapon on the enemy
@@ -299,11 +299,11 @@ public class tutorialManager : MonoBehaviour
             yield return null;
             GameObject[] enemyArray = GameObject.FindGameObjectsWithTag( "enemy" );
                 
-            foreach ( GameObject temp in enemyArray )
+            foreach ( GameObject enemy in enemyArray )
             {
-                if ( temp.collider.isTrigger == false )
+                if ( enemy.collider.isTrigger == false )
                 {
-                    closestAngle = Mathf.Atan2  ( temp.transform.position.x - avatarPosition.position.x, temp.transform.position.z   - avatarPosition.position.z ) * 57.29578f;
+                    closestAngle = Mathf.Atan2  ( enemy.transform.position.x - avatarPosition.position.x, enemy.transform.position.z   - avatarPosition.position.z ) * 57.29578f;
                     if ( closestAngle < 0 ) closestAngle += 360;
                     success = true;
                     break;

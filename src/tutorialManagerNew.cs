@@ -90,15 +90,14 @@ public class tutorialManagerNew : MonoBehaviour {
 		while(success == false) {
 			yield return null;
 			GameObject[] enemyArray = GameObject.FindGameObjectsWithTag("enemy");
-			GameObject[] items2 = enemyArray;
-			for (int i2 = 0, loopTo = items2.Length - 1; i2 <= loopTo; i2++) {
-				GameObject enemy = items2[i2];
+			for (int i = 0, loopTo = enemyArray.Length - 1; i <= loopTo; i++) {
+				GameObject enemy = enemyArray[i];
 				if (!enemy.GetComponent<Collider>().isTrigger) {
-					closestAngle = Mathf.Atan2(items2[i2].transform.position.x - avatarPosition.position.x, items2[i2].transform.position.z - avatarPosition.position.z) * Mathf.Rad2Deg;
+					closestAngle = Mathf.Atan2(enemyArray[i].transform.position.x - avatarPosition.position.x, enemyArray[i].transform.position.z - avatarPosition.position.z) * Mathf.Rad2Deg;
 					if (!(closestAngle >= 0))
 						closestAngle += 360;
 					success = true;
-					m_enemy = items2[i2];
+					m_enemy = enemyArray[i];
 					((cameraMoverBehaviour)GameObject.Find("Main Camera Mover").GetComponent(typeof(cameraMoverBehaviour))).addTarget(m_enemy);
 					break;
 				}
