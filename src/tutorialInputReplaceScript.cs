@@ -5,18 +5,18 @@ public class tutorialInputReplaceScript : MonoBehaviour
 {
 	public void Start () {
 		//find out what our inputType is, and chop up our text to suit our needs
-		inputType tmpInput = GameManager.Script().getPlayerInput(0);
+		inputType playerOneInput = GameManager.Script().getPlayerInput(0);
 		string tmpText = null;
-		bool tmpBool = true;
+		bool isTextMesh = true;
 
 		if (this.GetComponent<TextMesh>()) {
 			tmpText = this.GetComponent<TextMesh>().text;
 		} else {
 			tmpText = this.GetComponent<UILabel>().text;
-			tmpBool = false;
+			isTextMesh = false;
 		}
 		
-		if (tmpInput == inputType.keyboard) {
+		if (playerOneInput == inputType.keyboard) {
 		//this input is pretty easy
 			tmpText = tmpText.Replace("[shoot]", "Left Mouse Button");
 			tmpText = tmpText.Replace("[swap]", "Spacebar");
@@ -30,7 +30,7 @@ public class tutorialInputReplaceScript : MonoBehaviour
 			tmpText = tmpText.Replace("[aim]", "Right Stick");
 		}
 		
-		if (tmpBool)
+		if (isTextMesh)
 			this.GetComponent<TextMesh>().text = tmpText;
 		else
 			this.GetComponent<UILabel>().text = tmpText;
