@@ -30,8 +30,8 @@ public class soundBankScript : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		GameObject gameObject = new GameObject("SoundEffect");
-		m_source = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
+		GameObject soundObject = new GameObject("SoundEffect");
+		m_source = (AudioSource)soundObject.AddComponent(typeof(AudioSource));
 		m_source.loop = false;
 		m_source.playOnAwake = false;
 		m_source.priority = 64;
@@ -60,7 +60,7 @@ public class soundBankScript : MonoBehaviour
 		{
 			yield return new WaitForSeconds(_delayTime);
 		}
-		((Component)m_source).transform.position = _pos;
+		m_source.transform.position = _pos;
 		m_source.PlayOneShot(_clip);
 		m_delayTime = m_delay;
 		m_toPlay--;
