@@ -36,10 +36,10 @@ public class select3DLevels : MonoBehaviour
 
     public virtual void Update()
     {
-        float num = this.originalYPosition + 
+        float bobY = this.originalYPosition + 
             Mathf.Cos(Time.time * this.randomInterval) * 0.01f;
         Vector3 position = this.transform.position;
-        position.y = num;
+        position.y = bobY;
         this.transform.position = position;
         if (this.levelSelectManager == null)
         {

@@ -24,7 +24,7 @@ public class select3DWeapons : MonoBehaviour
 
     public virtual void Ready()
     {
-        if (((Component)this.transform).renderer.isVisible)
+        if (this.transform.renderer.isVisible)
         {
             this.OnMouseDown();
         }
@@ -59,7 +59,7 @@ public class select3DWeapons : MonoBehaviour
 
     public virtual void changeLabel()
     {
-        int guiState = (int)((LevelSelectManager)
+        int guiState = ((LevelSelectManager)
             GameObject.FindWithTag("levelselectmanager").GetComponent(
             typeof(LevelSelectManager))).getGuiState();
         if (guiState == 0)

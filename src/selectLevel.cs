@@ -103,7 +103,7 @@ public class selectLevel : MonoBehaviour
     public virtual void OnMouseDown()
     {
         if (this.levelToLoad != string.Empty && 
-            ((Component)this.transform).renderer.isVisible)
+            this.transform.renderer.isVisible)
         {
             ((LevelSelectManager)
                 this.levelSelectManager.GetComponent(
