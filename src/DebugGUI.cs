@@ -54,8 +54,8 @@ public class DebugGUI : MonoBehaviour {
 		if(GUI.Button(new Rect(20,Screen.height/2f-5,100,20), whiteBoxName)){
 			((levelList)gameObject.GetComponent(typeof(levelList))).m_allowWhitebox=!allowWhitebox;
 			
-			levelSelectTextTemp lS=(levelSelectTextTemp)FindObjectOfType(typeof(levelSelectTextTemp));
-			if(lS)StartCoroutine(lS.RecreateLevelSelectMenu());
+			levelSelectTextTemp levelSelect=(levelSelectTextTemp)FindObjectOfType(typeof(levelSelectTextTemp));
+			if(levelSelect)StartCoroutine(levelSelect.RecreateLevelSelectMenu());
 		}
 		
 		string slowMoName= (!slowmoDebug)? "Slow Mo Off" : "Slow Mo On";
@@ -71,8 +71,8 @@ public class DebugGUI : MonoBehaviour {
 		
 		if(GUI.Button(new Rect(20,Screen.height/2f+70,100,20), "unlock")){	
 			PlayerPrefs.SetInt("unlockCharacterPending",1);
-			characterSelectManagerScript ss=(characterSelectManagerScript)FindObjectOfType(typeof(characterSelectManagerScript));
-			if(ss)StartCoroutine(ss.EvaluateUnlock());
+			characterSelectManagerScript characterSelect=(characterSelectManagerScript)FindObjectOfType(typeof(characterSelectManagerScript));
+			if(characterSelect)StartCoroutine(characterSelect.EvaluateUnlock());
 			PlayerPrefs.SetInt("tutorialPlayed",1);
 		}
 		
@@ -110,26 +110,26 @@ public class DebugGUI : MonoBehaviour {
 			m_debugFrameMode = (cameraModeType)(((int)m_debugFrameMode +1)%4);
 		}		
 		
-		GameObject camera=null;
+		GameObject cameraMover=null;
 		switch(m_debugFrameMode){
 			case cameraModeType.closeIn:
-				float frameRound=m_debugFrameOffset;
+				float previousFrameOffset=m_debugFrameOffset;
 				m_debugFrameOffset = Mathf.Round(GUI.HorizontalSlider(new Rect(130,Screen.height/2f+200,200,20),m_debugFrameOffset,-4,4)*10)*0.1f;
 				
-				if(m_debugFrameOffset!=frameRound){
-					camera = GameObject.Find("Main Camera Mover");
+				if(m_debugFrameOffset!=previousFrameOffset){
+					cameraMover = GameObject.Find("Main Camera Mover");
 						
-					if(camera)((cameraMoverBehaviour)camera.GetComponent(typeof(cameraMoverBehaviour))).SetFrameOffset(m_debugFrameOffset);									
+					if(cameraMover)((cameraMoverBehaviour)cameraMover.GetComponent(typeof(cameraMoverBehaviour))).SetFrameOffset(m_debugFrameOffset);									
 				}								
 				break;        
 			case cameraModeType.isometric: 
-				float rotationRound=m_debugRotationOffset;
+				float previousRotationOffset=m_debugRotationOffset;
 				m_debugRotationOffset = Mathf.Round(GUI.HorizontalSlider(new Rect(130,Screen.height/2f+200,200,20),m_debugRotationOffset,-180,180)*5)/5;
 				
-				if(m_debugRotationOffset!=rotationRound){
-					camera = GameObject.Find("Main Camera Mover");
+				if(m_debugRotationOffset!=previousRotationOffset){
+					cameraMover = GameObject.Find("Main Camera Mover");
 						
-					if(camera)((cameraMoverBehaviour)camera.GetComponent(typeof(cameraMoverBehaviour))).SetRotationOffset(m_debugRotationOffset);									
+					if(cameraMover)((cameraMoverBehaviour)cameraMover.GetComponent(typeof(cameraMoverBehaviour))).SetRotationOffset(m_debugRotationOffset);									
 				}	
 				break;               
 		}		
