@@ -47,15 +47,15 @@ public class DebugScript : MonoBehaviour {
 
 		
 		if(GUI.Button(new Rect(20,200,80,20), "Assault")){
-			UnityScript.Lang.UnityRuntimeServices.Invoke(((cactus_behaviour)GameObject.FindWithTag("player").GetComponent(typeof(cactus_behaviour))), "debugWeaponSwitch", new System.Object[] {weaponAssault}, typeof(MonoBehaviour));
+			UnityScript.Lang.UnityRuntimeServices.Invoke(((cactus_behaviour)GameObject.FindWithTag("player").GetComponent(typeof(cactus_behaviour))), "debugWeaponSwitch", new object[] {weaponAssault}, typeof(MonoBehaviour));
 		}
 		
 		if(GUI.Button(new Rect(20,220,80,20), "Shotgun")){
-			UnityScript.Lang.UnityRuntimeServices.Invoke(((cactus_behaviour)GameObject.FindWithTag("player").GetComponent(typeof(cactus_behaviour))), "debugWeaponSwitch", new System.Object[] {weaponShotgun}, typeof(MonoBehaviour));
+			UnityScript.Lang.UnityRuntimeServices.Invoke(((cactus_behaviour)GameObject.FindWithTag("player").GetComponent(typeof(cactus_behaviour))), "debugWeaponSwitch", new object[] {weaponShotgun}, typeof(MonoBehaviour));
 		}
 		
 		if(GUI.Button(new Rect(20,240,80,20), "Spreadshot")){			
-			UnityScript.Lang.UnityRuntimeServices.Invoke(((cactus_behaviour)GameObject.FindWithTag("player").GetComponent(typeof(cactus_behaviour))), "debugWeaponSwitch", new System.Object[] {weaponSpreadshot}, typeof(MonoBehaviour));
+			UnityScript.Lang.UnityRuntimeServices.Invoke(((cactus_behaviour)GameObject.FindWithTag("player").GetComponent(typeof(cactus_behaviour))), "debugWeaponSwitch", new object[] {weaponSpreadshot}, typeof(MonoBehaviour));
 		}
 	}
 }

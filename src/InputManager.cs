@@ -81,7 +81,7 @@ public static class InputManager {
 			return;
 		}
 		m_frame = Time.frameCount;
-		float _time = (float)Time.realtimeSinceStartup;
+		float _time = Time.realtimeSinceStartup;
 		float _delta = Mathf.Max (0, _time - m_lastTime);
 		m_lastTime = _time;
 		bool _vibration = GameManager.getSetting (menuOptionsType.vibration) == 1;

@@ -527,7 +527,7 @@ public class LevelManager : MonoBehaviour
 					playerStats[i].comboTime = 0;
 					playerStats[i].comboCount = 0;
 				}
-				hudScript.SetComboRing(i, (float)playerStats[i].comboTime / playerStats[i].comboTimeCap);
+				hudScript.SetComboRing(i, playerStats[i].comboTime / playerStats[i].comboTimeCap);
 				if(oldComboTime > 0.5f && playerStats[i].comboTime < 0.5f)
 					hudScript.TriggerComboFade(i);
 			}
