@@ -76,16 +76,16 @@ public class menuBehaviour : MonoBehaviour {
 		if (m_input == inputType.keyboard) {
 			if (m_backItem) {
 				float _x = 0;
-				Vector3 _transform = m_backItem.transform.localPosition;
-				_x = _transform.x = _x;
-				m_backItem.transform.localPosition = _transform;
+				Vector3 _position = m_backItem.transform.localPosition;
+				_x = _position.x = _x;
+				m_backItem.transform.localPosition = _position;
 			}
 		} else {
 			if (m_backItem) {
 				float _x = m_originalBackPosition;
-				Vector3 _transform = m_backItem.transform.localPosition;
-				_x = _transform.x = _x;
-				m_backItem.transform.localPosition = _transform;
+				Vector3 _position = m_backItem.transform.localPosition;
+				_x = _position.x = _x;
+				m_backItem.transform.localPosition = _position;
 			}
 		}
 	
@@ -129,16 +129,16 @@ public class menuBehaviour : MonoBehaviour {
 		if (m_input == inputType.keyboard) {
 			if (m_backItem) {
 				float _x = 0;
-				Vector3 _transform = m_backItem.transform.localPosition;
-				_x = _transform.x = _x;
-				m_backItem.transform.localPosition = _transform;
+				Vector3 _position = m_backItem.transform.localPosition;
+				_x = _position.x = _x;
+				m_backItem.transform.localPosition = _position;
 			}
 		} else {
 			if (m_backItem) {
 				float _x = 0.095f;
-				Vector3 _transform = m_backItem.transform.localPosition;
-				_x = _transform.x = _x;
-				m_backItem.transform.localPosition = _transform;
+				Vector3 _position = m_backItem.transform.localPosition;
+				_x = _position.x = _x;
+				m_backItem.transform.localPosition = _position;
 			}
 		}
 		m_audioSource.PlayOneShot (m_audioAdvance);

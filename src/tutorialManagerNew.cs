@@ -168,21 +168,21 @@ public class tutorialManagerNew : MonoBehaviour {
 		bool enable = _enable;
 		float delay = _delay;
 		
-		object yield_item1 = null;
+		object wait = null;
 		if(index > -1 && index < m_tutorialObjectives.Length) {
 			if(enable) {
-				yield_item1 = new WaitForSeconds(delay + 0.0999f);
-				if (yield_item1 != null) {
-					yield return yield_item1;
+				wait = new WaitForSeconds(delay + 0.0999f);
+				if (wait != null) {
+					yield return wait;
 				}
 				
 				if(index == m_currentTutorialObjectives) m_tutorialObjectives[index].SetActive(true);
 			} else {
 				m_currentTutorialObjectives = -1;
 				m_tutorialObjectives[index].GetComponent<Animation>().Play();
-				yield_item1 = new WaitForSeconds(0.5f);
-				if (yield_item1 != null) {
-					yield return yield_item1;
+				wait = new WaitForSeconds(0.5f);
+				if (wait != null) {
+					yield return wait;
 				}
 				m_tutorialObjectives[index].SetActive(false);
 			}
