@@ -9,7 +9,7 @@ public class tutorialManagerNew : MonoBehaviour {
 		spawnWaveComplete = false;
 		tutorialState = 0;
 		bool fadeNeeded = false;
-		object yield_item1 = null;
+		object wait = null;
 		if(fadeNeeded)
 			yield return new WaitForSeconds(1.2f);
 		switch(nextState) {
@@ -19,9 +19,9 @@ public class tutorialManagerNew : MonoBehaviour {
 				break;
 			case 2:
 				StartCoroutine(triggerTutorialObjective(m_currentTutorialObjectives, false, 0));
-				yield_item1 = new WaitForSeconds(0.5f);
-				if (yield_item1 != null) {
-					yield return yield_item1;
+				wait = new WaitForSeconds(0.5f);
+				if (wait != null) {
+					yield return wait;
 				}
 				avatarScript.SetTutorialState(2);
 				spawnManager.setSpawnEnabled(true);
@@ -32,9 +32,9 @@ public class tutorialManagerNew : MonoBehaviour {
 				spawnManager.setSpawnEnabled(true);
 				break;
 			case 4:
-				yield_item1 = new WaitForSeconds(0.5f);
-				if (yield_item1 != null) {
-					yield return yield_item1;
+				wait = new WaitForSeconds(0.5f);
+				if (wait != null) {
+					yield return wait;
 				}
 				spawnManager.setSpawnEnabled(true);
 				StartCoroutine(waitForEnemy());
@@ -44,9 +44,9 @@ public class tutorialManagerNew : MonoBehaviour {
 				((itemSpawnBehaviour)GameObject.Find("itemManager").GetComponent(typeof(itemSpawnBehaviour))).setDispenseDisabled(false);
 				((itemSpawnBehaviour)GameObject.Find("itemManager").GetComponent(typeof(itemSpawnBehaviour))).dopePowerupDispenser(3);
 				((cameraMoverBehaviour)GameObject.Find("Main Camera Mover").GetComponent(typeof(cameraMoverBehaviour))).removeTarget(m_enemy);
-				yield_item1 = new WaitForSeconds(0.5f);
-				if (yield_item1 != null) {
-					yield return yield_item1;
+				wait = new WaitForSeconds(0.5f);
+				if (wait != null) {
+					yield return wait;
 				}
 				if(avatarScript.SetTutorialState(1)){
 					avatarScript.triggerWeaponSwap();
@@ -55,9 +55,9 @@ public class tutorialManagerNew : MonoBehaviour {
 					DialogueResult("secondary_weapon_2");
 				break;
 			case 6:
-				yield_item1 = new WaitForSeconds(1f);
-				if (yield_item1 != null) {
-					yield return yield_item1;
+				wait = new WaitForSeconds(1f);
+				if (wait != null) {
+					yield return wait;
 				}
 				avatarScript.SetTutorialState(0);
 				avatarScript.activateHealthRecharge(0.0f);
@@ -67,9 +67,9 @@ public class tutorialManagerNew : MonoBehaviour {
 			case 7:
 				spawnManager.setSpawnEnabled(true);
 				tutorialState = 7;
-				yield_item1 = new WaitForSeconds(1f);
-				if (yield_item1 != null) {
-					yield return yield_item1;
+				wait = new WaitForSeconds(1f);
+				if (wait != null) {
+					yield return wait;
 				}
 				m_currentTutorialObjectives = 7;
 				StartCoroutine(triggerTutorialObjective(m_currentTutorialObjectives, true, 0));
