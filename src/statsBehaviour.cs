@@ -228,9 +228,9 @@ public class statsBehaviour : MonoBehaviour {
 		
 		//put the session date in the text mesh
 		dateText.text = log.dateStamp;
-		weaponList tmpWepHolder = (weaponList)GameObject.Find("GameManager(Clone)").GetComponent("weaponList");
-		iconPrimary[0].material.SetTexture("_MainTex", tmpWepHolder.getWeapon(0, log.primaryWeapon[0]).GetComponent<gun_behaviour>().weaponIcon);
-		iconSecondary[0].material.SetTexture("_MainTex", tmpWepHolder.getWeapon(1, log.secondaryWeapon[0]).GetComponent<gun_behaviour>().weaponIcon);
+		weaponList weaponListScript = (weaponList)GameObject.Find("GameManager(Clone)").GetComponent("weaponList");
+		iconPrimary[0].material.SetTexture("_MainTex", weaponListScript.getWeapon(0, log.primaryWeapon[0]).GetComponent<gun_behaviour>().weaponIcon);
+		iconSecondary[0].material.SetTexture("_MainTex", weaponListScript.getWeapon(1, log.secondaryWeapon[0]).GetComponent<gun_behaviour>().weaponIcon);
 		
 		//if there is no points dispensed or there are no enemies destroyed, disable the respective graphs
 		
