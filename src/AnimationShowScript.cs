@@ -11,9 +11,9 @@ public class AnimationShowScript : MonoBehaviour {
 
   public void OnDrawGizmos() {
     if (m_active) {
-      AnimationClip ac = null;
-      if (animClip != null) ac = animClip; else ac = this.animation.clip;
-      this.gameObject.SampleAnimation(ac, animTime);
+      AnimationClip clip = null;
+      if (animClip != null) clip = animClip; else clip = this.animation.clip;
+      this.gameObject.SampleAnimation(clip, animTime);
     }
   }
 }

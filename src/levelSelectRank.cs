@@ -19,7 +19,7 @@ public class levelSelectRank : MonoBehaviour
 	public void evaulateRank()
 	{
 		//	Display the icon of the level's best mark for the number of players now joined, if any
-		int m_mark = PlayerPrefs.GetInt(m_levelScene + "Mark" + GameManager.Script().getActorCount(), -1);
-		for(int i=0; i<m_rankIcons.Length; i++) m_rankIcons[i].SetActive(i == m_mark);
+		int mark = PlayerPrefs.GetInt(m_levelScene + "Mark" + GameManager.Script().getActorCount(), -1);
+		for(int i=0; i<m_rankIcons.Length; i++) m_rankIcons[i].SetActive(i == mark);
 	}
 }
