@@ -27,21 +27,21 @@ public class levelSelectText : MonoBehaviour {
 	}
 	
 	public void sortBlocks() {
-		GameObject value = null;
+		GameObject key = null;
 		int pointer;
 		
 		for(int i = 1; i < levelSelectBlocks.Length; i++) {
-			value = levelSelectBlocks[i];
+			key = levelSelectBlocks[i];
 			pointer = i - 1;
-			bool mark = false;
-			while(!mark) {
-				if (!((levelSelectBlocks[pointer].transform.position.x + levelSelectBlocks[pointer].transform.position.y * 0.4f) >= (value.transform.position.x + value.transform.position.y * 0.4f))) {
+			bool inPlace = false;
+			while(!inPlace) {
+				if (!((levelSelectBlocks[pointer].transform.position.x + levelSelectBlocks[pointer].transform.position.y * 0.4f) >= (key.transform.position.x + key.transform.position.y * 0.4f))) {
 					levelSelectBlocks[pointer + 1] = levelSelectBlocks[pointer];
 					pointer = pointer - 1;
-					if (pointer<0) mark = true;
-				} else mark = true;
+					if (pointer<0) inPlace = true;
+				} else inPlace = true;
 			}
-			levelSelectBlocks[pointer+1] = value;
+			levelSelectBlocks[pointer+1] = key;
 		}
 	}
 	
@@ -87,15 +87,15 @@ public class levelSelectText : MonoBehaviour {
 			else joystickVertical = false;
 			
 			if(direction != 0) {
-				int tempID = selectedID + direction;
-				if(tempID >= levelSelectBlocks.Length) {
-					tempID = 0;
+				int newBlockID = selectedID + direction;
+				if(newBlockID >= levelSelectBlocks.Length) {
+					newBlockID = 0;
 				}
-				else if(tempID < 0) {
-					tempID = levelSelectBlocks.Length-1;
+				else if(newBlockID < 0) {
+					newBlockID = levelSelectBlocks.Length-1;
 				}
 				
-				levelSelectBlocks[tempID].BroadcastMessage("OnMouseEnter");
+				levelSelectBlocks[newBlockID].BroadcastMessage("OnMouseEnter");
 			}
 			
 			if(Input.GetKeyDown(KeyCode.JoystickButton0)) {
