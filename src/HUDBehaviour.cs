@@ -114,7 +114,7 @@ public class HUDBehaviour : MonoBehaviour {
 		
 		cameraNode.camera.transparencySortMode = TransparencySortMode.Orthographic;
 		
-		weaponList gameManager;
+		weaponList avatarBank;
 		
 		// WIDESCREEN OVERSCAN HANDLER
 		var aspect = Camera.main.camera.aspect-1.3333334f;
@@ -155,18 +155,18 @@ public class HUDBehaviour : MonoBehaviour {
 		enemyCounter.renderer.materials[1].SetColor("_TintColor",new Color(0f,0f,1f,0f) );
 		enemyCounter.gameObject.SetActive(false);
 		
-		gameManager = (weaponList)GameObject.Find("GameManager(Clone)").GetComponent(typeof(weaponList));
-		var pCount = ((LevelManager)GameObject.Find("LevelManager").GetComponent(typeof(LevelManager))).GetPlayerCount();
+		avatarBank = (weaponList)GameObject.Find("GameManager(Clone)").GetComponent(typeof(weaponList));
+		var playerCount = ((LevelManager)GameObject.Find("LevelManager").GetComponent(typeof(LevelManager))).GetPlayerCount();
 		
 		for(var i=0;i<node.Length;i++){
 			
-			if(i<=pCount){
+			if(i<=playerCount){
 				var avatarID = ((LevelManager)GameObject.Find("LevelManager").GetComponent(typeof(LevelManager))).GetPlayerAvatar(i);
 				
-				(node[i].iconAvatar.renderer.sharedMaterials[1]).mainTexture = gameManager.getAvatarTexture(avatarID);
+				(node[i].iconAvatar.renderer.sharedMaterials[1]).mainTexture = avatarBank.getAvatarTexture(avatarID);
 				(node[i].iconAvatar.renderer.sharedMaterials[1].mainTexture).mipMapBias = -0.8f;
-				(node[i].iconPrimary.renderer.material).SetTexture("_MainTex",((gun_behaviour)gameManager.getAvatarWeapon(avatarID,0).GetComponent(typeof(gun_behaviour))).weaponIcon);
-				(node[i].iconSecondary.renderer.material).SetTexture("_MainTex",((gun_behaviour)gameManager.getAvatarWeapon(avatarID,1).GetComponent(typeof(gun_behaviour))).weaponIcon);
+				(node[i].iconPrimary.renderer.material).SetTexture("_MainTex",((gun_behaviour)avatarBank.getAvatarWeapon(avatarID,0).GetComponent(typeof(gun_behaviour))).weaponIcon);
+				(node[i].iconSecondary.renderer.material).SetTexture("_MainTex",((gun_behaviour)avatarBank.getAvatarWeapon(avatarID,1).GetComponent(typeof(gun_behaviour))).weaponIcon);
 			}else{
 				node[i].node.gameObject.SetActive(false);
 			}
@@ -370,13 +370,13 @@ public class HUDBehaviour : MonoBehaviour {
 			}
 		}
 		
-		var renderIn = (topNode).gameObject.GetComponentsInChildren(typeof(Renderer));
+		var renderers = (topNode).gameObject.GetComponentsInChildren(typeof(Renderer));
 		
-		foreach (Renderer childTransform in renderIn) {
+		foreach (Renderer childRenderer in renderers) {
      		if(state==0){
-     			childTransform.enabled = true;
+     			childRenderer.enabled = true;
      		}else{
-     			childTransform.enabled = false;
+     			childRenderer.enabled = false;
      		}
 		}
 	}
