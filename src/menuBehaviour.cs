@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 [Serializable]
@@ -49,7 +50,7 @@ public class menuBehaviour : MonoBehaviour {
 		}
 	}
 	
-	public System.Collections.IEnumerator ClearInput() {
+	public IEnumerator ClearInput() {
 		m_input = inputType.none;
 		foreach (selectMenu item in menuItems) {
 			item.setCollision (false);
@@ -114,7 +115,7 @@ public class menuBehaviour : MonoBehaviour {
 	
 	
 	
-	public System.Collections.IEnumerator SetInput (inputType _input) {
+	public IEnumerator SetInput (inputType _input) {
 		m_input = _input;
 	
 		foreach (selectMenu item in menuItems) {
@@ -168,7 +169,7 @@ public class menuBehaviour : MonoBehaviour {
 			}
 		}
 	}
-	public System.Collections.IEnumerator SelectSoundEnable () {
+	public IEnumerator SelectSoundEnable () {
 		yield return typeof(WaitForEndOfFrame);
 		m_selectSound = true;
 	}
