@@ -1,21 +1,21 @@
 using UnityEngine;
 
 
-[System.Serializable]public class LevelOxygenScript : UnityEngine.MonoBehaviour
+[System.Serializable]public class LevelOxygenScript : MonoBehaviour
 {
-    private System.Single m_lightingTarget;
+    private float m_lightingTarget;
     public LevelOxygenScript()
     {
     }
     public virtual void Start ()
     {
-        (( UnityEngine.Component ) this).animation[(( UnityEngine.Component ) this).animation.clip.name].speed = 0;
+        animation[animation.clip.name].speed = 0;
     }
     public virtual void Update ()
     {
-        (( UnityEngine.Component ) this).animation[(( UnityEngine.Component ) this).animation.clip.name].time = UnityEngine.Mathf.Min((( UnityEngine.Component ) this).animation[(( UnityEngine.Component ) this).animation.clip.name].time + UnityEngine.Time.deltaTime * 0.25f, m_lightingTarget);
+        animation[animation.clip.name].time = Mathf.Min(animation[animation.clip.name].time + Time.deltaTime * 0.25f, m_lightingTarget);
     }
-    public virtual void advanceState (System.Int32 _value)
+    public virtual void advanceState (int _value)
     {
         if (_value == 1)
             {

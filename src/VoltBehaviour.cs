@@ -453,7 +453,7 @@ public class VoltBehaviour : MonoBehaviour {
 		}
 		
 		// change mesh fade shader
-		indicatorScript.setFadeState(3);
+		indicatorScript.setFadeState((int)FadeState.SPAWNOUT);
 		
 		rigidbody.isKinematic =		true;
 		renderer.enabled =			false;

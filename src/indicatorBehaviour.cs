@@ -1,23 +1,23 @@
 using UnityEngine;
 
 
-[System.Serializable]public class indicatorBehaviour : UnityEngine.MonoBehaviour
+[System.Serializable]public class indicatorBehaviour : MonoBehaviour
 {
-    private UnityEngine.Transform shadowParticles;
-    public UnityEngine.Transform shadowBone;
-    public System.Single shadowSize;
-    private System.Single shadowAlpha;
-    private UnityEngine.Color indicatorColor;
+    private Transform shadowParticles;
+    public Transform shadowBone;
+    public float shadowSize;
+    private float shadowAlpha;
+    private Color indicatorColor;
     public shadowTypes shadowType;
     public indicatorTypes indicatorType;
     public indicatorSizes indicatorSize;
-    public System.Single fadeOutRate;
-    private UnityEngine.Transform offscreenIndicatorParticles;
+    public float fadeOutRate;
+    private Transform offscreenIndicatorParticles;
     [System.NonSerializedAttribute()] private static cameraIndicatorSet s_offscreenIndicatorScript;
-    private System.Single offscreenIndicatorAlpha;
-    private System.Int32 m_enemyValue;
+    private float offscreenIndicatorAlpha;
+    private int m_enemyValue;
     private FadeState m_fadeState;
-    private UnityEngine.Transform cameraMover;
+    private Transform cameraMover;
     public indicatorBehaviour()
     {
         shadowSize = 0.7f;
@@ -27,7 +27,7 @@ using UnityEngine;
         fadeOutRate = 1f;
         m_fadeState = FadeState.DEFAULT;
     }
-    public virtual void setFadeState (System.Int32 newState)
+    public virtual void setFadeState (int newState)
     {
         m_fadeState = (FadeState)  newState;
         if (m_fadeState == FadeState.DEFAULT)
@@ -42,22 +42,22 @@ using UnityEngine;
                 }
         }
     }
-    public virtual System.Single getOffscreenAlpha ()
+    public virtual float getOffscreenAlpha ()
     {
         return offscreenIndicatorAlpha;
     }
-    public virtual void setOffscreenAlpha (System.Single _value)
+    public virtual void setOffscreenAlpha (float _value)
     {
         offscreenIndicatorAlpha = _value;
     }
-    public virtual void setColor (UnityEngine.Color newColor)
+    public virtual void setColor (Color newColor)
     {
         indicatorColor = newColor;
     }
-    public virtual void setPowerup (System.Int32 powerupIndex)
+    public virtual void setPowerup (int powerupIndex)
     {
         {
-            System.Int32 powerupSwitch = powerupIndex;
+            int powerupSwitch = powerupIndex;
             if (powerupSwitch == 0)
                 {
                     indicatorType = indicatorTypes.powerupOption;
@@ -84,13 +84,13 @@ using UnityEngine;
     }
     public virtual void Awake ()
     {
-        shadowParticles = (( UnityEngine.GameObject ) UnityEngine.GameObject.Find("shadowParticles")).transform;
+        shadowParticles = GameObject.Find("shadowParticles").transform;
         offscreenIndicatorAlpha = 0;
-        if (!(( System.Boolean ) s_offscreenIndicatorScript))
+        if (!s_offscreenIndicatorScript)
             {
-                s_offscreenIndicatorScript = (( cameraIndicatorSet ) (( UnityEngine.GameObject ) UnityEngine.GameObject.FindWithTag("HUDCamera")).GetComponent(typeof(cameraIndicatorSet)));
+                s_offscreenIndicatorScript = ((cameraIndicatorSet)GameObject.FindWithTag("HUDCamera").GetComponent(typeof(cameraIndicatorSet)));
             }
-        cameraMover = (( UnityEngine.GameObject ) UnityEngine.GameObject.Find("Main Camera Mover")).transform;
+        cameraMover = GameObject.Find("Main Camera Mover").transform;
     }
     public virtual void OnDisable ()
     {
@@ -103,7 +103,7 @@ using UnityEngine;
             {
                 if (!(shadowAlpha >= 1f))
                     {
-                        shadowAlpha += UnityEngine.Time.deltaTime;
+                        shadowAlpha += Time.deltaTime;
                         if (!(shadowAlpha < 1f))
                             {
                                 shadowAlpha = 1f;
@@ -117,7 +117,7 @@ using UnityEngine;
                 {
                     if (!(shadowAlpha <= 0))
                         {
-                            shadowAlpha -= UnityEngine.Time.deltaTime * fadeOutRate;
+                            shadowAlpha -= Time.deltaTime * fadeOutRate;
                             if (!(shadowAlpha >= 0))
                                 {
                                     shadowAlpha = 0;
@@ -125,39 +125,39 @@ using UnityEngine;
                         }
                 }
         }
-        System.Boolean spawnParticles = true;
-        if (shadowType == shadowTypes.none || shadowAlpha == 0 || !((( UnityEngine.Component ) this).transform.position.y >= -0.05f))
+        bool spawnParticles = true;
+        if (shadowType == shadowTypes.none || shadowAlpha == 0 || !(transform.position.y >= -0.05f))
             {
                 spawnParticles = false;
             }
         if (spawnParticles)
             {
-                (( UnityEngine.Component ) shadowParticles).particleEmitter.Emit(shadowBone.position, UnityEngine.Vector3.zero, shadowSize * shadowAlpha, 1f, UnityEngine.Color.white);
+                shadowParticles.particleEmitter.Emit(shadowBone.position, Vector3.zero, shadowSize * shadowAlpha, 1f, Color.white);
             }
         if (indicatorType != indicatorTypes.none)
             {
-                UnityEngine.Vector3 pos = shadowBone.position;
-                UnityEngine.Vector3 localPos = (( UnityEngine.Component ) cameraMover).transform.InverseTransformPoint(pos);
+                Vector3 pos = shadowBone.position;
+                Vector3 localPos = cameraMover.transform.InverseTransformPoint(pos);
                 if (!(localPos.z >= -3.5f))
                     {
                         localPos.z = -3.5f;
-                        pos = (( UnityEngine.Component ) cameraMover).transform.TransformPoint(localPos);
+                        pos = cameraMover.transform.TransformPoint(localPos);
                     }
-                UnityEngine.Vector3 screenPoint = (( UnityEngine.Component ) UnityEngine.Camera.main).camera.WorldToViewportPoint(pos);
+                Vector3 screenPoint = Camera.main.camera.WorldToViewportPoint(pos);
                 if (m_fadeState == FadeState.DEFAULT)
                     {
                         if (screenPoint.x <= 0 || screenPoint.x >= 1f || screenPoint.y <= 0 || screenPoint.y >= 1f)
                             {
                                 if (!(offscreenIndicatorAlpha >= 1f))
                                     {
-                                        offscreenIndicatorAlpha = UnityEngine.Mathf.Clamp(offscreenIndicatorAlpha + UnityEngine.Time.deltaTime * 5, 0, 1f);
+                                        offscreenIndicatorAlpha = Mathf.Clamp(offscreenIndicatorAlpha + Time.deltaTime * 5, 0, 1f);
                                     }
                             }
                         else
                         {
                             if (!(offscreenIndicatorAlpha <= 0))
                                 {
-                                    offscreenIndicatorAlpha = UnityEngine.Mathf.Clamp(offscreenIndicatorAlpha - UnityEngine.Time.deltaTime * 5, 0, 1f);
+                                    offscreenIndicatorAlpha = Mathf.Clamp(offscreenIndicatorAlpha - Time.deltaTime * 5, 0, 1f);
                                 }
                         }
                     }
@@ -167,18 +167,18 @@ using UnityEngine;
                         {
                             if (!(offscreenIndicatorAlpha <= 0))
                                 {
-                                    offscreenIndicatorAlpha = UnityEngine.Mathf.Clamp(offscreenIndicatorAlpha - UnityEngine.Time.deltaTime * fadeOutRate, 0, 1f);
+                                    offscreenIndicatorAlpha = Mathf.Clamp(offscreenIndicatorAlpha - Time.deltaTime * fadeOutRate, 0, 1f);
                                 }
                         }
                 }
                 if (offscreenIndicatorAlpha != 0)
                     {
-                        screenPoint.x = UnityEngine.Mathf.Clamp(screenPoint.x, 0.07f, 0.93f);
-                        screenPoint.y = UnityEngine.Mathf.Clamp(screenPoint.y, 0.07f, 0.93f);
-                        screenPoint -= new UnityEngine.Vector3(0.5f,0.5f);
+                        screenPoint.x = Mathf.Clamp(screenPoint.x, 0.07f, 0.93f);
+                        screenPoint.y = Mathf.Clamp(screenPoint.y, 0.07f, 0.93f);
+                        screenPoint -= new Vector3(0.5f,0.5f);
                         screenPoint *= 3f;
                         indicatorColor.a = offscreenIndicatorAlpha;
-                        System.Single _size = 0;
+                        float _size = 0;
                         {
                             indicatorSizes sizeSwitch = indicatorSize;
                             if (sizeSwitch == indicatorSizes.small)
@@ -200,7 +200,7 @@ using UnityEngine;
                                 }
                             }
                         }
-                        System.Int32 elementRow = 0;
+                        int elementRow = 0;
                         {
                             indicatorTypes typeSwitch = indicatorType;
                             if (typeSwitch == indicatorTypes.time)
@@ -282,18 +282,18 @@ using UnityEngine;
                     }
                 else
                 {
-                    if ((System.Int32) indicatorType > 4)
+                    if (indicatorType > indicatorTypes.powerupLock)
                         {
                             s_offscreenIndicatorScript.SetEnemyOnScreen();
                         }
                 }
             }
     }
-    public virtual void SetValue (System.Int32 _value)
+    public virtual void SetValue (int _value)
     {
         m_enemyValue = _value;
     }
-    public virtual System.Int32 GetValue ()
+    public virtual int GetValue ()
     {
         return m_enemyValue;
     }

@@ -1,53 +1,40 @@
 using UnityEngine;
 
 
-[System.Serializable]public class particleLighting : UnityEngine.MonoBehaviour
+[System.Serializable]public class particleLighting : MonoBehaviour
 {
-    private UnityEngine.Light[] lightList;
+    private Light[] lightList;
     public particleLighting()
     {
     }
     public virtual void Start ()
     {
-        lightList = ( UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.Light)) as UnityEngine.Light[] );
+        lightList = ( UnityEngine.Object.FindObjectsOfType(typeof(Light)) as Light[] );
     }
     public virtual void LateUpdate ()
     {
-        UnityEngine.Particle[] particles = (( UnityEngine.Component ) this).particleEmitter.particles;
-        UnityEngine.Color totalLight = new UnityEngine.Color();
-        System.Single distance = new System.Single();
-        for (System.Int32 m = 0; m < particles.Length; m++)
+        Particle[] particles = particleEmitter.particles;
+        Color totalLight = new Color();
+        float distance = new float();
+        for (int m = 0; m < particles.Length; m++)
         {
-            totalLight = new UnityEngine.Color(0,0,0);
-            System.Int32 l = 0;
-            UnityEngine.Light[] arr = lightList;
-            System.Int32 d = arr.Length;
-            for (; l < d; l++)
+            totalLight = new Color(0,0,0);
+            for (int l = 0; l < lightList.Length; l++)
             {
-                distance = (particles[m].position - (( UnityEngine.Component ) arr[l]).transform.position).magnitude;
-                if (!(distance >= arr[l].range))
+                distance = (particles[m].position - lightList[l].transform.position).magnitude;
+                if (!(distance >= lightList[l].range))
                     {
-                        totalLight += arr[l].color * arr[l].intensity * ( ((arr[l].range - distance)) / arr[l].range ) * 0.5f;
+                        totalLight += lightList[l].color * lightList[l].intensity * ( ((lightList[l].range - distance)) / lightList[l].range ) * 0.5f;
                     }
             }
-            System.Single r = totalLight.r;
-            UnityEngine.Color currentColor0 = particles[m].color;
-            currentColor0.r = r;
-            particles[m].color = currentColor0;
-            System.Single g = totalLight.g;
-            UnityEngine.Color currentColor00 = particles[m].color;
-            currentColor00.g = g;
-            particles[m].color = currentColor00;
-            System.Single b = totalLight.b;
-            UnityEngine.Color currentColor000 = particles[m].color;
-            currentColor000.b = b;
-            particles[m].color = currentColor000;
-            System.Single a = 1f;
-            UnityEngine.Color currentColor0000 = particles[m].color;
-            currentColor0000.a = a;
-            particles[m].color = currentColor0000;
+            Color particleColor = particles[m].color;
+            particleColor.r = totalLight.r;
+            particleColor.g = totalLight.g;
+            particleColor.b = totalLight.b;
+            particleColor.a = 1f;
+            particles[m].color = particleColor;
         }
-        (( UnityEngine.Component ) this).particleEmitter.particles = particles;
+        particleEmitter.particles = particles;
     }
     public virtual void Main ()
     {
