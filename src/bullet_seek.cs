@@ -19,37 +19,37 @@ public class bullet_seek : MonoBehaviour
 
     public void LateUpdate()
     {
-        Particle[] p = particleEmitter.particles;
+        Particle[] particles = particleEmitter.particles;
         GameObject[] enemies = GameObject.FindGameObjectsWithTag("enemy");
         Vector3 target;
-        float d;
-        float dist;
+        float closestSqrDistance;
+        float sqrDistance;
         float relativeSpeed;
         Vector3 relativeDirection;
         target = default(Vector3);
-        d = float.PositiveInfinity;
+        closestSqrDistance = float.PositiveInfinity;
         Vector3 pos = transform.position;
-        for (int i = 0; i < p.Length; i++)
+        for (int i = 0; i < particles.Length; i++)
         {
-            if (p[i].energy >= 0.55f) continue;
-            d = float.PositiveInfinity;
+            if (particles[i].energy >= 0.55f) continue;
+            closestSqrDistance = float.PositiveInfinity;
             {
                 int enemyIndex = 0;
                 GameObject[] enemyList = enemies;
                 for (int enemyCount = enemyList.Length; enemyIndex < enemyCount; enemyIndex++)
                 {
                     if (!enemyList[enemyIndex].collider.enabled || enemyList[enemyIndex].collider.isTrigger) continue;
-                    dist = (enemyList[enemyIndex].transform.position - p[i].position).sqrMagnitude;
-                    if (dist >= d) continue;
+                    sqrDistance = (enemyList[enemyIndex].transform.position - particles[i].position).sqrMagnitude;
+                    if (sqrDistance >= closestSqrDistance) continue;
                     target = enemyList[enemyIndex].transform.position + ((SphereCollider)enemyList[enemyIndex].GetComponent(typeof(SphereCollider))).center;
-                    d = dist;
+                    closestSqrDistance = sqrDistance;
                 }
             }
-            if (d >= 9) continue;
-            relativeSpeed = (p[i].velocity.magnitude - orgBulletSpeed) / (bulletSpeed - orgBulletSpeed) + Time.deltaTime * 3;
-            relativeDirection = target - p[i].position;
-            p[i].velocity = Vector3.Lerp(p[i].velocity.normalized * orgBulletSpeed, relativeDirection.normalized * bulletSpeed, relativeSpeed);
+            if (closestSqrDistance >= 9) continue;
+            relativeSpeed = (particles[i].velocity.magnitude - orgBulletSpeed) / (bulletSpeed - orgBulletSpeed) + Time.deltaTime * 3;
+            relativeDirection = target - particles[i].position;
+            particles[i].velocity = Vector3.Lerp(particles[i].velocity.normalized * orgBulletSpeed, relativeDirection.normalized * bulletSpeed, relativeSpeed);
         }
-        particleEmitter.particles = p;
+        particleEmitter.particles = particles;
     }
 }

@@ -69,37 +69,37 @@ public class collectableBehaviour : MonoBehaviour {
 		
 		// assign pick up color based on type
 		// visual
-		Color[] tempColor =		(spark.GetComponent(typeof(ParticleAnimator)) as ParticleAnimator).colorAnimation;
+		Color[] sparkColors =		(spark.GetComponent(typeof(ParticleAnimator)) as ParticleAnimator).colorAnimation;
 		
 		// purple
 		if(currentType == 0)
 		{
-			tempColor[0] = new Color(0.6f, 0.1f, 1.0f, tempColor[0].a);
-			tempColor[1] = new Color(0.6f, 0.1f, 1.0f, tempColor[1].a);
-			tempColor[2] = new Color(0.6f, 0.1f, 1.0f, tempColor[2].a);
-			tempColor[3] = new Color(0.6f, 0.1f, 1.0f, tempColor[3].a);
-			tempColor[4] = new Color(0.6f, 0.1f, 1.0f, tempColor[4].a);
+			sparkColors[0] = new Color(0.6f, 0.1f, 1.0f, sparkColors[0].a);
+			sparkColors[1] = new Color(0.6f, 0.1f, 1.0f, sparkColors[1].a);
+			sparkColors[2] = new Color(0.6f, 0.1f, 1.0f, sparkColors[2].a);
+			sparkColors[3] = new Color(0.6f, 0.1f, 1.0f, sparkColors[3].a);
+			sparkColors[4] = new Color(0.6f, 0.1f, 1.0f, sparkColors[4].a);
 		}
 		else if(currentType == 1)
 		// green
 		{
-			tempColor[0] = new Color(0.05f, 1.0f, 0.1f, tempColor[0].a);
-			tempColor[1] = new Color(0.05f, 1.0f, 0.1f, tempColor[1].a);
-			tempColor[2] = new Color(0.05f, 1.0f, 0.1f, tempColor[2].a);
-			tempColor[3] = new Color(0.05f, 1.0f, 0.1f, tempColor[3].a);
-			tempColor[4] = new Color(0.05f, 1.0f, 0.1f, tempColor[4].a);
+			sparkColors[0] = new Color(0.05f, 1.0f, 0.1f, sparkColors[0].a);
+			sparkColors[1] = new Color(0.05f, 1.0f, 0.1f, sparkColors[1].a);
+			sparkColors[2] = new Color(0.05f, 1.0f, 0.1f, sparkColors[2].a);
+			sparkColors[3] = new Color(0.05f, 1.0f, 0.1f, sparkColors[3].a);
+			sparkColors[4] = new Color(0.05f, 1.0f, 0.1f, sparkColors[4].a);
 		}
 		else if(currentType == 2)
 		// red
 		{
-			tempColor[0] = new Color(1.0f, 0.2f, 0.1f, tempColor[0].a);
-			tempColor[1] = new Color(1.0f, 0.2f, 0.1f, tempColor[1].a);
-			tempColor[2] = new Color(1.0f, 0.2f, 0.1f, tempColor[2].a);
-			tempColor[3] = new Color(1.0f, 0.2f, 0.1f, tempColor[3].a);
-			tempColor[4] = new Color(1.0f, 0.2f, 0.1f, tempColor[4].a);
+			sparkColors[0] = new Color(1.0f, 0.2f, 0.1f, sparkColors[0].a);
+			sparkColors[1] = new Color(1.0f, 0.2f, 0.1f, sparkColors[1].a);
+			sparkColors[2] = new Color(1.0f, 0.2f, 0.1f, sparkColors[2].a);
+			sparkColors[3] = new Color(1.0f, 0.2f, 0.1f, sparkColors[3].a);
+			sparkColors[4] = new Color(1.0f, 0.2f, 0.1f, sparkColors[4].a);
 		}
 		
-		(spark.GetComponent(typeof(ParticleAnimator)) as ParticleAnimator).colorAnimation = tempColor;
+		(spark.GetComponent(typeof(ParticleAnimator)) as ParticleAnimator).colorAnimation = sparkColors;
 		
 		// restart spark animation
 		spark.particleEmitter.emit = true;

@@ -62,8 +62,8 @@ public class itemSpawnBehaviour : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		float tempTimeDispense = (timeDispenseThreshold * GameManager.GetTimeFactor()) * ((EnemySpawnManager)(GameObject.FindWithTag("spawnmanager").GetComponent(typeof(EnemySpawnManager)))).GetBatteryFactor();
-		timeDispenseThreshold = Mathf.RoundToInt(tempTimeDispense);
+		float scaledTimeDispense = (timeDispenseThreshold * GameManager.GetTimeFactor()) * ((EnemySpawnManager)(GameObject.FindWithTag("spawnmanager").GetComponent(typeof(EnemySpawnManager)))).GetBatteryFactor();
+		timeDispenseThreshold = Mathf.RoundToInt(scaledTimeDispense);
 		dispenseCount = (int)(((float)dispenseThreshold) * 0.5f);
 	}
 	
@@ -169,13 +169,13 @@ public class itemSpawnBehaviour : MonoBehaviour
 			}
 			waveRotation += 1f / (maxVolts * 2f);
 			int spawnIndex = 0;
-			float tempRot = 0;
+			float angle = 0;
 			for(; spawnIndex < maxVolts; spawnIndex++)
 			{
-				tempRot = (float)spawnIndex;
-				tempRot = waveRotation + (tempRot / (float)maxVolts) * Mathf.PI * 2;
-				itemRotation.eulerAngles = new Vector3(6, tempRot * Mathf.Rad2Deg, 0);
-				newInstance = (Transform)Instantiate(voltItem, spawnPos + new Vector3(Mathf.Sin(tempRot), 0, Mathf.Cos(tempRot)) * 0.3f + new Vector3(0, 0.5f, 0), itemRotation);
+				angle = (float)spawnIndex;
+				angle = waveRotation + (angle / (float)maxVolts) * Mathf.PI * 2;
+				itemRotation.eulerAngles = new Vector3(6, angle * Mathf.Rad2Deg, 0);
+				newInstance = (Transform)Instantiate(voltItem, spawnPos + new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)) * 0.3f + new Vector3(0, 0.5f, 0), itemRotation);
 			}
 			yield return new WaitForSeconds(0.2f);
 		}
@@ -202,20 +202,20 @@ public class itemSpawnBehaviour : MonoBehaviour
 		else
 		{
 			float rotationOffset = 0;
-			float tempRot = 0;
+			float angle = 0;
 			Quaternion itemRotation = Quaternion.identity;
 			float stackOffset = 0;
 			rotationOffset = Random.value;
 			int rotationIndex = 0;
 			for(; rotationIndex < spawnCount; rotationIndex++)
 			{
-				tempRot = (float)rotationIndex;
-				tempRot = rotationOffset + (tempRot / spawnCount) * Mathf.PI * 2;
-				itemRotation.eulerAngles = new Vector3(6, tempRot * Mathf.Rad2Deg, 0);
-				Vector3 tempPos = spawnPos + new Vector3(Mathf.Sin(tempRot), 0, Mathf.Cos(tempRot)) * (spawnCount * 0.02f);
+				angle = (float)rotationIndex;
+				angle = rotationOffset + (angle / spawnCount) * Mathf.PI * 2;
+				itemRotation.eulerAngles = new Vector3(6, angle * Mathf.Rad2Deg, 0);
+				Vector3 voltPosition = spawnPos + new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)) * (spawnCount * 0.02f);
 				
-				newInstance = (Transform)Instantiate(voltItem, tempPos + new Vector3(0, 0.5f + stackOffset, 0), itemRotation);
-				if(!Physics.Raycast(tempPos + new Vector3(0, 0.1f, 0), -Vector3.up, 5, (1 << 9) | (1 << 11)))
+				newInstance = (Transform)Instantiate(voltItem, voltPosition + new Vector3(0, 0.5f + stackOffset, 0), itemRotation);
+				if(!Physics.Raycast(voltPosition + new Vector3(0, 0.1f, 0), -Vector3.up, 5, (1 << 9) | (1 << 11)))
 				{
 					((VoltBehaviour)(newInstance.GetComponent(typeof(VoltBehaviour)))).setCollision(false);
 				}
@@ -302,16 +302,16 @@ public class itemSpawnBehaviour : MonoBehaviour
 		else
 		{
 			float rotationOffset = 0;
-			float tempRot = 0;
+			float angle = 0;
 			Quaternion itemRotation = Quaternion.identity;
 			rotationOffset = Random.value;
 			int rotationIndex = 0;
 			for(; rotationIndex < spawnCount; rotationIndex++)
 			{
-				tempRot = (float)rotationIndex;
-				tempRot = rotationOffset + (tempRot / spawnCount) * Mathf.PI * 2;
-				itemRotation.eulerAngles = new Vector3(6, tempRot * Mathf.Rad2Deg, 0);
-				newInstance = (Transform)Instantiate(timerItem, spawnPos + new Vector3(Mathf.Sin(tempRot), 0, Mathf.Cos(tempRot)) * (spawnCount * 0.03f) + new Vector3(0, 0.5f, 0), itemRotation);
+				angle = (float)rotationIndex;
+				angle = rotationOffset + (angle / spawnCount) * Mathf.PI * 2;
+				itemRotation.eulerAngles = new Vector3(6, angle * Mathf.Rad2Deg, 0);
+				newInstance = (Transform)Instantiate(timerItem, spawnPos + new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)) * (spawnCount * 0.03f) + new Vector3(0, 0.5f, 0), itemRotation);
 			}
 		}
 	}
@@ -406,30 +406,30 @@ public class itemSpawnBehaviour : MonoBehaviour
 	
 	public virtual void removeVolts(int value)
 	{
-		GameObject[] objArray = GameObject.FindGameObjectsWithTag("volt");
-		float[] arrayOfFloat = new float[Extensions.get_length(objArray)];
+		GameObject[] volts = GameObject.FindGameObjectsWithTag("volt");
+		float[] playerDistances = new float[volts.Length];
 		int index = 0;
-		for(; index < Extensions.get_length(objArray); index++)
+		for(; index < volts.Length; index++)
 		{
-			arrayOfFloat[index] = ((VoltBehaviour)(objArray[index].GetComponent(typeof(VoltBehaviour)))).getPlayerDistance();
+			playerDistances[index] = ((VoltBehaviour)(volts[index].GetComponent(typeof(VoltBehaviour)))).getPlayerDistance();
 		}
-		GameObject gameOCurrent = null;
-		float distanceCurrent = 0f;
+		GameObject volt = null;
+		float playerDistance = 0f;
 		int subIndex = 0;
 		bool quit = false;
 		index = 1;
-		for(; index < Extensions.get_length(objArray); index++)
+		for(; index < volts.Length; index++)
 		{
-			gameOCurrent = objArray[index];
-			distanceCurrent = arrayOfFloat[index];
+			volt = volts[index];
+			playerDistance = playerDistances[index];
 			subIndex = index - 1;
 			quit = false;
 			while(!quit)
 			{
-				if(arrayOfFloat[subIndex] < distanceCurrent)
+				if(playerDistances[subIndex] < playerDistance)
 				{
-					objArray[subIndex + 1] = objArray[subIndex];
-					arrayOfFloat[subIndex + 1] = arrayOfFloat[subIndex];
+					volts[subIndex + 1] = volts[subIndex];
+					playerDistances[subIndex + 1] = playerDistances[subIndex];
 					subIndex--;
 					if(subIndex < 0)
 					{
@@ -441,13 +441,13 @@ public class itemSpawnBehaviour : MonoBehaviour
 					quit = true;
 				}
 			}
-			objArray[subIndex + 1] = gameOCurrent;
-			arrayOfFloat[subIndex + 1] = distanceCurrent;
+			volts[subIndex + 1] = volt;
+			playerDistances[subIndex + 1] = playerDistance;
 		}
 		index = 0;
 		for(; index < value; index++)
 		{
-			Destroy(objArray[index]);
+			Destroy(volts[index]);
 		}
 	}
 
