@@ -162,7 +162,7 @@ public class itemSpawnBehaviour : MonoBehaviour
 		Quaternion itemRotation = Quaternion.identity;
 		for(int index = 0; index < spawnWaveCount; index++)
 		{
-			voltCount = Extensions.get_length(GameObject.FindGameObjectsWithTag("volt"));
+			voltCount = GameObject.FindGameObjectsWithTag("volt").Length;
 			if(voltCount + maxVolts > 60)
 			{
 				removeVolts(voltCount + maxVolts - 60);
@@ -186,7 +186,7 @@ public class itemSpawnBehaviour : MonoBehaviour
 	{
 		totalDispenseCount += spawnCount;
 		Transform newInstance = null;
-		int voltCount = Extensions.get_length(GameObject.FindGameObjectsWithTag("volt"));
+		int voltCount = GameObject.FindGameObjectsWithTag("volt").Length;
 		if(voltCount + spawnCount > 60)
 		{
 			removeVolts(voltCount + spawnCount - 60);
@@ -271,7 +271,7 @@ public class itemSpawnBehaviour : MonoBehaviour
 		if(!dispenseDisabled && dispenseThreshold != 0)
 		{
 			dispenseCount += spawnCount;
-			if(((((solidGround && !(spawnViewport.x <= 0)) && !(spawnViewport.x >= 1f)) && !(spawnViewport.y <= 0)) && !(spawnViewport.y >= 1f)) && !itemState && dispenseCount > dispenseThreshold && Extensions.get_length(GameObject.FindGameObjectsWithTag("powerup")) < m_dispenseMaximum)
+			if(((((solidGround && !(spawnViewport.x <= 0)) && !(spawnViewport.x >= 1f)) && !(spawnViewport.y <= 0)) && !(spawnViewport.y >= 1f)) && !itemState && dispenseCount > dispenseThreshold && GameObject.FindGameObjectsWithTag("powerup").Length < m_dispenseMaximum)
 			{
 				dispenseCount -= dispenseThreshold;
 				newInstance = (Transform)Instantiate(powerupItem, new Vector3(spawnPos.x, 0.35f, spawnPos.z), Quaternion.identity);
@@ -318,7 +318,7 @@ public class itemSpawnBehaviour : MonoBehaviour
 	
 	public virtual void forceSpawnPickup(Vector3 spawnPos)
 	{
-		if(Extensions.get_length(GameObject.FindGameObjectsWithTag("powerup")) < m_dispenseMaximum)
+		if(GameObject.FindGameObjectsWithTag("powerup").Length < m_dispenseMaximum)
 		{
 			Transform newInstance = null;
 			newInstance = (Transform)Instantiate(powerupItem, new Vector3(spawnPos.x, 0.35f, spawnPos.z), Quaternion.identity);

@@ -33,7 +33,7 @@ public class optionBehaviour : MonoBehaviour {
 	
 	public void registerPlayer (Transform ownerTarget) {
 		playerTarget = ownerTarget;
-		transform.position = playerTarget.TransformPoint(new Vector3((float) 0, 6 + (dockPosition * 0.5f), -0.100000001490116f));
+		transform.position = playerTarget.TransformPoint(new Vector3(0, 6 + (dockPosition * 0.5f), -0.1f));
 		playerTargetScript = playerTarget.GetComponent("cactus_behaviour") as cactus_behaviour;
 		fireParticles.SendMessage("registerPlayerID", playerTargetScript.playerID, SendMessageOptions.DontRequireReceiver);
 		bodyMesh.renderer.material.SetColor("_Silhouette", playerTargetScript.getSilhouette());
@@ -49,9 +49,9 @@ public class optionBehaviour : MonoBehaviour {
 		optionModel.animation["fire"].layer = 10;
 		optionModel.animation["fire"].blendMode = AnimationBlendMode.Additive;
 		characterState = 1;
-		transform.position = playerTarget.TransformPoint(new Vector3((float) 0, 6 + (dockPosition * 0.5f), -0.100000001490116f));
+		transform.position = playerTarget.TransformPoint(new Vector3(0, 6 + (dockPosition * 0.5f), -0.1f));
 		shadowAlpha = 0;
-		rigidbody.AddForce(new Vector3((float) 0, -1, (float) 0) * 200);
+		rigidbody.AddForce(new Vector3(0, -1, 0) * 200);
 	}
 	
 	public void FixedUpdate () {
@@ -62,10 +62,10 @@ public class optionBehaviour : MonoBehaviour {
 			int enviroLayer = (1<<9) | (1<<11);
 			if (Physics.Linecast(playerTarget.position + new Vector3(0, 0.5f, 0), transform.position, enviroLayer)) {
 				if (!transform.collider.isTrigger) transform.collider.isTrigger = true;
-				velocity = playerTarget.TransformPoint(new Vector3((float) 0, 0.5f, 0)) - transform.position;
+				velocity = playerTarget.TransformPoint(new Vector3(0, 0.5f, 0)) - transform.position;
 			} else {
 				if (transform.collider.isTrigger) transform.collider.isTrigger = false;
-				velocity = playerTarget.TransformPoint(new Vector3(dockPosition * 0.5f, 0.5f, -0.200000002980232f)) - transform.position;
+				velocity = playerTarget.TransformPoint(new Vector3(dockPosition * 0.5f, 0.5f, -0.2f)) - transform.position;
 			}
 		} else if (characterState == 3) {
 			velocity = playerTarget.TransformPoint(new Vector3((dockPosition * 0.5f) + Mathf.Sin(Time.time * 2.1f) * 0.01f, 0.5f + Mathf.Sin(Time.time * stageClearInterval) * 0.05f, -0.2f + Mathf.Sin(Time.time * 1.76f) * 0.01f)) - transform.position;

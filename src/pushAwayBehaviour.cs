@@ -25,9 +25,9 @@ public class pushAwayBehaviour : MonoBehaviour
 
     public virtual void OnTriggerEnter(Collider other)
     {
-        if (((Component)other).CompareTag("player"))
+        if (other.CompareTag("player"))
         {
-            ((cactus_behaviour)((Component)other).GetComponent(typeof(cactus_behaviour))).PushZoneEnter(
+            ((cactus_behaviour)other.GetComponent(typeof(cactus_behaviour))).PushZoneEnter(
                 this.m_mode, this.transform, 
                 this.m_deadzone, 
                 this.m_maximum);
@@ -36,9 +36,9 @@ public class pushAwayBehaviour : MonoBehaviour
 
     public virtual void OnTriggerExit(Collider other)
     {
-        if (((Component)other).CompareTag("player"))
+        if (other.CompareTag("player"))
         {
-            ((cactus_behaviour)((Component)other).GetComponent(typeof(cactus_behaviour))).PushZoneExit();
+            ((cactus_behaviour)other.GetComponent(typeof(cactus_behaviour))).PushZoneExit();
         }
         Debug.Log("Exiting!");
     }

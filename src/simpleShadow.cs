@@ -22,7 +22,7 @@ public class simpleShadow : MonoBehaviour
 	
 	public virtual void LateUpdate()
 	{
-		((Component)shadowParticles).particleEmitter.Emit(new Vector3(((Component)this).transform.position.x, 0.01f, ((Component)this).transform.position.z), Vector3.zero, shadowSize, (float)1, new Color((float)1, (float)1, (float)1, 0.5f));
+		shadowParticles.particleEmitter.Emit(new Vector3(transform.position.x, 0.01f, transform.position.z), Vector3.zero, shadowSize, 1f, new Color(1f, 1f, 1f, 0.5f));
 	}
 
 	public virtual void Main()
