@@ -33,52 +33,49 @@ public class shockwaveBehaviour : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		float num = 0.6f;
-		float num2 = default(float);
+		float particleLife = 0.6f;
+		float angle = default(float);
 		expansion += expansionRate * Time.deltaTime;
-		float num3 = 500 * Time.deltaTime;
+		float emitCount = 500 * Time.deltaTime;
 		if (shockwaveLight != null)
 		{
-			float num4 = expansion;
-			Vector3 vector = shockwaveLight.position;
-			vector.y = num4;
-			shockwaveLight.position = vector;
+			Vector3 lightPosition = shockwaveLight.position;
+			lightPosition.y = expansion;
+			shockwaveLight.position = lightPosition;
 			if (!(expansion >= 1))
 			{
 				((Component)shockwaveLight).GetComponent<Light>().intensity = Mathf.Lerp((float)0, (float)1, expansion);
 			}
-			else if (!(expansion <= expansionLimit + num - 2))
+			else if (!(expansion <= expansionLimit + particleLife - 2))
 			{
-				((Component)shockwaveLight).GetComponent<Light>().intensity = Mathf.Lerp((float)0, (float)1, (expansionLimit + num - expansion) * 0.5f) * 4f;
+				((Component)shockwaveLight).GetComponent<Light>().intensity = Mathf.Lerp((float)0, (float)1, (expansionLimit + particleLife - expansion) * 0.5f) * 4f;
 			}
 		}
 		if (expansion < expansionLimit)
 		{
-			for (int i = 0; i < num3; i++)
+			for (int i = 0; i < emitCount; i++)
 			{
-				num2 = UnityEngine.Random.value * (float)Math.PI * 2f;
-				((Component)shockwaveParticles).particleEmitter.Emit(new Vector3(Mathf.Sin(num2), (float)0, Mathf.Cos(num2)) * expansion + new Vector3((float)0, 0.1f, (float)0), new Vector3(Mathf.Sin(num2), (float)0, Mathf.Cos(num2)), 1.2f, num + UnityEngine.Random.Range((float)0, 0.5f), Color.white);
+				angle = UnityEngine.Random.value * (float)Math.PI * 2f;
+				((Component)shockwaveParticles).particleEmitter.Emit(new Vector3(Mathf.Sin(angle), (float)0, Mathf.Cos(angle)) * expansion + new Vector3((float)0, 0.1f, (float)0), new Vector3(Mathf.Sin(angle), (float)0, Mathf.Cos(angle)), 1.2f, particleLife + UnityEngine.Random.Range((float)0, 0.5f), Color.white);
 			}
 		}
-		else if (!(expansion <= expansionLimit + num))
+		else if (!(expansion <= expansionLimit + particleLife))
 		{
 			UnityEngine.Object.Destroy(((Component)this).gameObject);
 		}
 		if ((bool)m_shockwaveObject)
 		{
-			float num6 = expansion;
-			Vector3 vector3 = m_shockwaveObject.position;
-			vector3.y = num6;
-			m_shockwaveObject.position = vector3;
+			Vector3 objectPosition = m_shockwaveObject.position;
+			objectPosition.y = expansion;
+			m_shockwaveObject.position = objectPosition;
 		}
-		float num8 = default(float);
-		GameObject[] array = GameObject.FindGameObjectsWithTag("enemy");
-		GameObject[] array2 = array;
-		for (int j = 0; j < array2.Length; j++)
+		float distance = default(float);
+		GameObject[] enemies = GameObject.FindGameObjectsWithTag("enemy");
+		for (int j = 0; j < enemies.Length; j++)
 		{
-			GameObject gameObject = array2[j];
-			num8 = Vector3.Distance(gameObject.transform.position, ((Component)this).transform.position);
-			if (!(Mathf.Abs(num8 - (expansion - 1)) >= 1))
+			GameObject gameObject = enemies[j];
+			distance = Vector3.Distance(gameObject.transform.position, ((Component)this).transform.position);
+			if (!(Mathf.Abs(distance - (expansion - 1)) >= 1))
 			{
 				if (shockwaveFunction == 0)
 				{
