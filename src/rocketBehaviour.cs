@@ -180,53 +180,53 @@ public class rocketBehaviour : MonoBehaviour
                     i++;
                 }
             }
-            GameObject[] array = 
+            GameObject[] enemies = 
                 GameObject.FindGameObjectsWithTag("enemy");
-            GameObject gameObject = null;
-            IEnumerator enumerator = array.GetEnumerator();
+            GameObject enemy = null;
+            IEnumerator enumerator = enemies.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                object obj = enumerator.Current;
-                if (!(obj is GameObject))
+                object current = enumerator.Current;
+                if (!(current is GameObject))
                 {
-                    obj = RuntimeServices.Coerce(obj, typeof(GameObject));
+                    current = RuntimeServices.Coerce(current, typeof(GameObject));
                 }
-                gameObject = (GameObject)obj;
-                if (gameObject.activeInHierarchy && 
-                    gameObject.collider.enabled && 
-                    !gameObject.collider.isTrigger)
+                enemy = (GameObject)current;
+                if (enemy.activeInHierarchy && 
+                    enemy.collider.enabled && 
+                    !enemy.collider.isTrigger)
                 {
-                    float num3 = (new Vector2(
+                    float distance = (new Vector2(
                         this.transform.position.x, 
                         this.transform.position.z) - 
                         new Vector2(
-                        gameObject.transform.position.x, 
-                        gameObject.transform.position.z)).sqrMagnitude;
-                    if (!(num3 >= this.m_burstRadiusSqr))
+                        enemy.transform.position.x, 
+                        enemy.transform.position.z)).sqrMagnitude;
+                    if (!(distance >= this.m_burstRadiusSqr))
                     {
-                        num3 = Mathf.Sqrt(num3);
-                        float num4 = default(float);
-                        if (num3 < 
+                        distance = Mathf.Sqrt(distance);
+                        float hits = default(float);
+                        if (distance < 
                             this.m_burstRadius * 
                             this.deadzone || 
-                            gameObject == _target)
+                            enemy == _target)
                         {
-                            num4 = m_payLoad;
+                            hits = m_payLoad;
                         }
                         else
                         {
-                            num4 = 
-                                (this.m_burstRadius - num3) / 
+                            hits = 
+                                (this.m_burstRadius - distance) / 
                                 (this.m_burstRadius * (1f - this.deadzone)) * 
                                 this.m_payLoad;
                         }
-                        int num5 = (int)num4;
+                        int hitCount = (int)hits;
                         i = 0;
-                        while (i < num5)
+                        while (i < hitCount)
                         {
-                            if (gameObject.activeInHierarchy)
+                            if (enemy.activeInHierarchy)
                             {
-                                gameObject.SendMessage("ParticleCollision", 
+                                enemy.SendMessage("ParticleCollision", 
                                     this.m_explosionEmitter.gameObject);
                             }
                             else
