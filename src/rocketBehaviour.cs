@@ -100,13 +100,13 @@ public class rocketBehaviour : MonoBehaviour
         {
             if (other.gameObject.layer == 16)
             {
-                this.Die(((bulletCatcherBehaviour)((Component)other).GetComponent(
+                this.Die(((bulletCatcherBehaviour)other.GetComponent(
                     typeof(
                         bulletCatcherBehaviour))).GetEnemy());
             }
             else
             {
-                if (((Component)other).CompareTag("Untagged") && !other.isTrigger)
+                if (other.CompareTag("Untagged") && !other.isTrigger)
                 {
                     this.Die();
                 }
@@ -239,12 +239,12 @@ public class rocketBehaviour : MonoBehaviour
                 }
             }
             s_damageParticlesScript.Shockwave(this.transform.position);
-            ((soundBankScript)((Component)this.m_explosionEmitter).GetComponent(
+            ((soundBankScript)this.m_explosionEmitter.GetComponent(
                 typeof(soundBankScript))).playSound(
                 this.m_impactSound,this.transform.position);
         }
         this.m_trail.parent = null;
-        Destroy(((Component)this.m_trail).gameObject,0.6f);
+        Destroy(this.m_trail.gameObject,0.6f);
         Destroy(this.gameObject);
     }
 }
