@@ -108,10 +108,10 @@ public class gun_behaviour:  MonoBehaviour {
     
     public  virtual   void dialogueVisible(bool _value) {
         if (_value) {
-            ((GameObject)bodyMesh.gameObject).layer = 26;
+            bodyMesh.gameObject.layer = 26;
         }
         else {
-            ((GameObject)bodyMesh.gameObject).layer = 8;
+            bodyMesh.gameObject.layer = 8;
         }
     }
     
@@ -135,11 +135,11 @@ public class gun_behaviour:  MonoBehaviour {
             fireTime = 0;
             m_forceFireTimer = 0;
             if (muzzleType == 1) {
-                ((ParticleEmitter)muzzleParticles.particleEmitter).emit = true;
+                muzzleParticles.particleEmitter.emit = true;
             }
             if (avatarScript != null && avatarScript.getLaserSight()) {
-                laserSight = (Transform)((Transform)(UnityEngine.Object.Instantiate(((Transform)(avatarScript.laserSightPrefab)))));
-                laserSight.parent = ((Transform)fireParticles.transform);
+                laserSight = (Transform)UnityEngine.Object.Instantiate(avatarScript.laserSightPrefab);
+                laserSight.parent = fireParticles.transform;
                 laserSight.localRotation = Quaternion.identity;
                 laserSight.localPosition = Vector3.zero;
                 laserSight.localScale = Vector3.one;
@@ -150,15 +150,15 @@ public class gun_behaviour:  MonoBehaviour {
         }
         else {
             activated = false;
-            ((ParticleEmitter)fireParticles.particleEmitter).emit = false;
+            fireParticles.particleEmitter.emit = false;
             if (fireSmokeParticles) {
-                ((ParticleEmitter)fireSmokeParticles.particleEmitter).emit = false;
+                fireSmokeParticles.particleEmitter.emit = false;
             }
             if (brassParticles != null) {
-                ((ParticleEmitter)brassParticles.particleEmitter).emit = false;
+                brassParticles.particleEmitter.emit = false;
             }
             if (muzzleType == 1) {
-                ((ParticleEmitter)muzzleParticles.particleEmitter).emit = false;
+                muzzleParticles.particleEmitter.emit = false;
                 if (m_fireLight && m_fireLight.isPlaying) {
                     m_fireLight.CrossFade("off", 0.166f);
                     UnityEngine.Debug.Log("fire light active! Switching off");
@@ -168,7 +168,7 @@ public class gun_behaviour:  MonoBehaviour {
                 }
             }
             if (laserSight != null) {
-                UnityEngine.Object.Destroy(((GameObject)laserSight.gameObject));
+                UnityEngine.Object.Destroy(laserSight.gameObject);
             }
             if (weaponSound != null && weaponSoundType == weaponSoundTypes.loop && weaponSound.isPlaying) {
                 weaponSound.Stop();
@@ -181,13 +181,13 @@ public class gun_behaviour:  MonoBehaviour {
     
     public virtual void Start() {
         muzzleTime = lightFlashDuration;
-        ((ParticleEmitter)fireParticles.particleEmitter).emit = false;
+        fireParticles.particleEmitter.emit = false;
         if (brassParticles != null) {
-            ((ParticleEmitter)brassParticles.particleEmitter).emit = false;
+            brassParticles.particleEmitter.emit = false;
         }
         if (m_fireType == fireType.laser && projectileSpawn != null) {
-            projectileSpawn = (Transform)((Transform)(UnityEngine.Object.Instantiate(((Transform)(projectileSpawn))))) as Transform;
-            projectileSpawn.SendMessage("setEmitter", ((ParticleEmitter)fireParticles.particleEmitter));
+            projectileSpawn = (Transform)UnityEngine.Object.Instantiate(projectileSpawn);
+            projectileSpawn.SendMessage("setEmitter", fireParticles.particleEmitter);
             projectileSpawn.SendMessage("setLaserWidth", m_laserWidth);
             projectileSpawn.SendMessage("setLaserDamage", m_laserDamage);
             if (avatarScript != null) {
@@ -202,7 +202,7 @@ public class gun_behaviour:  MonoBehaviour {
     
     public virtual void Register(Transform owner, inputType _input, bool aiControlMode, Color silhouette) {
         aimTarget = owner;
-        avatarScript = (cactus_behaviour)((cactus_behaviour)(aimTarget.GetComponent(typeof(cactus_behaviour))));
+        avatarScript = (cactus_behaviour)aimTarget.GetComponent(typeof(cactus_behaviour));
         fireParticles.SendMessage("registerPlayerID", avatarScript.playerID, SendMessageOptions.DontRequireReceiver);
         m_input = _input;
         aiControl = aiControlMode;
@@ -256,12 +256,12 @@ public class gun_behaviour:  MonoBehaviour {
                 bool newParticle = false;
                 if (m_fireType == fireType.emitter) {
                     if (!m_firing) {
-                        ((ParticleEmitter)fireParticles.particleEmitter).emit = true;
+                        fireParticles.particleEmitter.emit = true;
                         if (fireSmokeParticles) {
-                            ((ParticleEmitter)fireSmokeParticles.particleEmitter).emit = true;
+                            fireSmokeParticles.particleEmitter.emit = true;
                         }
                         if (brassParticles != null) {
-                            ((ParticleEmitter)brassParticles.particleEmitter).emit = true;
+                            brassParticles.particleEmitter.emit = true;
                         }
                     }
                     if (usesFuel) {
@@ -286,10 +286,10 @@ public class gun_behaviour:  MonoBehaviour {
                         fireTime = fireRate;
                         ((particleScattershotScript)fireParticles.GetComponent(typeof(particleScattershotScript))).Fire(amount, m_visibilityFactor);
                         if (fireSmokeParticles) {
-                            ((ParticleEmitter)fireSmokeParticles.particleEmitter).Emit(amount);
+                            fireSmokeParticles.particleEmitter.Emit(amount);
                         }
                         if (brassParticles != null) {
-                            ((ParticleEmitter)brassParticles.particleEmitter).Emit(1);
+                            brassParticles.particleEmitter.Emit(1);
                         }
                         avatarScript.fire();
                         newParticle = true;
@@ -328,7 +328,7 @@ public class gun_behaviour:  MonoBehaviour {
                 else if (m_fireType == fireType.spawn || m_fireType == fireType.grenade) {
                     if (!(fireTime > 0)) {
                         fireTime = fireRate;
-                        Transform projectile = (Transform)((Transform)(UnityEngine.Object.Instantiate(((Transform)(projectileSpawn)), ((Transform)fireParticles.transform).position, avatarScript.getAimPredictive())));
+                        Transform projectile = (Transform)UnityEngine.Object.Instantiate(projectileSpawn, fireParticles.transform.position, avatarScript.getAimPredictive());
                         if (usesFuel) {
                             int fireEnergy;
                             float fuelAvailable = Mathf.CeilToInt(avatarScript.GetFuel() / fuelRate);
@@ -341,22 +341,22 @@ public class gun_behaviour:  MonoBehaviour {
                             if (m_fireType == fireType.spawn) {
                                 projectile.SendMessage("setPlayer", avatarScript.playerID, SendMessageOptions.DontRequireReceiver);
                                 projectile.SendMessage("setEnergy", fireEnergy, SendMessageOptions.DontRequireReceiver);
-                                projectile.SendMessage("setEmitter", ((ParticleEmitter)fireParticles.particleEmitter), SendMessageOptions.DontRequireReceiver);
+                                projectile.SendMessage("setEmitter", fireParticles.particleEmitter, SendMessageOptions.DontRequireReceiver);
                                 projectile.SendMessage("setPayLoad", fireEnergy, SendMessageOptions.DontRequireReceiver);
                             }
                             else {
-                                projectile.SendMessage("setEmitter", ((ParticleEmitter)fireParticles.particleEmitter));
-                                projectile.SendMessage("setSmokeEmitter", ((ParticleEmitter)projectileSmokeParticles.particleEmitter));
+                                projectile.SendMessage("setEmitter", fireParticles.particleEmitter);
+                                projectile.SendMessage("setSmokeEmitter", projectileSmokeParticles.particleEmitter);
                                 projectile.SendMessage("setPayLoad", fireEnergy);
                             }
                         }
                         else {
-                            projectile.SendMessage("setEmitter", ((ParticleEmitter)fireParticles.particleEmitter));
+                            projectile.SendMessage("setEmitter", fireParticles.particleEmitter);
                             projectile.SendMessage("setFireForce", fireForce);
                             projectile.SendMessage("setTrailWidth", trailWidth);
                         }
                         if (fireSmokeParticles) {
-                            ((ParticleEmitter)fireSmokeParticles.particleEmitter).Emit(10);
+                            fireSmokeParticles.particleEmitter.Emit(10);
                         }
                         avatarScript.fire();
                         newParticle = true;
@@ -457,16 +457,16 @@ public class gun_behaviour:  MonoBehaviour {
                 if (m_firing) {
                     fireParticles.particleEmitter.emit = false;
                     if (fireSmokeParticles) {
-                        ((ParticleEmitter)fireSmokeParticles.particleEmitter).emit = false;
+                        fireSmokeParticles.particleEmitter.emit = false;
                     }
                     if (muzzleType == 1) {
-                        ((ParticleEmitter)muzzleParticles.particleEmitter).emit = true;
+                        muzzleParticles.particleEmitter.emit = true;
                         if (m_fireLight) {
                             m_fireLight.CrossFade("off", 0.166f);
                         }
                     }
                     if (brassParticles != null) {
-                        ((ParticleEmitter)brassParticles.particleEmitter).emit = false;
+                        brassParticles.particleEmitter.emit = false;
                     }
                     m_firing = false;
                 }
@@ -478,7 +478,7 @@ public class gun_behaviour:  MonoBehaviour {
     }
     
     public virtual Vector3 GetAverageFireParticlePosition() {
-        Particle[] particles = ((ParticleEmitter)fireParticles.particleEmitter).particles;
+        Particle[] particles = fireParticles.particleEmitter.particles;
         Vector3 returnPosition;
         if (particles.Length == 0) {
             returnPosition = fireParticles.position;
@@ -498,7 +498,7 @@ public class gun_behaviour:  MonoBehaviour {
     public virtual void LateUpdate() {
         if (activated && avatarScript != null) {
             fireParticles.transform.rotation = avatarScript.getAim();
-            fireParticles.particleEmitter.worldVelocity = ((Rigidbody)aimTarget.rigidbody).velocity;
+            fireParticles.particleEmitter.worldVelocity = aimTarget.rigidbody.velocity;
         }
     }
     
