@@ -219,18 +219,18 @@ public class gun_behaviour:  MonoBehaviour {
     
     public virtual void Update() {
         if (Time.timeScale != 0 && activated) {
-            bool _fire = InputManager.TriggerValue(m_input, triggerType.fire);
+            bool fireInput = InputManager.TriggerValue(m_input, triggerType.fire);
             if (aiControl) {
-                _fire = avatarScript.getAiControlFire();
+                fireInput = avatarScript.getAiControlFire();
             }
-            if (!m_lastControlFire && _fire != false) {
+            if (!m_lastControlFire && fireInput != false) {
                 m_forceFireTimer = m_forceFireTime;
             }
             else if (m_forceFireTimer > 0) {
-                _fire = true;
+                fireInput = true;
                 m_forceFireTimer = Mathf.Max(0, m_forceFireTimer - Time.deltaTime);
             }
-            m_lastControlFire = _fire;
+            m_lastControlFire = fireInput;
             if (m_fireType != fireType.emitter && fireTime > 0) {
                 fireTime = Mathf.Max(0, fireTime - Time.deltaTime);
             }
@@ -241,7 +241,7 @@ public class gun_behaviour:  MonoBehaviour {
                     m_forceFireTimer = m_forceFireTime;
                 }
             }
-            if (_fire) {
+            if (fireInput) {
                 if (weaponSound != null) {
                     if (weaponSoundType == weaponSoundTypes.loop && !weaponSound.isPlaying) {
                         weaponSound.Play();
@@ -512,9 +512,9 @@ public class gun_behaviour:  MonoBehaviour {
                 fireParticles.particleEmitter.maxSize = item.upgradeValue[newRank];
             }
             else if (type == upgradeTypes.emitterWidth) {
-                float newMinSize = item.upgradeValue[newRank];
+                float newWidth = item.upgradeValue[newRank];
                 Vector3 scaleTemp = fireParticles.transform.localScale;
-                scaleTemp.x = newMinSize;
+                scaleTemp.x = newWidth;
                 fireParticles.transform.localScale = scaleTemp;
             }
             else if (type == upgradeTypes.emitterRate) {
