@@ -161,10 +161,10 @@ public class gun_behaviour:  MonoBehaviour {
                 muzzleParticles.particleEmitter.emit = false;
                 if (m_fireLight && m_fireLight.isPlaying) {
                     m_fireLight.CrossFade("off", 0.166f);
-                    UnityEngine.Debug.Log("fire light active! Switching off");
+                    Debug.Log("fire light active! Switching off");
                 }
                 else {
-                    UnityEngine.Debug.Log("fire light was not active! No need to switch off");
+                    Debug.Log("fire light was not active! No need to switch off");
                 }
             }
             if (laserSight != null) {
