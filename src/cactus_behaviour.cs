@@ -413,7 +413,7 @@ public class cactus_behaviour : MonoBehaviour
                     }
                 }
             }
-            Vector2 v = InputManager.MoveAxis(this.m_input);
+            Vector2 moveInput = InputManager.MoveAxis(this.m_input);
             bool fireInput = InputManager.TriggerValue(this.m_input, triggerType.fire);
             bool swapInput = InputManager.TriggerValue(this.m_input, triggerType.swap);
             bool anyPressed = !this.m_controlFireDownLast && fireInput;
@@ -650,7 +650,7 @@ public class cactus_behaviour : MonoBehaviour
             }
             if (this.aiControl)
             {
-                v = Vector2.zero;
+                moveInput = Vector2.zero;
                 Vector3 avoidVector = Vector3.zero;
                 Vector3 localAvoidVector = default(Vector3);
                 int potentialColliders = 0;
@@ -805,7 +805,7 @@ public class cactus_behaviour : MonoBehaviour
                     aiInput.y = 0;
                 }
                 this.aiMovement = Vector2.Lerp(this.aiMovement, aiInput, Time.deltaTime * 5f);
-                v = this.aiMovement;
+                moveInput = this.aiMovement;
                 if (this.autoAimTarget != null)
                 {
                     if ((this.m_characterState == avatarState.normal) && (!this.weaponUsesFuel && (this.fuel >= this.fuelMax)))
@@ -968,15 +968,15 @@ public class cactus_behaviour : MonoBehaviour
                         this.powerupSpeedRamp = 1f;
                     }
                 }
-                v.x = v.x * this.turnRateRamp;
-                v.y = v.y * this.turnRateRamp;
+                moveInput.x = moveInput.x * this.turnRateRamp;
+                moveInput.y = moveInput.y * this.turnRateRamp;
                 if (this.fpsCamera == null)
                 {
-                    this.moveVector = Vector3.Lerp(this.moveVector, this.cameraMover.TransformDirection(new Vector3(v.x, (float) 0, v.y)), Time.deltaTime * this.moveAccel);
+                    this.moveVector = Vector3.Lerp(this.moveVector, this.cameraMover.TransformDirection(new Vector3(moveInput.x, (float) 0, moveInput.y)), Time.deltaTime * this.moveAccel);
                 }
                 else
                 {
-                    this.moveVector = Vector3.Lerp(this.moveVector, base.transform.TransformDirection(new Vector3(v.x, (float) 0, v.y)), Time.deltaTime * this.moveAccel);
+                    this.moveVector = Vector3.Lerp(this.moveVector, base.transform.TransformDirection(new Vector3(moveInput.x, (float) 0, moveInput.y)), Time.deltaTime * this.moveAccel);
                 }
                 if (this.m_pushed)
                 {
@@ -1215,9 +1215,9 @@ public class cactus_behaviour : MonoBehaviour
             {
                 if ((this.animation["stageclear"].time > 0.36f) && (this.animation["stageclear"].time < 0.93f))
                 {
-                    float a = Mathf.LerpAngle(this.originalAngle, this.finalAngle + 180, (this.animation["stageclear"].time - 0.36f) / 0.57f);
+                    float facing = Mathf.LerpAngle(this.originalAngle, this.finalAngle + 180, (this.animation["stageclear"].time - 0.36f) / 0.57f);
                     Vector3 bodyAngles = base.transform.eulerAngles;
-                    bodyAngles.y = a;
+                    bodyAngles.y = facing;
                     base.transform.eulerAngles = bodyAngles;
                 }
             }
@@ -1226,9 +1226,9 @@ public class cactus_behaviour : MonoBehaviour
                 if (this.m_dialogueFacingStart != this.m_dialogueFacing)
                 {
                     this.m_dialogueFacingPercent = Mathf.Min((float) 1, (float) (this.m_dialogueFacingPercent + (Time.deltaTime / (Mathf.Abs(Mathf.DeltaAngle(this.m_dialogueFacingStart, this.m_dialogueFacing)) * 0.0055f))));
-                    float a = Mathf.LerpAngle(this.m_dialogueFacingStart, this.m_dialogueFacing, ((3 * (this.m_dialogueFacingPercent * this.m_dialogueFacingPercent)) - ((2 * (this.m_dialogueFacingPercent * this.m_dialogueFacingPercent)) * this.m_dialogueFacingPercent)));
+                    float facing = Mathf.LerpAngle(this.m_dialogueFacingStart, this.m_dialogueFacing, ((3 * (this.m_dialogueFacingPercent * this.m_dialogueFacingPercent)) - ((2 * (this.m_dialogueFacingPercent * this.m_dialogueFacingPercent)) * this.m_dialogueFacingPercent)));
                     Vector3 bodyAngles = base.transform.eulerAngles;
-                    bodyAngles.y = a;
+                    bodyAngles.y = facing;
                     base.transform.eulerAngles = bodyAngles;
                 }
                 else
@@ -1332,17 +1332,17 @@ public class cactus_behaviour : MonoBehaviour
             }
             float facingHUD = angleHUD + 180;
             Vector3 hEulerAngles1;
-            Vector3 vector;
+            Vector3 fuelMeterAngles;
             hEulerAngles1 = this.fuelMeter.eulerAngles;
-            vector = new Vector3(hEulerAngles1.x, facingHUD, hEulerAngles1.z);
-            this.fuelMeter.eulerAngles = vector;
+            fuelMeterAngles = new Vector3(hEulerAngles1.x, facingHUD, hEulerAngles1.z);
+            this.fuelMeter.eulerAngles = fuelMeterAngles;
             this.fuelMeter.renderer.materials[0].SetTextureOffset("_MaskTex", new Vector2(this.fuelFloat * 0.1f, (float) 0));
             facingHUD = angleHUD + 180;
             Vector3 hEulerAngles2;
-            Vector3 vector2;
+            Vector3 pressStartAngles;
             hEulerAngles2 = this.pressStart.eulerAngles;
-            vector2 = new Vector3(hEulerAngles2.x, facingHUD, hEulerAngles2.z);
-            this.pressStart.eulerAngles = vector2;
+            pressStartAngles = new Vector3(hEulerAngles2.x, facingHUD, hEulerAngles2.z);
+            this.pressStart.eulerAngles = pressStartAngles;
             float fuelDesired = 0;
             if (((this.m_characterState <= avatarState.weaponChange) || this.getCharacterTalking()) && this.weaponUsesFuel)
             {
@@ -2605,22 +2605,22 @@ public class cactus_behaviour : MonoBehaviour
     {
         if (_bark.m_array.Length > 0)
         {
-            int num = _bark.validateIndex(UnityEngine.Random.Range(0, _bark.m_array.Length));
+            int index = _bark.validateIndex(UnityEngine.Random.Range(0, _bark.m_array.Length));
             if (_type == voiceType.normal)
             {
-                this.m_voiceQueue = _bark.m_array[num];
+                this.m_voiceQueue = _bark.m_array[index];
             }
             else if (_type == voiceType.lowPriority)
             {
                 if (!this.m_voiceSource.isPlaying && (this.m_voiceQueue == null))
                 {
-                    this.m_voiceQueue = _bark.m_array[num];
+                    this.m_voiceQueue = _bark.m_array[index];
                 }
             }
             else if (_type == voiceType.interupt)
             {
                 this.m_voiceSource.Stop();
-                this.m_voiceQueue = _bark.m_array[num];
+                this.m_voiceQueue = _bark.m_array[index];
             }
         }
     }
