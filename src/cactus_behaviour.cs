@@ -429,7 +429,6 @@ public class cactus_behaviour : MonoBehaviour
             {
                 anyPressed = InputManager.ButtonDown(this.m_input, buttonType.back);
             }
-            bool isControlWeaponSwapDown = anyPressed;
             this.m_controlFireDownLast = fireInput;
             this.m_controlWeaponSwapDownLast = swapInput;
             if (((this.m_input == inputType.key_and_joypad) || (this.m_input == inputType.keyboard)) && (this.m_dialogueCooldown != 0.0) && swapInput && this.m_controlWeaponSwapDownLast)
@@ -1171,7 +1170,7 @@ public class cactus_behaviour : MonoBehaviour
                     }
                     else
                     {
-                        if (isControlWeaponSwapDown)
+                        if (anyPressed)
                         {
                             this.resurrectCharge += 0.2f;
                             this.resurrectChargeDecay = 0.25f;
