@@ -221,8 +221,8 @@ public class cactus_behaviour : MonoBehaviour
                 this.enemyMissileTargetParticles = targetParticles.particleEmitter;
             }
         }
-        Transform weapon1 = (Transform) base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip R Clavicle/CactusBip R UpperArm/CactusBip R Forearm/CactusBip R Hand/CactusBip Weapon1");
-        Transform weapon2 = (Transform) base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip Weapon2");
+        Transform weapon1 = base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip R Clavicle/CactusBip R UpperArm/CactusBip R Forearm/CactusBip R Hand/CactusBip Weapon1");
+        Transform weapon2 = base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip Weapon2");
         this.weaponPrimary = (Transform) UnityEngine.Object.Instantiate(_primaryWeapon);
         ((gun_behaviour) this.weaponPrimary.GetComponent(typeof(gun_behaviour))).Register(base.transform, this.m_input, this.aiControl, this.silhouetteColor);
         this.weaponPrimary.parent = weapon1;
@@ -446,7 +446,7 @@ public class cactus_behaviour : MonoBehaviour
                 }
                 else
                 {
-                    this.angleTimeout = Mathf.Max((float) 0, (float) (this.angleTimeout - Time.deltaTime));
+                    this.angleTimeout = Mathf.Max((float) 0, this.angleTimeout - Time.deltaTime);
                 }
             }
             else if (this.m_input == inputType.keyboard)
@@ -458,7 +458,7 @@ public class cactus_behaviour : MonoBehaviour
                 }
                 else if (!fireInput)
                 {
-                    this.angleTimeout = Mathf.Max((float) 0, (float) (this.angleTimeout - Time.deltaTime));
+                    this.angleTimeout = Mathf.Max((float) 0, this.angleTimeout - Time.deltaTime);
                 }
             }
             else if (this.mouseOverride)
@@ -474,7 +474,7 @@ public class cactus_behaviour : MonoBehaviour
                 }
                 else if (!fireInput)
                 {
-                    this.angleTimeout = Mathf.Max((float) 0, (float) (this.angleTimeout - Time.deltaTime));
+                    this.angleTimeout = Mathf.Max((float) 0, this.angleTimeout - Time.deltaTime);
                 }
             }
             else if ((Input.GetAxis("Mouse X") != 0) || (Input.GetAxis("Mouse Y") != 0))
@@ -488,7 +488,7 @@ public class cactus_behaviour : MonoBehaviour
             }
             else if (this.angleTimeout > 0)
             {
-                this.angleTimeout = Mathf.Max((float) 0, (float) (this.angleTimeout - Time.deltaTime));
+                this.angleTimeout = Mathf.Max((float) 0, this.angleTimeout - Time.deltaTime);
             }
             float targetAngle = 0;
             float shortest = float.PositiveInfinity;
@@ -1224,7 +1224,7 @@ public class cactus_behaviour : MonoBehaviour
             {
                 if (this.m_dialogueFacingStart != this.m_dialogueFacing)
                 {
-                    this.m_dialogueFacingPercent = Mathf.Min((float) 1, (float) (this.m_dialogueFacingPercent + (Time.deltaTime / (Mathf.Abs(Mathf.DeltaAngle(this.m_dialogueFacingStart, this.m_dialogueFacing)) * 0.0055f))));
+                    this.m_dialogueFacingPercent = Mathf.Min((float) 1, this.m_dialogueFacingPercent + (Time.deltaTime / (Mathf.Abs(Mathf.DeltaAngle(this.m_dialogueFacingStart, this.m_dialogueFacing)) * 0.0055f)));
                     float facing = Mathf.LerpAngle(this.m_dialogueFacingStart, this.m_dialogueFacing, ((3 * (this.m_dialogueFacingPercent * this.m_dialogueFacingPercent)) - ((2 * (this.m_dialogueFacingPercent * this.m_dialogueFacingPercent)) * this.m_dialogueFacingPercent)));
                     Vector3 bodyAngles = base.transform.eulerAngles;
                     bodyAngles.y = facing;
@@ -1644,8 +1644,8 @@ public class cactus_behaviour : MonoBehaviour
 
     private void WeaponSwapCleanup()
     {
-        Transform weapon1 = (Transform) base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip R Clavicle/CactusBip R UpperArm/CactusBip R Forearm/CactusBip R Hand/CactusBip Weapon1");
-        Transform weapon2 = (Transform) base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip Weapon2");
+        Transform weapon1 = base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip R Clavicle/CactusBip R UpperArm/CactusBip R Forearm/CactusBip R Hand/CactusBip Weapon1");
+        Transform weapon2 = base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1/CactusBip Weapon2");
         this.weaponPrimary.parent = weapon1;
         this.weaponPrimary.localRotation = Quaternion.identity;
         this.weaponPrimary.localPosition = Vector3.zero;
@@ -2294,7 +2294,7 @@ public class cactus_behaviour : MonoBehaviour
             {
                 ((wingBehaviour) this.powerupWings.GetComponent(typeof(wingBehaviour))).disableWings();
             }
-            Transform bone = (Transform) base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1");
+            Transform bone = base.transform.Find("CactusBip/CactusBip Spine/CactusBip Spine1");
             this.powerupWings = (Transform) UnityEngine.Object.Instantiate(this.powerupWingsPrefab);
             this.powerupWings.parent = bone;
             this.powerupWings.localRotation = Quaternion.identity;
