@@ -2246,7 +2246,7 @@ public class cactus_behaviour : MonoBehaviour
 
     public virtual void activatePowerupOptions(Transform powerupOptions)
     {
-        bool first = false;
+        bool extended = false;
         if (!this.powerupOptionRight)
         {
             this.powerupOptionRight = UnityEngine.Object.Instantiate(powerupOptions) as Transform;
@@ -2255,7 +2255,7 @@ public class cactus_behaviour : MonoBehaviour
         else
         {
             ((optionBehaviour) this.powerupOptionRight.GetComponent(typeof(optionBehaviour))).extendTime();
-            first = true;
+            extended = true;
         }
         if (!this.powerupOptionLeft)
         {
@@ -2266,10 +2266,10 @@ public class cactus_behaviour : MonoBehaviour
         else
         {
             ((optionBehaviour) this.powerupOptionLeft.GetComponent(typeof(optionBehaviour))).extendTime();
-            first = true;
+            extended = true;
         }
         InputManager.AddVibration(this.m_input, 0.2f, 0.25f, (float) 0, 0.25f, (float) 0);
-        if (first)
+        if (extended)
         {
             this.VoiceBark(this.m_voicePickupFirepowerE);
         }
@@ -2281,7 +2281,7 @@ public class cactus_behaviour : MonoBehaviour
 
     public virtual void activatePowerupSpeed()
     {
-        bool voiceRed = false;
+        bool extended = false;
         if (!this.powerupSpeed)
         {
             this.powerupSpeed = true;
@@ -2302,7 +2302,7 @@ public class cactus_behaviour : MonoBehaviour
         }
         else
         {
-            voiceRed = true;
+            extended = true;
         }
         this.powerupSpeedTime += this.powerupSpeedLength;
         if (this.powerupSpeedTime > (this.powerupSpeedLength * 2))
@@ -2310,7 +2310,7 @@ public class cactus_behaviour : MonoBehaviour
             this.powerupSpeedTime = this.powerupSpeedLength * 2;
         }
         InputManager.AddVibration(this.m_input, 0.2f, 0.25f, (float) 0, 0.25f, (float) 0);
-        if (voiceRed)
+        if (extended)
         {
             this.VoiceBark(this.m_voicePickupAccelerateE);
         }
