@@ -707,25 +707,25 @@ public class cactus_behaviour : MonoBehaviour
                         enemyLasers++;
                     }
                 }
-                GameObject[] enemiesBoss = GameObject.FindGameObjectsWithTag("player");
-                Transform bossRepulse = null;
-                float bossBardDistance = 1f;
-                foreach (GameObject hBossEnemy in enemiesBoss)
+                GameObject[] players = GameObject.FindGameObjectsWithTag("player");
+                Transform hiddenPlayer = null;
+                float minPlayerSqrDistance = 1f;
+                foreach (GameObject hPlayer in players)
                 {
-                    if (hBossEnemy != base.gameObject)
+                    if (hPlayer != base.gameObject)
                     {
-                        Rect hBossHardRect = new Rect(hBossEnemy.transform.position.x - 2f, hBossEnemy.transform.position.z - 2f, 4f, 4f);
+                        Rect hPlayerRect = new Rect(hPlayer.transform.position.x - 2f, hPlayer.transform.position.z - 2f, 4f, 4f);
                         Vector2 flatPosition = new Vector2(base.transform.position.x, base.transform.position.z);
-                        if (hBossHardRect.Contains(flatPosition))
+                        if (hPlayerRect.Contains(flatPosition))
                         {
-                            avoidVector += (((base.transform.position - hBossEnemy.transform.position)).normalized * 0.25f);
+                            avoidVector += (((base.transform.position - hPlayer.transform.position)).normalized * 0.25f);
                         }
-                        if (Physics.Linecast(base.transform.position + new Vector3((float) 0, 0.5f, (float) 0), hBossEnemy.transform.position + new Vector3((float) 0, 0.5f, (float) 0)))
+                        if (Physics.Linecast(base.transform.position + new Vector3((float) 0, 0.5f, (float) 0), hPlayer.transform.position + new Vector3((float) 0, 0.5f, (float) 0)))
                         {
-                            float bossDist = Vector3.SqrMagnitude(base.transform.position - hBossEnemy.transform.position);
-                            if (bossDist > bossBardDistance)
+                            float playerSqrDistance = Vector3.SqrMagnitude(base.transform.position - hPlayer.transform.position);
+                            if (playerSqrDistance > minPlayerSqrDistance)
                             {
-                                bossRepulse = hBossEnemy.transform;
+                                hiddenPlayer = hPlayer.transform;
                             }
                         }
                     }
@@ -748,9 +748,9 @@ public class cactus_behaviour : MonoBehaviour
                     }
                 }
                 Vector3 hTarget = default(Vector3);
-                if (bossRepulse && !timeCheck && !powerUpCheck)
+                if (hiddenPlayer && !timeCheck && !powerUpCheck)
                 {
-                    hTarget = Camera.main.WorldToScreenPoint(bossRepulse.position) - Camera.main.WorldToScreenPoint(base.transform.position);
+                    hTarget = Camera.main.WorldToScreenPoint(hiddenPlayer.position) - Camera.main.WorldToScreenPoint(base.transform.position);
                 }
                 else if (time != null)
                 {
