@@ -48,12 +48,11 @@ public class comboCountBehaviour : MonoBehaviour
 	
 	public void comboUpdate(int _value, int _multiplier, bool _redFade)
 	{
-		comboCountBehaviour self = this;
       	float displayMultiplier = _multiplier;
       	if(iTween.Count(m_comboBounce.gameObject) != 0)
       	{
         	iTween.Stop(m_comboBounce.gameObject);
-        	StartCoroutine_Auto(self.delayBounce());
+        	StartCoroutine_Auto(delayBounce());
       	}
       	else
       	{

@@ -103,23 +103,20 @@ public class grenadeBehaviour : MonoBehaviour {
             if (!(armDelay <= 0)) {
                 armDelay -= Time.deltaTime;
             } else {
-                GameObject[] gos = null;
-                GameObject go = null;
-                gos = GameObject.FindGameObjectsWithTag("enemy");
-                float closestGameObject = Mathf.Infinity;
+                GameObject[] enemies = GameObject.FindGameObjectsWithTag("enemy");
+                float closestDistance = Mathf.Infinity;
                 float distance = 0f;
                 Transform closestTransform = null;
-                foreach (GameObject tGo in gos)
+                foreach (GameObject enemy in enemies)
                 {
-                    go = tGo;
-                    if (go.collider.isTrigger)
+                    if (enemy.collider.isTrigger)
                         continue;
-                    if (deathmatchOwner != null && go.transform == deathmatchOwner)
+                    if (deathmatchOwner != null && enemy.transform == deathmatchOwner)
                         continue;
                     
                     if(explosionArc != 0)
                     {
-                        float arcAngle = Mathf.Atan2(go.transform.position.x - transform.position.x, go.transform.position.z - transform.position.z) * Mathf.Rad2Deg;
+                        float arcAngle = Mathf.Atan2(enemy.transform.position.x - transform.position.x, enemy.transform.position.z - transform.position.z) * Mathf.Rad2Deg;
                         if(!(Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, arcAngle)) <= explosionArc * armSensitivity))
                         {
                             continue;
@@ -130,9 +127,9 @@ public class grenadeBehaviour : MonoBehaviour {
                     fixedPosition.y *= 0.5f;
                     
                     if(usePhysics)
-                        distance = (go.transform.position - (fixedPosition + rigidbody.velocity * 0.1f)).sqrMagnitude;
+                        distance = (enemy.transform.position - (fixedPosition + rigidbody.velocity * 0.1f)).sqrMagnitude;
                     else
-                        distance = (go.transform.position - transform.position).sqrMagnitude;
+                        distance = (enemy.transform.position - transform.position).sqrMagnitude;
                     if (!(distance >= triggerDistanceSqr)) {
                         if (!armed) {
                             armed = true;
@@ -141,25 +138,25 @@ public class grenadeBehaviour : MonoBehaviour {
                             if(armedFuse != 0)
                                 lifeSpan = armedFuse;
                             
-                            distance = (go.transform.position - transform.position).sqrMagnitude;
+                            distance = (enemy.transform.position - transform.position).sqrMagnitude;
                             armedDistance = distance;
                             
                         } else if(!(distance >= armedDistance)) {
                             armedDistance = distance;
                         }
                     }
-                    if (!(distance >= closestGameObject)) {
-                        closestTransform = go.transform;
-                        closestGameObject = distance;
+                    if (!(distance >= closestDistance)) {
+                        closestTransform = enemy.transform;
+                        closestDistance = distance;
                     }
                 }
                 if(closestTransform != null)
                 {
-                    targetDistance = closestGameObject;
+                    targetDistance = closestDistance;
                     if(closestTransform != target)
                     {
                         target = closestTransform;
-                        armedDistance = closestGameObject;
+                        armedDistance = closestDistance;
                     }
                 }
                 else
@@ -167,7 +164,7 @@ public class grenadeBehaviour : MonoBehaviour {
                     armed = false;
                     bodyMesh.renderer.materials[0].SetColor("_Indicator", new Color(1f, 0.5f, 0, 1f));
                 }
-                if(armed && !(closestGameObject <= armedDistance))
+                if(armed && !(closestDistance <= armedDistance))
                     StartCoroutine(Die());
             }
         } else {
@@ -260,26 +257,23 @@ public class grenadeBehaviour : MonoBehaviour {
                 
                 if(useDirectDamage)
                 {
-                    GameObject[] gos = null;
-                    GameObject go = null;
-                    gos = GameObject.FindGameObjectsWithTag("enemy");
-                    foreach(GameObject tGo in gos)
+                    GameObject[] enemies = GameObject.FindGameObjectsWithTag("enemy");
+                    foreach(GameObject enemy in enemies)
                     {
-                        go = tGo;
-                        if (!(go.activeInHierarchy && !go.collider.isTrigger))
+                        if (!(enemy.activeInHierarchy && !enemy.collider.isTrigger))
                             continue;
-                        if (deathmatchOwner != null && go.transform == deathmatchOwner)
+                        if (deathmatchOwner != null && enemy.transform == deathmatchOwner)
                             continue;
                         
                         float distance = 0f;
                         if(explosionArc != 0)
                         {
-                            float arcAngle = Mathf.Atan2(go.transform.position.x - transform.position.x, go.transform.position.z - transform.position.z) * Mathf.Rad2Deg;
+                            float arcAngle = Mathf.Atan2(enemy.transform.position.x - transform.position.x, enemy.transform.position.z - transform.position.z) * Mathf.Rad2Deg;
                             if(!(Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, arcAngle)) <= explosionArc))
                                 continue;
                         }
                         
-                        distance = (new Vector2(transform.position.x, transform.position.z) - new Vector2(go.transform.position.x, go.transform.position.z)).sqrMagnitude;
+                        distance = (new Vector2(transform.position.x, transform.position.z) - new Vector2(enemy.transform.position.x, enemy.transform.position.z)).sqrMagnitude;
                         if (!(distance >= triggerDistanceSqr)) {
                             distance = Mathf.Sqrt(distance);
                             float hitRatio;
@@ -289,8 +283,8 @@ public class grenadeBehaviour : MonoBehaviour {
                                 hitRatio = ((burstRadius - distance) / (burstRadius * (1-deadzone))) * payLoad;
                             int hits = (int)hitRatio;
                             for(i = 0; i < hits; i++)
-                                if (go.activeInHierarchy)
-                                    go.SendMessage("ParticleCollision", explosionEmitter.gameObject);
+                                if (enemy.activeInHierarchy)
+                                    enemy.SendMessage("ParticleCollision", explosionEmitter.gameObject);
                                 else
                                     break;
                         }

@@ -229,7 +229,7 @@ public class itemSpawnBehaviour : MonoBehaviour
 				}
 			}
 		}
-		bool itemState = false;
+		bool timeSpawned = false;
 		Vector3 spawnViewport = Camera.main.camera.WorldToViewportPoint(spawnPos);
 		if(!spawnItemMode)
 		{
@@ -263,7 +263,7 @@ public class itemSpawnBehaviour : MonoBehaviour
 							timeDispenseCountOverflow = 0;
 						}
 						timeInstance = (Transform)Instantiate(timerItem, new Vector3(spawnPos.x, 0.55f, spawnPos.z), Quaternion.identity);
-						itemState = true;
+						timeSpawned = true;
 					}
 				}
 			}
@@ -271,7 +271,7 @@ public class itemSpawnBehaviour : MonoBehaviour
 		if(!dispenseDisabled && dispenseThreshold != 0)
 		{
 			dispenseCount += spawnCount;
-			if(((((solidGround && !(spawnViewport.x <= 0)) && !(spawnViewport.x >= 1f)) && !(spawnViewport.y <= 0)) && !(spawnViewport.y >= 1f)) && !itemState && dispenseCount > dispenseThreshold && GameObject.FindGameObjectsWithTag("powerup").Length < m_dispenseMaximum)
+			if(((((solidGround && !(spawnViewport.x <= 0)) && !(spawnViewport.x >= 1f)) && !(spawnViewport.y <= 0)) && !(spawnViewport.y >= 1f)) && !timeSpawned && dispenseCount > dispenseThreshold && GameObject.FindGameObjectsWithTag("powerup").Length < m_dispenseMaximum)
 			{
 				dispenseCount -= dispenseThreshold;
 				newInstance = (Transform)Instantiate(powerupItem, new Vector3(spawnPos.x, 0.35f, spawnPos.z), Quaternion.identity);

@@ -94,7 +94,7 @@ public class optionBehaviour : MonoBehaviour {
 				optionModel.animation.Stop("fire");
 				weaponSound.Stop();
 			}
-			if (playerTargetScript.getCharacterState() == 5) characterState = 3; else {
+			if (playerTargetScript.getCharacterState() == (int)avatarState.stageClear) characterState = 3; else {
 				timeRemaining -= Time.deltaTime;
 				if (timeRemaining <= 0 || !playerTargetScript.getCharacterTargetable()) {
 					characterState = 2;
@@ -115,7 +115,7 @@ public class optionBehaviour : MonoBehaviour {
 				optionModel.animation.Play("open");
 				optionModel.animation.CrossFadeQueued("idle");
 				weaponSound.time = Random.Range(0.0f, weaponSound.clip.length);
-			} else if (!playerTargetScript.getCharacterTargetable() && playerTargetScript.getCharacterState() != 5) characterState = 2;
+			} else if (!playerTargetScript.getCharacterTargetable() && playerTargetScript.getCharacterState() != (int)avatarState.stageClear) characterState = 2;
 				break;
 			case 2:
 				shadowAlpha = Mathf.Lerp (1,0,(transform.position.y-1f)/4);
