@@ -501,8 +501,8 @@ public class cactus_behaviour : MonoBehaviour
                     {
                         float enter = 0;
                         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-                        Plane hPlane = new Plane(Vector3.up, Vector3.zero);
-                        if (hPlane.Raycast(ray, out enter))
+                        Plane groundPlane = new Plane(Vector3.up, Vector3.zero);
+                        if (groundPlane.Raycast(ray, out enter))
                         {
                             Vector3 realMousePoint = ray.GetPoint(enter);
                             this.wantedAngle = (Mathf.Atan2(realMousePoint.x - base.transform.position.x, realMousePoint.z - base.transform.position.z) * 57.29578f);
@@ -578,17 +578,17 @@ public class cactus_behaviour : MonoBehaviour
                         }
                     }
                 }
-                foreach (GameObject hEnemy in enemies)
+                foreach (GameObject enemy in enemies)
                 {
-                    if (hEnemy.activeInHierarchy && hEnemy.collider.enabled && !hEnemy.collider.isTrigger)
+                    if (enemy.activeInHierarchy && enemy.collider.enabled && !enemy.collider.isTrigger)
                     {
-                        float challengerDistance = (hEnemy.transform.position - base.transform.position).magnitude;
+                        float challengerDistance = (enemy.transform.position - base.transform.position).magnitude;
                         float priority = 0;
                         if (aiTargets.length != 0)
                         {
-                            foreach (object iAiTarget in aiTargets)
+                            foreach (object aiTarget in aiTargets)
                             {
-                                if (RuntimeServices.EqualityOperator(iAiTarget, hEnemy.transform))
+                                if (RuntimeServices.EqualityOperator(aiTarget, enemy.transform))
                                 {
                                     priority = 10f;
                                     break;
@@ -596,20 +596,20 @@ public class cactus_behaviour : MonoBehaviour
                             }
                         }
                         int mask = 0x200;
-                        if (((challengerDistance + priority) < shortest) && !Physics.Linecast(base.transform.position + new Vector3((float) 0, 0.25f, (float) 0), hEnemy.transform.position + new Vector3((float) 0, 0.25f, (float) 0), mask))
+                        if (((challengerDistance + priority) < shortest) && !Physics.Linecast(base.transform.position + new Vector3((float) 0, 0.25f, (float) 0), enemy.transform.position + new Vector3((float) 0, 0.25f, (float) 0), mask))
                         {
-                            current = hEnemy.transform;
+                            current = enemy.transform;
                             shortest = challengerDistance;
                         }
                         else if ((challengerDistance + priority + 1f) < shortest)
                         {
-                            hiddenTarget = hEnemy.transform;
+                            hiddenTarget = enemy.transform;
                             shortest = challengerDistance + 1f;
                         }
                     }
                     else if (50f < shortest)
                     {
-                        current = hEnemy.transform;
+                        current = enemy.transform;
                         shortest = 50f;
                     }
                 }
@@ -656,35 +656,35 @@ public class cactus_behaviour : MonoBehaviour
                 int enemyLasers = 0;
                 int enemyFire = 0;
                 GameObject[] nearbyEnemies = GameObject.FindGameObjectsWithTag("enemy");
-                foreach (GameObject hEnemy in nearbyEnemies)
+                foreach (GameObject enemy in nearbyEnemies)
                 {
-                    float enemyDistance = (base.transform.position - hEnemy.transform.position).magnitude;
+                    float enemyDistance = (base.transform.position - enemy.transform.position).magnitude;
                     if (enemyDistance < 2f)
                     {
-                        avoidVector += (((base.transform.position - hEnemy.transform.position)).normalized * Mathf.Lerp((float) 1, (float) 0, enemyDistance - 1f));
+                        avoidVector += (((base.transform.position - enemy.transform.position)).normalized * Mathf.Lerp((float) 1, (float) 0, enemyDistance - 1f));
                         potentialColliders++;
                     }
                 }
                 if (this.enemyMissileTargetParticles)
                 {
                     Particle[] laserTargets = this.enemyMissileTargetParticles.particles;
-                    foreach (Particle hLaserTarget in laserTargets)
+                    foreach (Particle laserParticle in laserTargets)
                     {
-                        float dist = (base.transform.position - hLaserTarget.position).magnitude;
+                        float dist = (base.transform.position - laserParticle.position).magnitude;
                         if (dist < 3f)
                         {
-                            avoidVector += (((base.transform.position - hLaserTarget.position)).normalized * Mathf.Lerp((float) 1, (float) 10, Mathf.InverseLerp(1.6f, (float) 0, hLaserTarget.energy)));
+                            avoidVector += (((base.transform.position - laserParticle.position)).normalized * Mathf.Lerp((float) 1, (float) 10, Mathf.InverseLerp(1.6f, (float) 0, laserParticle.energy)));
                         }
                     }
                 }
                 Particle[] enemyBullets = this.enemyBulletParticles.particles;
-                foreach (Particle hEnemyBullet in enemyBullets)
+                foreach (Particle bullet in enemyBullets)
                 {
-                    Rect laserHit = new Rect((hEnemyBullet.position.x + (hEnemyBullet.velocity.x * 0.25f)) - 0.5f, (hEnemyBullet.position.z + (hEnemyBullet.velocity.z * 0.25f)) - 0.5f, 1f, 1f);
+                    Rect laserHit = new Rect((bullet.position.x + (bullet.velocity.x * 0.25f)) - 0.5f, (bullet.position.z + (bullet.velocity.z * 0.25f)) - 0.5f, 1f, 1f);
                     Vector2 flatPosition = new Vector2(base.transform.position.x, base.transform.position.z);
                     if (laserHit.Contains(flatPosition))
                     {
-                        if (base.transform.InverseTransformPoint(hEnemyBullet.position + (hEnemyBullet.velocity * 0.5f)).x < 0)
+                        if (base.transform.InverseTransformPoint(bullet.position + (bullet.velocity * 0.5f)).x < 0)
                         {
                             avoidVector += base.transform.TransformDirection(Vector3.right);
                         }
@@ -710,22 +710,22 @@ public class cactus_behaviour : MonoBehaviour
                 GameObject[] players = GameObject.FindGameObjectsWithTag("player");
                 Transform hiddenPlayer = null;
                 float minPlayerSqrDistance = 1f;
-                foreach (GameObject hPlayer in players)
+                foreach (GameObject player in players)
                 {
-                    if (hPlayer != base.gameObject)
+                    if (player != base.gameObject)
                     {
-                        Rect hPlayerRect = new Rect(hPlayer.transform.position.x - 2f, hPlayer.transform.position.z - 2f, 4f, 4f);
+                        Rect playerRect = new Rect(player.transform.position.x - 2f, player.transform.position.z - 2f, 4f, 4f);
                         Vector2 flatPosition = new Vector2(base.transform.position.x, base.transform.position.z);
-                        if (hPlayerRect.Contains(flatPosition))
+                        if (playerRect.Contains(flatPosition))
                         {
-                            avoidVector += (((base.transform.position - hPlayer.transform.position)).normalized * 0.25f);
+                            avoidVector += (((base.transform.position - player.transform.position)).normalized * 0.25f);
                         }
-                        if (Physics.Linecast(base.transform.position + new Vector3((float) 0, 0.5f, (float) 0), hPlayer.transform.position + new Vector3((float) 0, 0.5f, (float) 0)))
+                        if (Physics.Linecast(base.transform.position + new Vector3((float) 0, 0.5f, (float) 0), player.transform.position + new Vector3((float) 0, 0.5f, (float) 0)))
                         {
-                            float playerSqrDistance = Vector3.SqrMagnitude(base.transform.position - hPlayer.transform.position);
+                            float playerSqrDistance = Vector3.SqrMagnitude(base.transform.position - player.transform.position);
                             if (playerSqrDistance > minPlayerSqrDistance)
                             {
-                                hiddenPlayer = hPlayer.transform;
+                                hiddenPlayer = player.transform;
                             }
                         }
                     }
@@ -739,37 +739,37 @@ public class cactus_behaviour : MonoBehaviour
                 }
                 GameObject[] powerUps = GameObject.FindGameObjectsWithTag("powerup");
                 bool powerUpCheck = false;
-                foreach (GameObject hPowerUp in powerUps)
+                foreach (GameObject powerUp in powerUps)
                 {
-                    if (Physics.Linecast(base.transform.position + new Vector3((float) 0, 0.5f, (float) 0), hPowerUp.transform.position + new Vector3((float) 0, 0.5f, (float) 0)))
+                    if (Physics.Linecast(base.transform.position + new Vector3((float) 0, 0.5f, (float) 0), powerUp.transform.position + new Vector3((float) 0, 0.5f, (float) 0)))
                     {
                         powerUpCheck = true;
                         break;
                     }
                 }
-                Vector3 hTarget = default(Vector3);
+                Vector3 targetDirection = default(Vector3);
                 if (hiddenPlayer && !timeCheck && !powerUpCheck)
                 {
-                    hTarget = Camera.main.WorldToScreenPoint(hiddenPlayer.position) - Camera.main.WorldToScreenPoint(base.transform.position);
+                    targetDirection = Camera.main.WorldToScreenPoint(hiddenPlayer.position) - Camera.main.WorldToScreenPoint(base.transform.position);
                 }
                 else if (time != null)
                 {
-                    hTarget = Camera.main.WorldToScreenPoint(time.transform.position) - Camera.main.WorldToScreenPoint(base.transform.position);
+                    targetDirection = Camera.main.WorldToScreenPoint(time.transform.position) - Camera.main.WorldToScreenPoint(base.transform.position);
                 }
                 else if (powerUps.Length > 0)
                 {
                     Transform closestPowerUp = null;
                     float closestPowerUpDistance = float.PositiveInfinity;
-                    foreach (GameObject hPowerUp in powerUps)
+                    foreach (GameObject powerUp in powerUps)
                     {
-                        float potentialPowerUpDistance = (hPowerUp.transform.position - base.transform.position).sqrMagnitude;
+                        float potentialPowerUpDistance = (powerUp.transform.position - base.transform.position).sqrMagnitude;
                         if (potentialPowerUpDistance < closestPowerUpDistance)
                         {
-                            closestPowerUp = hPowerUp.transform;
+                            closestPowerUp = powerUp.transform;
                             closestPowerUpDistance = potentialPowerUpDistance;
                         }
                     }
-                    hTarget = Camera.main.WorldToScreenPoint(closestPowerUp.position) - Camera.main.WorldToScreenPoint(base.transform.position);
+                    targetDirection = Camera.main.WorldToScreenPoint(closestPowerUp.position) - Camera.main.WorldToScreenPoint(base.transform.position);
                 }
                 else if (this.autoAimTarget != null)
                 {
@@ -784,16 +784,16 @@ public class cactus_behaviour : MonoBehaviour
                     }
                     if ((this.autoAimTarget.position - base.transform.position).magnitude > minDist)
                     {
-                        hTarget = Camera.main.WorldToScreenPoint(this.autoAimTarget.position) - Camera.main.WorldToScreenPoint(base.transform.position);
+                        targetDirection = Camera.main.WorldToScreenPoint(this.autoAimTarget.position) - Camera.main.WorldToScreenPoint(base.transform.position);
                     }
                 }
                 else if (hiddenTarget != null)
                 {
-                    hTarget = Camera.main.WorldToScreenPoint(hiddenTarget.position) - Camera.main.WorldToScreenPoint(base.transform.position);
+                    targetDirection = Camera.main.WorldToScreenPoint(hiddenTarget.position) - Camera.main.WorldToScreenPoint(base.transform.position);
                 }
-                hTarget = hTarget.normalized;
-                localAvoidVector.x += hTarget.x;
-                localAvoidVector.z += hTarget.y;
+                targetDirection = targetDirection.normalized;
+                localAvoidVector.x += targetDirection.x;
+                localAvoidVector.z += targetDirection.y;
                 Vector2 aiInput = Vector2.ClampMagnitude(new Vector2(localAvoidVector.x, localAvoidVector.z), 1f);
                 if (Mathf.Abs(aiInput.x) < 0.15f)
                 {
@@ -1006,8 +1006,8 @@ public class cactus_behaviour : MonoBehaviour
                 }
                 if (movingSpeed > 0.1f)
                 {
-                    Vector3 iMoveVector;
-                    iMoveVector = base.transform.InverseTransformDirection(this.moveVector);
+                    Vector3 localMoveVector;
+                    localMoveVector = base.transform.InverseTransformDirection(this.moveVector);
                     this.animation.Blend("turn", (float) 0, 0.2f);
                     this.animation[idle].enabled = true;
                     this.animation[idle].weight = 1f - movingSpeed;
@@ -1041,25 +1041,25 @@ public class cactus_behaviour : MonoBehaviour
                     this.animation[backwards].time = time;
                     this.animation[right].time = time;
                     this.animation[left].time = time;
-                    if (iMoveVector.z > 0)
+                    if (localMoveVector.z > 0)
                     {
-                        this.animation[forwards].weight = iMoveVector.z;
+                        this.animation[forwards].weight = localMoveVector.z;
                         this.animation[backwards].weight = 0;
                     }
                     else
                     {
                         this.animation[forwards].weight = 0;
-                        this.animation[backwards].weight = -iMoveVector.z;
+                        this.animation[backwards].weight = -localMoveVector.z;
                     }
-                    if (iMoveVector.x > 0)
+                    if (localMoveVector.x > 0)
                     {
-                        this.animation[right].weight = iMoveVector.x;
+                        this.animation[right].weight = localMoveVector.x;
                         this.animation[left].weight = 0;
                     }
                     else
                     {
                         this.animation[right].weight = 0;
-                        this.animation[left].weight = -iMoveVector.x;
+                        this.animation[left].weight = -localMoveVector.x;
                     }
                     time = Mathf.Repeat(time, this.animation[forwards].length);
                     if (this.m_characterState == avatarState.normal && this.m_audio && this.m_soundWalk.m_clip)
@@ -1233,8 +1233,8 @@ public class cactus_behaviour : MonoBehaviour
                 else
                 {
                     this.m_dialogueFacingPercent = 1f;
-                    Vector3 iEulerAngles = base.transform.eulerAngles;
-                    base.transform.eulerAngles = new Vector3(iEulerAngles.x, this.m_dialogueFacing, iEulerAngles.z);
+                    Vector3 currentAngles = base.transform.eulerAngles;
+                    base.transform.eulerAngles = new Vector3(currentAngles.x, this.m_dialogueFacing, currentAngles.z);
                 }
                 if (this.m_dialogueFacingPercent == 1f)
                 {
@@ -1248,16 +1248,16 @@ public class cactus_behaviour : MonoBehaviour
                 {
                     this.audioHealthSource.Stop();
                     this.hitPoints = this.maxHitPoints;
-                    foreach (Light hHealthIndicatorLights in this.healthIndicatorLights)
+                    foreach (Light healthLight in this.healthIndicatorLights)
                     {
-                        hHealthIndicatorLights.intensity = 1f;
+                        healthLight.intensity = 1f;
                     }
                 }
                 else
                 {
-                    foreach (Light hHealthIndicatorLights in this.healthIndicatorLights)
+                    foreach (Light healthLight in this.healthIndicatorLights)
                     {
-                        hHealthIndicatorLights.intensity = 8f;
+                        healthLight.intensity = 8f;
                     }
                 }
                 this.audioHealthSource.pitch = (1f + (this.hitPoints / this.maxHitPoints)) * Time.timeScale;
@@ -1266,20 +1266,20 @@ public class cactus_behaviour : MonoBehaviour
                 if (this.healthIndicatorValue < 1f)
                 {
                     this.healthIndicatorValue += Time.deltaTime * 2f;
-                    foreach (Light hHealthIndicatorLights in this.healthIndicatorLights)
+                    foreach (Light healthLight in this.healthIndicatorLights)
                     {
-                        hHealthIndicatorLights.intensity = Mathf.Lerp(1f, 2f, this.healthIndicatorValue);
-                        hHealthIndicatorLights.range = Mathf.Lerp(0.1f, 0.3f, this.healthIndicatorValue);
+                        healthLight.intensity = Mathf.Lerp(1f, 2f, this.healthIndicatorValue);
+                        healthLight.range = Mathf.Lerp(0.1f, 0.3f, this.healthIndicatorValue);
                     }
                 }
             }
             else if (this.healthIndicatorValue > 0)
             {
                 this.healthIndicatorValue -= Time.deltaTime;
-                foreach (Light hHealthIndicatorLights in this.healthIndicatorLights)
+                foreach (Light healthLight in this.healthIndicatorLights)
                 {
-                    hHealthIndicatorLights.intensity = Mathf.Lerp(1f, 2f, this.healthIndicatorValue);
-                    hHealthIndicatorLights.range = Mathf.Lerp(0.1f, 0.3f, this.healthIndicatorValue);
+                    healthLight.intensity = Mathf.Lerp(1f, 2f, this.healthIndicatorValue);
+                    healthLight.range = Mathf.Lerp(0.1f, 0.3f, this.healthIndicatorValue);
                 }
             }
             if (this.fuelFloat > this.fuel)
@@ -1330,17 +1330,17 @@ public class cactus_behaviour : MonoBehaviour
                 angleHUD = base.transform.eulerAngles.y;
             }
             float facingHUD = angleHUD + 180;
-            Vector3 hEulerAngles1;
+            Vector3 currentFuelMeterAngles;
             Vector3 fuelMeterAngles;
-            hEulerAngles1 = this.fuelMeter.eulerAngles;
-            fuelMeterAngles = new Vector3(hEulerAngles1.x, facingHUD, hEulerAngles1.z);
+            currentFuelMeterAngles = this.fuelMeter.eulerAngles;
+            fuelMeterAngles = new Vector3(currentFuelMeterAngles.x, facingHUD, currentFuelMeterAngles.z);
             this.fuelMeter.eulerAngles = fuelMeterAngles;
             this.fuelMeter.renderer.materials[0].SetTextureOffset("_MaskTex", new Vector2(this.fuelFloat * 0.1f, (float) 0));
             facingHUD = angleHUD + 180;
-            Vector3 hEulerAngles2;
+            Vector3 currentPressStartAngles;
             Vector3 pressStartAngles;
-            hEulerAngles2 = this.pressStart.eulerAngles;
-            pressStartAngles = new Vector3(hEulerAngles2.x, facingHUD, hEulerAngles2.z);
+            currentPressStartAngles = this.pressStart.eulerAngles;
+            pressStartAngles = new Vector3(currentPressStartAngles.x, facingHUD, currentPressStartAngles.z);
             this.pressStart.eulerAngles = pressStartAngles;
             float fuelDesired = 0;
             if (((this.m_characterState <= avatarState.weaponChange) || this.getCharacterTalking()) && this.weaponUsesFuel)
@@ -1488,20 +1488,20 @@ public class cactus_behaviour : MonoBehaviour
     {
         if ((this.fpsCamera != null) && !this.thirdPerson)
         {
-            foreach (Transform s in this.spineBone)
+            foreach (Transform spine in this.spineBone)
             {
-                float a = s.eulerAngles.z - (this.tiltAngle / this.spineBone.Length);
-                Vector3 spineAngles = s.eulerAngles;
-                spineAngles.z = a;
-                s.eulerAngles = spineAngles;
+                float tilt = spine.eulerAngles.z - (this.tiltAngle / this.spineBone.Length);
+                Vector3 spineAngles = spine.eulerAngles;
+                spineAngles.z = tilt;
+                spine.eulerAngles = spineAngles;
             }
         }
         if ((this.m_input == inputType.key_and_joypad) || (this.m_input == inputType.keyboard))
         {
             float enter = 0;
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-            Plane hPlane = new Plane(Vector3.up, Vector3.zero);
-            if (hPlane.Raycast(ray, out enter))
+            Plane groundPlane = new Plane(Vector3.up, Vector3.zero);
+            if (groundPlane.Raycast(ray, out enter))
             {
                 Vector3 realMousePoint = ray.GetPoint(enter);
                 this.hudScript.mouseAimSetPosition(realMousePoint + new Vector3((float) 0, 0.4f, (float) 0));
@@ -1931,13 +1931,12 @@ public class cactus_behaviour : MonoBehaviour
                         iTween.Stop(this.cameraShake);
                         this.cameraShake.transform.localPosition = Vector3.zero;
                     }
-                    GameObject iCameraShake = this.cameraShake;
                     Hashtable hashtable = new Hashtable();
                     hashtable["x"] = 0.3f;
                     hashtable["y"] = 0.3f;
                     hashtable["time"] = 1.5f;
                     hashtable["transition"] = "easeOutCubic";
-                    iTween.PunchPosition(iCameraShake, hashtable);
+                    iTween.PunchPosition(this.cameraShake, hashtable);
                     GameObject.Find("LevelManager").SendMessage("addPlayerDeath", this.playerID);
                     if (this.playerIcon)
                     {
@@ -1977,12 +1976,11 @@ public class cactus_behaviour : MonoBehaviour
     {
         if (iTween.Count(this.cameraShake) == 0)
         {
-            GameObject iCameraShake = this.cameraShake;
             Hashtable hashtable = new Hashtable();
             hashtable["y"] = -0.5f;
             hashtable["time"] = 0.125f;
             hashtable["transition"] = "linear";
-            iTween.PunchPosition(iCameraShake, hashtable);
+            iTween.PunchPosition(this.cameraShake, hashtable);
         }
         if (this.invincibleTime < 0.125f)
         {
