@@ -130,20 +130,20 @@ public class rocketBehaviour : MonoBehaviour
         int j = default(int);
         if (this.m_explosionEmitter != null)
         {
-            Vector3 vector = default(Vector3);
+            Vector3 direction = default(Vector3);
             i = 0;
             while (i < this.m_payLoad)
             {
                 if (this.useUniformVelocity)
                 {
-                    vector = UnityEngine.Random.onUnitSphere;
+                    direction = UnityEngine.Random.onUnitSphere;
                 }
                 else
                 {
-                    vector = UnityEngine.Random.insideUnitSphere;
+                    direction = UnityEngine.Random.insideUnitSphere;
                 }
                 this.m_explosionEmitter.Emit(this.transform.position, 
-                    vector * this.particleVelocity, 
+                    direction * this.particleVelocity, 
                     0.4f, 
                     UnityEngine.Random.Range(this.fireMinLife, this.fireMaxLife), 
                     Color.white);
@@ -156,18 +156,18 @@ public class rocketBehaviour : MonoBehaviour
                 {
                     if (this.useUniformVelocity)
                     {
-                        vector = UnityEngine.Random.onUnitSphere;
+                        direction = UnityEngine.Random.onUnitSphere;
                     }
                     else
                     {
-                        vector = UnityEngine.Random.insideUnitSphere;
+                        direction = UnityEngine.Random.insideUnitSphere;
                     }
                     j = 0;
                     while (j < 8)
                     {
-                        this.m_smokeEmitter.Emit(this.transform.position + vector * 
+                        this.m_smokeEmitter.Emit(this.transform.position + direction * 
                             0.16f, 
-                            vector * 
+                            direction * 
                             this.particleVelocity * 
                             (0.07f * j), 
                             UnityEngine.Random.Range(0.025f, 0.06f) * (9 - j), 
